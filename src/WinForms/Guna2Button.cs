@@ -78,8 +78,8 @@ namespace Guna.UI2.WinForms
             DisabledState.CustomBorderColor = Color.DarkGray;
             InitializeAnimationManager();
             // Overrides the double-buffer style set above with the shared value from
-            // GraphicsHelper.TransparentDoubleBufferSetting.
-            DoubleBuffered = GraphicsHelper.TransparentDoubleBufferSetting;
+            // GraphicsHelper.UseDoubleBuffering.
+            DoubleBuffered = GraphicsHelper.UseDoubleBuffering;
         }
 
         /// <summary>
@@ -242,7 +242,7 @@ namespace Guna.UI2.WinForms
 
         /// <summary>
         /// Returns stateColor when it is set, meaning anything other than Color.Empty. Otherwise it
-        /// falls back to baseColor, or, with autoColor, to GraphicsHelper.GetShadeColor of the base
+        /// falls back to baseColor, or, with autoColor, to GraphicsHelper.BlendByBrightness of the base
         /// against black and white with amount 15. ForeColor callers pass false, so an unset hover
         /// or checked text colour keeps the normal text colour rather than a shade.
         /// </summary>
@@ -252,7 +252,7 @@ namespace Guna.UI2.WinForms
             {
                 return stateColor;
             }
-            return autoColor ? GraphicsHelper.GetShadeColor(baseColor, Color.Black, Color.White, 15) : baseColor;
+            return autoColor ? GraphicsHelper.BlendByBrightness(baseColor, Color.Black, Color.White, 15) : baseColor;
         }
 
         /// <summary>
@@ -289,26 +289,26 @@ namespace Guna.UI2.WinForms
                 int hoverProgress = (int)Math.Round(HoveredAnimationManager.GetProgress() * 100d);
                 int checkedProgress = (int)Math.Round(CheckedAnimationManager.GetProgress() * 100d);
 
-                _CurrentState.CustomBorderColor = GraphicsHelper.GetAnimateColor(BtnImageState.CustomBorderColor,
-                    GetStateColor(HoverState.CustomBorderColor, BtnImageState.CustomBorderColor, true), hoverProgress);
-                _CurrentState.BorderColor = GraphicsHelper.GetAnimateColor(BtnImageState.BorderColor,
-                    GetStateColor(HoverState.BorderColor, BtnImageState.BorderColor, true), hoverProgress);
-                _CurrentState.FillColor = GraphicsHelper.GetAnimateColor(BtnImageState.FillColor,
-                    GetStateColor(HoverState.FillColor, BtnImageState.FillColor, true), hoverProgress);
-                _CurrentState.ForeColor = GraphicsHelper.GetAnimateColor(BtnImageState.ForeColor,
-                    GetStateColor(HoverState.ForeColor, BtnImageState.ForeColor, false), hoverProgress);
+                _CurrentState.CustomBorderColor = GraphicsHelper.BlendColor(hoverProgress, BtnImageState.CustomBorderColor,
+                    GetStateColor(HoverState.CustomBorderColor, BtnImageState.CustomBorderColor, true));
+                _CurrentState.BorderColor = GraphicsHelper.BlendColor(hoverProgress, BtnImageState.BorderColor,
+                    GetStateColor(HoverState.BorderColor, BtnImageState.BorderColor, true));
+                _CurrentState.FillColor = GraphicsHelper.BlendColor(hoverProgress, BtnImageState.FillColor,
+                    GetStateColor(HoverState.FillColor, BtnImageState.FillColor, true));
+                _CurrentState.ForeColor = GraphicsHelper.BlendColor(hoverProgress, BtnImageState.ForeColor,
+                    GetStateColor(HoverState.ForeColor, BtnImageState.ForeColor, false));
 
                 // Each checked target falls back to the hover target and then to the normal
                 // colour, so a partly configured CheckedState still yields a colour for every
                 // part.
-                _CurrentState.CustomBorderColor = GraphicsHelper.GetAnimateColor(_CurrentState.CustomBorderColor,
-                    GetStateColor(CheckedState.CustomBorderColor, GetStateColor(HoverState.CustomBorderColor, BtnImageState.CustomBorderColor, true), true), checkedProgress);
-                _CurrentState.BorderColor = GraphicsHelper.GetAnimateColor(_CurrentState.BorderColor,
-                    GetStateColor(CheckedState.BorderColor, GetStateColor(HoverState.BorderColor, BtnImageState.BorderColor, true), true), checkedProgress);
-                _CurrentState.FillColor = GraphicsHelper.GetAnimateColor(_CurrentState.FillColor,
-                    GetStateColor(CheckedState.FillColor, GetStateColor(HoverState.FillColor, BtnImageState.FillColor, true), true), checkedProgress);
-                _CurrentState.ForeColor = GraphicsHelper.GetAnimateColor(_CurrentState.ForeColor,
-                    GetStateColor(CheckedState.ForeColor, GetStateColor(HoverState.ForeColor, BtnImageState.ForeColor, false), false), checkedProgress);
+                _CurrentState.CustomBorderColor = GraphicsHelper.BlendColor(checkedProgress, _CurrentState.CustomBorderColor,
+                    GetStateColor(CheckedState.CustomBorderColor, GetStateColor(HoverState.CustomBorderColor, BtnImageState.CustomBorderColor, true), true));
+                _CurrentState.BorderColor = GraphicsHelper.BlendColor(checkedProgress, _CurrentState.BorderColor,
+                    GetStateColor(CheckedState.BorderColor, GetStateColor(HoverState.BorderColor, BtnImageState.BorderColor, true), true));
+                _CurrentState.FillColor = GraphicsHelper.BlendColor(checkedProgress, _CurrentState.FillColor,
+                    GetStateColor(CheckedState.FillColor, GetStateColor(HoverState.FillColor, BtnImageState.FillColor, true), true));
+                _CurrentState.ForeColor = GraphicsHelper.BlendColor(checkedProgress, _CurrentState.ForeColor,
+                    GetStateColor(CheckedState.ForeColor, GetStateColor(HoverState.ForeColor, BtnImageState.ForeColor, false), false));
             }
             else if (_Checked)
             {
@@ -350,9 +350,9 @@ namespace Guna.UI2.WinForms
             // above; the text colour is kept.
             if (!IsDesignMode && Focused && _IndicateFocus && !Checked && _MouseState == MouseState.OUT)
             {
-                _CurrentState.FillColor = GraphicsHelper.GetAnimateColor(BtnImageState.FillColor, FocusedColor, 20);
-                _CurrentState.CustomBorderColor = GraphicsHelper.GetAnimateColor(BtnImageState.CustomBorderColor, FocusedColor, 20);
-                _CurrentState.BorderColor = GraphicsHelper.GetAnimateColor(BtnImageState.BorderColor, FocusedColor, 20);
+                _CurrentState.FillColor = GraphicsHelper.BlendColor(20, BtnImageState.FillColor, FocusedColor);
+                _CurrentState.CustomBorderColor = GraphicsHelper.BlendColor(20, BtnImageState.CustomBorderColor, FocusedColor);
+                _CurrentState.BorderColor = GraphicsHelper.BlendColor(20, BtnImageState.BorderColor, FocusedColor);
             }
 
             // Pressed darkening starts from the colour already chosen, so a hovered or checked
@@ -361,9 +361,9 @@ namespace Guna.UI2.WinForms
             // to black.
             if (PressedDepth > 0 && _MouseState == MouseState.DOWN)
             {
-                _CurrentState.BorderColor = GraphicsHelper.GetAnimateColor(_CurrentState.BorderColor, PressedColor, PressedDepth);
-                _CurrentState.FillColor = GraphicsHelper.GetAnimateColor(_CurrentState.FillColor, PressedColor, PressedDepth);
-                _CurrentState.CustomBorderColor = GraphicsHelper.GetAnimateColor(_CurrentState.CustomBorderColor, PressedColor, PressedDepth);
+                _CurrentState.BorderColor = GraphicsHelper.BlendColor(PressedDepth, _CurrentState.BorderColor, PressedColor);
+                _CurrentState.FillColor = GraphicsHelper.BlendColor(PressedDepth, _CurrentState.FillColor, PressedColor);
+                _CurrentState.CustomBorderColor = GraphicsHelper.BlendColor(PressedDepth, _CurrentState.CustomBorderColor, PressedColor);
             }
         }
 
@@ -387,7 +387,7 @@ namespace Guna.UI2.WinForms
                 // RoundRect receives the radius doubled and the client rectangle after
                 // GraphicsHelper.ReduceRect; CustomizableEdges is passed to both the path and the
                 // border calls.
-                _Path = GraphicsHelper.RoundRect(GraphicsHelper.ReduceRect((RectangleF)ClientRectangle), _BorderRadius * 2, CustomizableEdges);
+                _Path = GraphicsHelper.CreateRoundedPath(GraphicsHelper.DeflateRectangle((RectangleF)ClientRectangle), _BorderRadius * 2, CustomizableEdges);
                 graphics.SmoothingMode = SmoothingMode.AntiAlias;
                 graphics.FillPath(new SolidBrush(_CurrentState.FillColor), _Path);
 
@@ -395,12 +395,12 @@ namespace Guna.UI2.WinForms
                 {
                     // With focus indication, a BorderThickness of 0 is raised to 1 when drawing so
                     // the focus border still appears.
-                    GraphicsHelper.DrawRoundBorder(graphics, new SolidBrush(FocusedColor), ClientRectangle, _BorderRadius,
+                    GraphicsHelper.DrawRoundedBorder(graphics, new SolidBrush(FocusedColor), ClientRectangle, _BorderRadius,
                         _BorderThickness == 0 ? 1 : _BorderThickness, _BorderStyle, CustomizableEdges);
                 }
                 else
                 {
-                    GraphicsHelper.DrawRoundBorder(graphics, new SolidBrush(_CurrentState.BorderColor), ClientRectangle, _BorderRadius,
+                    GraphicsHelper.DrawRoundedBorder(graphics, new SolidBrush(_CurrentState.BorderColor), ClientRectangle, _BorderRadius,
                         _BorderThickness, _BorderStyle, CustomizableEdges);
                 }
             }
@@ -467,9 +467,9 @@ namespace Guna.UI2.WinForms
                 // imageRect starts at ImageOffset and the alignment adds to it; GetRtlAlignment
                 // receives RightToLeft together with each alignment before it is used.
                 Rectangle imageRect = new Rectangle(_ImageOffset.X, _ImageOffset.Y, ImageSize.Width, ImageSize.Height);
-                HorizontalAlignment textAlign = GraphicsHelper.GetRtlAlignment(RightToLeft, TextAlign);
+                HorizontalAlignment textAlign = GraphicsHelper.RtlTranslateAlignment(RightToLeft, TextAlign);
 
-                switch (GraphicsHelper.GetRtlAlignment(RightToLeft, ImageAlign))
+                switch (GraphicsHelper.RtlTranslateAlignment(RightToLeft, ImageAlign))
                 {
                     case HorizontalAlignment.Left:
                         // Left image: text that is also left-aligned moves right by the image
@@ -547,7 +547,7 @@ namespace Guna.UI2.WinForms
                 Rectangle customImageRect = new Rectangle(CustomImages.ImageOffset.X, CustomImages.ImageOffset.Y,
                     CustomImages.ImageSize.Width, CustomImages.ImageSize.Height);
 
-                switch (GraphicsHelper.GetRtlAlignment(RightToLeft, CustomImages.ImageAlign))
+                switch (GraphicsHelper.RtlTranslateAlignment(RightToLeft, CustomImages.ImageAlign))
                 {
                     case HorizontalAlignment.Left:
                         customImageRect.X += 10;
@@ -583,7 +583,7 @@ namespace Guna.UI2.WinForms
             // Prefix processing is passed as the inverse of TextFormatNoPrefix, matching the
             // mnemonic handling in ProcessMnemonic.
             GraphicsHelper.DrawText(this, graphics, text, _CurrentState.Font, _CurrentState.ForeColor, textRect,
-                GraphicsHelper.GetTextFormatFlags(GraphicsHelper.GetRtlAlignment(RightToLeft, TextAlign)), !_TextFormatNoPrefix, Padding, true);
+                GraphicsHelper.ToStringAlignment(GraphicsHelper.RtlTranslateAlignment(RightToLeft, TextAlign)), !_TextFormatNoPrefix, Padding, true);
 
             // The ripple overlay is drawn only while Animated is on, PressedDepth is non-zero and
             // a ripple is running. Rounded buttons paint the ripple bitmap through a TextureBrush
@@ -798,7 +798,7 @@ namespace Guna.UI2.WinForms
             set
             {
                 _BorderRadius = value < 0 ? 0 : value;
-                ShadowDecoration.SetDecoration(_BorderRadius);
+                ShadowDecoration.BorderRadius = _BorderRadius;
                 Invalidate();
             }
         }
@@ -1263,7 +1263,7 @@ namespace Guna.UI2.WinForms
         /// </summary>
         [Browsable(true)]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
-        [TypeConverter(typeof(MyExpandableObjectConverterCustomizableEdges))]
+        [TypeConverter(typeof(ExpandableObjectConverter))]
         [Description("Style the control's border sides.")]
         public virtual CustomizableEdges CustomizableEdges
         {
@@ -1275,7 +1275,7 @@ namespace Guna.UI2.WinForms
                     _CustomizableEdges = value;
                     if (_CustomizableEdges != null)
                     {
-                        _CustomizableEdges.Parent = this;
+                        _CustomizableEdges.Owner = this;
                     }
                     Invalidate();
                 }
@@ -1665,7 +1665,7 @@ namespace Guna.UI2.WinForms
         private bool _AllowAnimations, _IndicateFocus, _AutoRoundedCorners, _TextFormatNoPrefix, _Checked, _IsMouseOver;
         private Color _FocusedColor, _CustomBorderColor;
         private Color _BorderColor = Color.Black;
-        private Color _FillColor = ColorDefaults.FillColor;
+        private Color _FillColor = ColorPalette.Blue;
         private Color _PressedColor = Color.Black;
         private Image _Image;
         private Size _ImageSize;

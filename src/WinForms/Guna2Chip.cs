@@ -248,7 +248,7 @@ public class Guna2Chip : System.Windows.Forms.Control, Guna.UI2.WinForms.Interfa
 
     private bool _isClosable = true;
 
-    private System.Drawing.Color _fillColor = ColorPalette.ChipFillColor;
+    private System.Drawing.Color _fillColor = ColorPalette.Pink;
 
     private System.Drawing.Color _borderColor = System.Drawing.Color.FromArgb(170, 51, 110);
 
@@ -277,7 +277,7 @@ public class Guna2Chip : System.Windows.Forms.Control, Guna.UI2.WinForms.Interfa
     /// </summary>
     public Guna2Chip() {
         SetStyle(System.Windows.Forms.ControlStyles.UserPaint | System.Windows.Forms.ControlStyles.ResizeRedraw | System.Windows.Forms.ControlStyles.Selectable | System.Windows.Forms.ControlStyles.UserMouse | System.Windows.Forms.ControlStyles.SupportsTransparentBackColor | System.Windows.Forms.ControlStyles.AllPaintingInWmPaint | System.Windows.Forms.ControlStyles.OptimizedDoubleBuffer, true);
-        DoubleBuffered = Guna.UI2.WinForms.Helpers.GraphicsHelper.IsDoubleBuffered;
+        DoubleBuffered = Guna.UI2.WinForms.Helpers.GraphicsHelper.UseDoubleBuffering;
         _shadowDecoration = new Guna.UI2.WinForms.Suite.ShadowDecoration(this);
         _customizableEdges = new Guna.UI2.WinForms.Suite.CustomizableEdges();
         _customizableEdges.Owner = this;
@@ -336,7 +336,7 @@ public class Guna2Chip : System.Windows.Forms.Control, Guna.UI2.WinForms.Interfa
     /// </summary>
     [System.ComponentModel.Browsable(true)]
     [System.ComponentModel.DesignerSerializationVisibility(System.ComponentModel.DesignerSerializationVisibility.Content)]
-    [System.ComponentModel.TypeConverter(typeof(CustomizableEdgesConverter))]
+    [System.ComponentModel.TypeConverter(typeof(System.ComponentModel.ExpandableObjectConverter))]
     [System.ComponentModel.Description("Style the control's border sides.")]
     public virtual Guna.UI2.WinForms.Suite.CustomizableEdges CustomizableEdges {
         get => _customizableEdges;
@@ -480,7 +480,7 @@ public class Guna2Chip : System.Windows.Forms.Control, Guna.UI2.WinForms.Interfa
         get => _borderRadius;
         set {
             _borderRadius = value;
-            ShadowDecoration.UpdateBorderRadius(_borderRadius);
+            ShadowDecoration.BorderRadius = _borderRadius;
             Invalidate();
         }
     }
@@ -602,22 +602,22 @@ public class Guna2Chip : System.Windows.Forms.Control, Guna.UI2.WinForms.Interfa
             graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
             // RoundRect is given the diameter, hence the doubled radius; checked arithmetic throws
             // OverflowException for very large radii.
-            var path = Guna.UI2.WinForms.Helpers.GraphicsHelper.RoundRect(Guna.UI2.WinForms.Helpers.GraphicsHelper.GetPathBounds(ClientRectangle), checked(BorderRadius * 2), CustomizableEdges);
+            var path = Guna.UI2.WinForms.Helpers.GraphicsHelper.CreateRoundedPath(Guna.UI2.WinForms.Helpers.GraphicsHelper.DeflateRectangle(ClientRectangle), checked(BorderRadius * 2), CustomizableEdges);
             graphics.FillPath(new System.Drawing.SolidBrush(FillColor), path);
             graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
             // With no background image and zero thickness the border is drawn solid; otherwise
             // BorderStyle applies.
             if (BackgroundImage == null && BorderThickness == 0) {
-                Guna.UI2.WinForms.Helpers.GraphicsHelper.DrawRoundBorder(graphics, new System.Drawing.SolidBrush(BorderColor), ClientRectangle, BorderRadius, BorderThickness, System.Drawing.Drawing2D.DashStyle.Solid, CustomizableEdges);
+                Guna.UI2.WinForms.Helpers.GraphicsHelper.DrawRoundedBorder(graphics, new System.Drawing.SolidBrush(BorderColor), ClientRectangle, BorderRadius, BorderThickness, System.Drawing.Drawing2D.DashStyle.Solid, CustomizableEdges);
             } else {
-                Guna.UI2.WinForms.Helpers.GraphicsHelper.DrawRoundBorder(graphics, new System.Drawing.SolidBrush(BorderColor), ClientRectangle, BorderRadius, BorderThickness, BorderStyle, CustomizableEdges);
+                Guna.UI2.WinForms.Helpers.GraphicsHelper.DrawRoundedBorder(graphics, new System.Drawing.SolidBrush(BorderColor), ClientRectangle, BorderRadius, BorderThickness, BorderStyle, CustomizableEdges);
             }
         }
 
         // The text box spans the whole control shifted by TextOffset; when alignment maps to
         // Right, the X offset is added once more, so an X of 5 becomes 10.
         clientRectangle = new System.Drawing.Rectangle(_textOffset.X, _textOffset.Y, Width, Height);
-        if (Guna.UI2.WinForms.Helpers.GraphicsHelper.GetRtlAlignment(RightToLeft, _textAlign) == System.Windows.Forms.HorizontalAlignment.Right) {
+        if (Guna.UI2.WinForms.Helpers.GraphicsHelper.RtlTranslateAlignment(RightToLeft, _textAlign) == System.Windows.Forms.HorizontalAlignment.Right) {
             clientRectangle.X += _textOffset.X;
         }
 
@@ -633,7 +633,7 @@ public class Guna2Chip : System.Windows.Forms.Control, Guna.UI2.WinForms.Interfa
 
         graphics.TextRenderingHint = _textRenderingHint;
         // Prefix processing stays on unless TextFormatNoPrefix is set, matching ProcessMnemonic.
-        Guna.UI2.WinForms.Helpers.GraphicsHelper.DrawText(this, graphics, text, Font, ForeColor, clientRectangle, Guna.UI2.WinForms.Helpers.GraphicsHelper.GetTextFormatFlags(Guna.UI2.WinForms.Helpers.GraphicsHelper.GetRtlAlignment(RightToLeft, _textAlign)), !_textFormatNoPrefix, Padding, false);
+        Guna.UI2.WinForms.Helpers.GraphicsHelper.DrawText(this, graphics, text, Font, ForeColor, clientRectangle, Guna.UI2.WinForms.Helpers.GraphicsHelper.ToStringAlignment(Guna.UI2.WinForms.Helpers.GraphicsHelper.RtlTranslateAlignment(RightToLeft, _textAlign)), !_textFormatNoPrefix, Padding, false);
 
         // The close mark is drawn last so it sits above the text, and the bitmap is rebuilt on
         // each paint so it follows ForeColor.

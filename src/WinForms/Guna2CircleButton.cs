@@ -97,7 +97,7 @@ namespace Guna.UI2.WinForms
         Graphics measureGraphics = Graphics.FromImage(new Bitmap(10, 10));
         Color borderColor = Color.Black;
         bool tile = true;
-        Color fillColor = DefaultColors.Primary;
+        Color fillColor = ColorPalette.Blue;
         Padding customBorderThickness = new Padding(0);
         Color pressedColor = Color.Black;
         int pressedDepth = 30;
@@ -1156,10 +1156,10 @@ namespace Guna.UI2.WinForms
                 // button, and the rounded progress decides how far: progress 0.35 passes 35.
                 int hoverProgress = (int)Math.Round(HoveredAnimationManager.GetProgress() * 100);
 
-                currentState.CustomBorderColor = GraphicsHelper.Lerp(DefaultState.CustomBorderColor, GetStateColor(HoverState.CustomBorderColor, DefaultState.CustomBorderColor, true), hoverProgress);
-                currentState.BorderColor = GraphicsHelper.Lerp(DefaultState.BorderColor, GetStateColor(HoverState.BorderColor, DefaultState.BorderColor, true), hoverProgress);
-                currentState.FillColor = GraphicsHelper.Lerp(DefaultState.FillColor, GetStateColor(HoverState.FillColor, DefaultState.FillColor, true), hoverProgress);
-                currentState.ForeColor = GraphicsHelper.Lerp(DefaultState.ForeColor, GetStateColor(HoverState.ForeColor, DefaultState.ForeColor, false), hoverProgress);
+                currentState.CustomBorderColor = GraphicsHelper.BlendColor(hoverProgress, DefaultState.CustomBorderColor, GetStateColor(HoverState.CustomBorderColor, DefaultState.CustomBorderColor, true));
+                currentState.BorderColor = GraphicsHelper.BlendColor(hoverProgress, DefaultState.BorderColor, GetStateColor(HoverState.BorderColor, DefaultState.BorderColor, true));
+                currentState.FillColor = GraphicsHelper.BlendColor(hoverProgress, DefaultState.FillColor, GetStateColor(HoverState.FillColor, DefaultState.FillColor, true));
+                currentState.ForeColor = GraphicsHelper.BlendColor(hoverProgress, DefaultState.ForeColor, GetStateColor(HoverState.ForeColor, DefaultState.ForeColor, false));
             }
             else if (hovered)
             {
@@ -1183,10 +1183,10 @@ namespace Guna.UI2.WinForms
                 // back to the default.
                 int checkedProgress = (int)Math.Round(CheckedAnimationManager.GetProgress() * 100);
 
-                currentState.FillColor = GraphicsHelper.Lerp(currentState.FillColor, GetStateColor(CheckedState.FillColor, GetStateColor(HoverState.FillColor, DefaultState.FillColor, true), true), checkedProgress);
-                currentState.ForeColor = GraphicsHelper.Lerp(currentState.ForeColor, GetStateColor(CheckedState.ForeColor, GetStateColor(HoverState.ForeColor, DefaultState.ForeColor, false), false), checkedProgress);
-                currentState.CustomBorderColor = GraphicsHelper.Lerp(currentState.CustomBorderColor, GetStateColor(CheckedState.CustomBorderColor, GetStateColor(HoverState.CustomBorderColor, DefaultState.CustomBorderColor, true), true), checkedProgress);
-                currentState.BorderColor = GraphicsHelper.Lerp(currentState.BorderColor, GetStateColor(CheckedState.BorderColor, GetStateColor(HoverState.BorderColor, DefaultState.BorderColor, true), true), checkedProgress);
+                currentState.FillColor = GraphicsHelper.BlendColor(checkedProgress, currentState.FillColor, GetStateColor(CheckedState.FillColor, GetStateColor(HoverState.FillColor, DefaultState.FillColor, true), true));
+                currentState.ForeColor = GraphicsHelper.BlendColor(checkedProgress, currentState.ForeColor, GetStateColor(CheckedState.ForeColor, GetStateColor(HoverState.ForeColor, DefaultState.ForeColor, false), false));
+                currentState.CustomBorderColor = GraphicsHelper.BlendColor(checkedProgress, currentState.CustomBorderColor, GetStateColor(CheckedState.CustomBorderColor, GetStateColor(HoverState.CustomBorderColor, DefaultState.CustomBorderColor, true), true));
+                currentState.BorderColor = GraphicsHelper.BlendColor(checkedProgress, currentState.BorderColor, GetStateColor(CheckedState.BorderColor, GetStateColor(HoverState.BorderColor, DefaultState.BorderColor, true), true));
             }
             else if (Checked)
             {
@@ -1206,9 +1206,9 @@ namespace Guna.UI2.WinForms
             // ForeColor untouched.
             if (mouseState == MouseState.DOWN && PressedDepth > 0)
             {
-                currentState.FillColor = GraphicsHelper.Lerp(currentState.FillColor, PressedColor, PressedDepth);
-                currentState.CustomBorderColor = GraphicsHelper.Lerp(currentState.CustomBorderColor, PressedColor, PressedDepth);
-                currentState.BorderColor = GraphicsHelper.Lerp(currentState.BorderColor, PressedColor, PressedDepth);
+                currentState.FillColor = GraphicsHelper.BlendColor(PressedDepth, currentState.FillColor, PressedColor);
+                currentState.CustomBorderColor = GraphicsHelper.BlendColor(PressedDepth, currentState.CustomBorderColor, PressedColor);
+                currentState.BorderColor = GraphicsHelper.BlendColor(PressedDepth, currentState.BorderColor, PressedColor);
             }
 
             // The focus tint starts again from DefaultState colors and discards the hover, checked
@@ -1216,23 +1216,23 @@ namespace Guna.UI2.WinForms
             // designer when the control is unfocused.
             if (IndicateFocus && (Focused || IsDesignMode))
             {
-                currentState.FillColor = GraphicsHelper.Lerp(DefaultState.FillColor, FocusedColor, 20);
-                currentState.CustomBorderColor = GraphicsHelper.Lerp(DefaultState.CustomBorderColor, FocusedColor, 20);
-                currentState.BorderColor = GraphicsHelper.Lerp(DefaultState.BorderColor, FocusedColor, 20);
+                currentState.FillColor = GraphicsHelper.BlendColor(20, DefaultState.FillColor, FocusedColor);
+                currentState.CustomBorderColor = GraphicsHelper.BlendColor(20, DefaultState.CustomBorderColor, FocusedColor);
+                currentState.BorderColor = GraphicsHelper.BlendColor(20, DefaultState.BorderColor, FocusedColor);
             }
         }
 
         private Color GetStateColor(Color a, Color b, bool c = true)
         {
             // Returns a when it is set. Otherwise returns b itself when c is false, or b passed
-            // through GraphicsHelper.ShiftColor with black, white and 15 when c is true. Callers
+            // through GraphicsHelper.BlendByBrightness with black, white and 15 when c is true. Callers
             // pass false only for ForeColor.
             if (a != Color.Empty)
                 return a;
             else if (!c)
                 return b;
             else
-                return GraphicsHelper.ShiftColor(b, Color.Black, Color.White, 15);
+                return GraphicsHelper.BlendByBrightness(b, Color.Black, Color.White, 15);
         }
 
         void DrawControl(Graphics graphics)
@@ -1288,16 +1288,16 @@ namespace Guna.UI2.WinForms
 
                 Rectangle customImageRect = new Rectangle(CustomImages.ImageOffset.X, CustomImages.ImageOffset.Y, this.CustomImages.ImageSize.Width, this.CustomImages.ImageSize.Height);
 
-                switch (GraphicsHelper.GetRtlAlignment(RightToLeft, CustomImages.ImageAlign))
+                switch (GraphicsHelper.RtlTranslateAlignment(RightToLeft, CustomImages.ImageAlign))
                 {
                     case HorizontalAlignment.Left:
                         customImageRect.X += 10;
-                        customImageRect.Y += GraphicsHelper.CenterOffset(CustomImages.ImageSize.Height, Height);
+                        customImageRect.Y += GraphicsHelper.GetCenterOffset(CustomImages.ImageSize.Height, Height);
                         break;
 
                     case HorizontalAlignment.Center:
-                        customImageRect.X += GraphicsHelper.CenterOffset(CustomImages.ImageSize.Width, Width);
-                        customImageRect.Y += GraphicsHelper.CenterOffset(CustomImages.ImageSize.Height, Height);
+                        customImageRect.X += GraphicsHelper.GetCenterOffset(CustomImages.ImageSize.Width, Width);
+                        customImageRect.Y += GraphicsHelper.GetCenterOffset(CustomImages.ImageSize.Height, Height);
                         break;
 
                     case HorizontalAlignment.Right:
@@ -1305,7 +1305,7 @@ namespace Guna.UI2.WinForms
                         // width 20 and offset X 0, X becomes 118, leaving a 10 px margin; a
                         // positive offset X moves the image further left.
                         customImageRect.X = this.Width - (this.CustomImages.ImageSize.Width + customImageRect.X + 10);
-                        customImageRect.Y += GraphicsHelper.CenterOffset(CustomImages.ImageSize.Height, Height);
+                        customImageRect.Y += GraphicsHelper.GetCenterOffset(CustomImages.ImageSize.Height, Height);
                         break;
                 }
 
@@ -1326,11 +1326,11 @@ namespace Guna.UI2.WinForms
                 // drops 11 px.
                 int tileOffset = (int)(this.ImageSize.Height + textSize.Height) / 3;
 
-                switch (GraphicsHelper.GetRtlAlignment(RightToLeft, ImageAlign))
+                switch (GraphicsHelper.RtlTranslateAlignment(RightToLeft, ImageAlign))
                 {
                     case HorizontalAlignment.Left:
                         imageRect.X += 10;
-                        imageRect.Y += GraphicsHelper.CenterOffset(this.imageSize.Height, Height);
+                        imageRect.Y += GraphicsHelper.GetCenterOffset(this.imageSize.Height, Height);
                         // Untiled left alignment pushes the text right by the image width plus 5
                         // px; with tiling the text stays put.
                         if (!tile)
@@ -1338,8 +1338,8 @@ namespace Guna.UI2.WinForms
                         break;
 
                     case HorizontalAlignment.Center:
-                        imageRect.X += GraphicsHelper.CenterOffset(this.imageSize.Width, Width);
-                        imageRect.Y += GraphicsHelper.CenterOffset(this.imageSize.Height, Height);
+                        imageRect.X += GraphicsHelper.GetCenterOffset(this.imageSize.Width, Width);
+                        imageRect.Y += GraphicsHelper.GetCenterOffset(this.imageSize.Height, Height);
                         if (tile && Text != string.Empty)
                         {
                             imageRect.Y -= tileOffset;
@@ -1349,7 +1349,7 @@ namespace Guna.UI2.WinForms
 
                     case HorizontalAlignment.Right:
                         imageRect.X = this.Width - (this.imageSize.Width + imageRect.X + 10);
-                        imageRect.Y += GraphicsHelper.CenterOffset(this.imageSize.Height, Height);
+                        imageRect.Y += GraphicsHelper.GetCenterOffset(this.imageSize.Height, Height);
                         if (!tile)
                             textRect.X -= this.imageSize.Width + 5;
                         break;
@@ -1382,7 +1382,7 @@ namespace Guna.UI2.WinForms
                     text = this.Text.ToUpper();
 
                 GraphicsHelper.DrawText(this, graphics, text, currentState.Font, currentState.ForeColor, textRect,
-                    GraphicsHelper.GetTextFormatFlags(GraphicsHelper.GetRtlAlignment(RightToLeft, textAlign)), !textFormatNoPrefix, Padding, true);
+                    GraphicsHelper.ToStringAlignment(GraphicsHelper.RtlTranslateAlignment(RightToLeft, textAlign)), !textFormatNoPrefix, Padding, true);
             }
 
             // Ripples need Animated, a nonzero PressedDepth and an active ripple animation. The

@@ -40,11 +40,13 @@ namespace Guna.UI2.WinForms
 
 		private bool useTransparentBackground;
 
-		[SpecialName]
-		public bool get_IsDesignMode()
+		public bool IsDesignMode
 		{
-			// Reports the design-time state from LicenseManager rather than from Site.
-			return LicenseManager.UsageMode == LicenseUsageMode.Designtime;
+			get
+			{
+				// Reports the design-time state from LicenseManager rather than from Site.
+				return LicenseManager.UsageMode == LicenseUsageMode.Designtime;
+			}
 		}
 
 		private Color fillColor = Color.White;

@@ -33,12 +33,12 @@ namespace Guna.UI2.WinForms
                 ControlStyles.OptimizedDoubleBuffer, true);
             // Setting DoubleBuffered sets both OptimizedDoubleBuffer and AllPaintingInWmPaint to
             // the helper's value, so this line can undo those two flags set just above.
-            DoubleBuffered = GraphicsHelper.DoubleBuffered;
+            DoubleBuffered = GraphicsHelper.UseDoubleBuffering;
             // The shadow and edge objects are created before Size is assigned, because assigning
             // Size raises OnResize and later paints, which expect both objects to exist.
             shadowDecoration = new ShadowDecoration(this);
             customizableEdges = new CustomizableEdges();
-            customizableEdges.container = this;
+            customizableEdges.Owner = this;
             Size = new Size(200, 200);
         }
         #endregion
@@ -107,7 +107,7 @@ namespace Guna.UI2.WinForms
         private CustomizableEdges customizableEdges;
         [Browsable(true)]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
-        [TypeConverter(typeof(CustomizableEdgesConverter))]
+        [TypeConverter(typeof(ExpandableObjectConverter))]
         [Description("Style the control's border sides.")]
         public virtual CustomizableEdges CustomizableEdges
         {
@@ -122,7 +122,7 @@ namespace Guna.UI2.WinForms
                     customizableEdges = value;
                     if (customizableEdges != null)
                     {
-                        customizableEdges.container = this;
+                        customizableEdges.Owner = this;
                     }
                     this.Invalidate();
                 }
@@ -247,7 +247,7 @@ namespace Guna.UI2.WinForms
                 // OnPaint. The clamped value is forwarded so the shadow follows the same corner
                 // radius.
                 borderRadius = value < 0 ? 0 : value;
-                ShadowDecoration.SetDecoration(borderRadius);
+                ShadowDecoration.BorderRadius = borderRadius;
                 Invalidate();
             }
         }
@@ -324,8 +324,8 @@ namespace Guna.UI2.WinForms
                 graph.SmoothingMode = SmoothingMode.AntiAlias;
                 // RoundRect is given borderRadius * 2 as the corner size, while DrawRoundBorder
                 // below is given the radius itself.
-                GraphicsPath path = GraphicsHelper.RoundRect(
-                    GraphicsHelper.Rectangle(this.ClientRectangle), borderRadius * 2, RoundedEdges: CustomizableEdges);
+                GraphicsPath path = GraphicsHelper.CreateRoundedPath(
+                    GraphicsHelper.DeflateRectangle(this.ClientRectangle), borderRadius * 2, corners: CustomizableEdges);
                 graph.FillPath(new SolidBrush(fillColor), path);
                 graph.SmoothingMode = SmoothingMode.HighQuality;
 
@@ -333,10 +333,10 @@ namespace Guna.UI2.WinForms
                 // solid, and borderStyle is ignored. In every other case the chosen dash style is
                 // used.
                 if (BackgroundImage == null && _borderThickness == 0)
-                    GraphicsHelper.DrawRoundBorder(graph, new SolidBrush(BorderColor), ClientRectangle,
+                    GraphicsHelper.DrawRoundedBorder(graph, new SolidBrush(BorderColor), ClientRectangle,
                         borderRadius, _borderThickness, DashStyle.Solid, CustomizableEdges);
                 else
-                    GraphicsHelper.DrawRoundBorder(graph, new SolidBrush(BorderColor), ClientRectangle,
+                    GraphicsHelper.DrawRoundedBorder(graph, new SolidBrush(BorderColor), ClientRectangle,
                         borderRadius, _borderThickness, borderStyle, CustomizableEdges);
 
             }

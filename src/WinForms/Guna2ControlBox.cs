@@ -98,7 +98,7 @@ namespace Guna.UI2.WinForms
             // so OnKeyDown can handle Space and Enter.
             SetStyle(ControlStyles.UserPaint | ControlStyles.ResizeRedraw | ControlStyles.Selectable | ControlStyles.UserMouse |
                 ControlStyles.SupportsTransparentBackColor | ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer, true);
-            DoubleBuffered = GraphicsHelper.GuaAntiAlias;
+            DoubleBuffered = GraphicsHelper.UseDoubleBuffering;
             // HoverState, edges and shadow must exist before InitializeControlBox, which sets the
             // shadow's Parent.
             _HoverState = new ControlBoxState() { Parent = this };
@@ -142,7 +142,7 @@ namespace Guna.UI2.WinForms
 
         [Browsable(true)]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
-        [TypeConverter(typeof(EdgesConverter))]
+        [TypeConverter(typeof(ExpandableObjectConverter))]
         [Description("Style the control's border sides.")]
         public virtual CustomizableEdges CustomizableEdges
         {
@@ -276,7 +276,7 @@ namespace Guna.UI2.WinForms
                 // Negative values are clamped to 0, which selects the square drawing path, and the
                 // shadow is given the same radius.
                 _BorderRadius = (value < 0) ? 0 : value;
-                ShadowDecoration.UpdateBorderRadiusSync(_BorderRadius);
+                ShadowDecoration.BorderRadius = _BorderRadius;
                 Invalidate();
             }
         }
@@ -419,7 +419,7 @@ namespace Guna.UI2.WinForms
 
         /// <summary>
         /// Uses HoverState.FillColor when set; otherwise derives a hover fill from FillColor
-        /// through GraphicsHelper.AdjustColor with amount 15.
+        /// through GraphicsHelper.BlendByBrightness with amount 15.
         /// </summary>
         Color GetHoverColor()
         {
@@ -427,7 +427,7 @@ namespace Guna.UI2.WinForms
             {
                 return HoverState.FillColor;
             }
-            return GraphicsHelper.AdjustColor(_FillColor, Color.Black, Color.White, 15);
+            return GraphicsHelper.BlendByBrightness(_FillColor, Color.Black, Color.White, 15);
         }
 
         /// <summary>
@@ -451,7 +451,7 @@ namespace Guna.UI2.WinForms
             {
                 return HoverState.BorderColor;
             }
-            return GraphicsHelper.AdjustColor(BorderColor, Color.Black, Color.White, 15);
+            return GraphicsHelper.BlendByBrightness(BorderColor, Color.Black, Color.White, 15);
         }
         #endregion
 
@@ -755,9 +755,9 @@ namespace Guna.UI2.WinForms
             // weight for all three colours; e.g. progress 0.35 gives weight 35.
             if (_Animated && !DesignMode)
             {
-                backcolor = GraphicsHelper.BlendColor(backcolor, GetHoverColor(), (int)Math.Round(Animator.GetProgress() * 100));
-                foreColorControlBox = GraphicsHelper.BlendColor(foreColorControlBox, getIconColor(), (int)Math.Round(Animator.GetProgress() * 100));
-                borderColor = GraphicsHelper.BlendColor(borderColor, getBorderOpacity(), (int)Math.Round(Animator.GetProgress() * 100));
+                backcolor = GraphicsHelper.BlendColor((int)Math.Round(Animator.GetProgress() * 100), backcolor, GetHoverColor());
+                foreColorControlBox = GraphicsHelper.BlendColor((int)Math.Round(Animator.GetProgress() * 100), foreColorControlBox, getIconColor());
+                borderColor = GraphicsHelper.BlendColor((int)Math.Round(Animator.GetProgress() * 100), borderColor, getBorderOpacity());
             }
             else if (MouseState == MouseState.HOVER || MouseState == MouseState.DOWN)
             {
@@ -770,20 +770,20 @@ namespace Guna.UI2.WinForms
             // PressedColor by PressedDepth; a depth of 0 keeps the hover fill.
             if (MouseState == MouseState.DOWN && _PressedDepth > 0)
             {
-                backcolor = GraphicsHelper.BlendColor(HoverState.FillColor != Color.Empty ? HoverState.FillColor : _FillColor, _PressedColor, _PressedDepth);
+                backcolor = GraphicsHelper.BlendColor(_PressedDepth, HoverState.FillColor != Color.Empty ? HoverState.FillColor : _FillColor, _PressedColor);
             }
 
             if (BorderRadius > 0)
             {
                 // The rounded path is built from twice BorderRadius and honours CustomizableEdges;
                 // a border is drawn only when BorderThickness is not 0.
-                GraphicsPath RoundControlBox = GraphicsHelper.RoundRect(GraphicsHelper.ToRectangleF(ClientRectangle), BorderRadius * 2, CustomizableEdges);
+                GraphicsPath RoundControlBox = GraphicsHelper.CreateRoundedPath(GraphicsHelper.DeflateRectangle(ClientRectangle), BorderRadius * 2, CustomizableEdges);
                 g.SmoothingMode = SmoothingMode.AntiAlias;
                 g.FillPath(new SolidBrush(backcolor), RoundControlBox);
 
                 if (BorderThickness != 0)
                 {
-                    GraphicsHelper.DrawRoundBorder(g, new SolidBrush(borderColor), ClientRectangle, BorderRadius, BorderThickness, BorderStyle, CustomizableEdges);
+                    GraphicsHelper.DrawRoundedBorder(g, new SolidBrush(borderColor), ClientRectangle, BorderRadius, BorderThickness, BorderStyle, CustomizableEdges);
                 }
             }
             else

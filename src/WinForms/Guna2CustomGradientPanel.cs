@@ -54,11 +54,11 @@ namespace Guna.UI2.WinForms
                 ControlStyles.Selectable | ControlStyles.UserMouse | 
                 ControlStyles.SupportsTransparentBackColor | ControlStyles.AllPaintingInWmPaint | 
                 ControlStyles.OptimizedDoubleBuffer, true);
-            DoubleBuffered = GraphicsHelper.DoubleBufferEnabled;
+            DoubleBuffered = GraphicsHelper.UseDoubleBuffering;
             _customizableEdges = new CustomizableEdges();
             // The edges object keeps a reference back to this panel, so setting Parent here links
             // it to the control that paints it.
-            _customizableEdges.Parent = this;
+            _customizableEdges.Owner = this;
             _shadowDecoration = new ShadowDecoration(this);
 
             _fillColor = _fillColor2 = _fillColor3 = _fillColor4 = Color.White;
@@ -77,7 +77,7 @@ namespace Guna.UI2.WinForms
 
         [Browsable(true)]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
-        [TypeConverter(typeof(BoolToCustomizableEdges))]
+        [TypeConverter(typeof(ExpandableObjectConverter))]
         [Description("Style the control's border sides.")]
         public virtual CustomizableEdges CustomizableEdges
         {
@@ -92,7 +92,7 @@ namespace Guna.UI2.WinForms
                     // A null value is stored as is and handed to the border helpers on the next
                     // paint.
                     if (_customizableEdges != null)
-                        _customizableEdges.Parent = this;
+                        _customizableEdges.Owner = this;
 
                     Invalidate();
                 }
@@ -264,7 +264,7 @@ namespace Guna.UI2.WinForms
                 // OnPaint. The shadow gets the same clamped radius so its outline matches the
                 // panel's corners.
                 _borderRadius = value < 0 ? 0 : value;
-                ShadowDecoration.SetRadius(_borderRadius);
+                ShadowDecoration.BorderRadius = _borderRadius;
                 Invalidate();
             }
         }
@@ -299,7 +299,7 @@ namespace Guna.UI2.WinForms
                     // The helper takes a corner diameter, hence radius times two. The checked
                     // context makes an enormous radius throw OverflowException instead of wrapping
                     // to a negative value.
-                    var path = GraphicsHelper.RoundRect(GraphicsHelper.FixRectangle(ClientRectangle), checked(_borderRadius * 2), CustomizableEdges);
+                    var path = GraphicsHelper.CreateRoundedPath(GraphicsHelper.DeflateRectangle(ClientRectangle), checked(_borderRadius * 2), CustomizableEdges);
 
                     if (background != null)
                     {
@@ -321,7 +321,7 @@ namespace Guna.UI2.WinForms
                     // and BorderStyle on the same edges as the fill.
                     if (_borderThickness > 0)
                     {
-                        GraphicsHelper.DrawRoundBorder(g, 
+                        GraphicsHelper.DrawRoundedBorder(g, 
                             _borderThickness > 0 ? 
                             new SolidBrush(_borderColor) : 
                             new SolidBrush(_fillColor), 
@@ -389,14 +389,14 @@ namespace Guna.UI2.WinForms
                 double percent = Math.Round(x / (double)_gradientBitmap.Width * 100);
                 // The horizontal blend runs from FillColor at the left towards FillColor4 at the
                 // right. It is computed once per column and reused for every row of that column.
-                Color horizontalColor = GraphicsHelper.BlendColors(_fillColor, _fillColor4, int.Parse(percent.ToString()));
+                Color horizontalColor = GraphicsHelper.BlendColor(int.Parse(percent.ToString()), _fillColor, _fillColor4);
                 for (int y = 0; y <= _gradientBitmap.Height - 1; y++)
                 {
                     percent = Math.Round(y / (double)_gradientBitmap.Height * 100);
                     // The vertical blend runs from FillColor3 at the top towards FillColor2 at the
                     // bottom. BindColor then merges it with the column colour into the pixel.
-                    Color verticalColor = GraphicsHelper.BlendColors(_fillColor3, _fillColor2, int.Parse(percent.ToString()));
-                    _gradientBitmap.SetPixel(x, y, GraphicsHelper.BindColor(horizontalColor, verticalColor));
+                    Color verticalColor = GraphicsHelper.BlendColor(int.Parse(percent.ToString()), _fillColor3, _fillColor2);
+                    _gradientBitmap.SetPixel(x, y, GraphicsHelper.BlendColor(50, horizontalColor, verticalColor));
                 }
             }
 

@@ -101,7 +101,7 @@ namespace Guna.UI2.WinForms
     /// </summary>
     private Graphics measureGraphics = Graphics.FromImage((Image) new Bitmap(10, 10));
     private Color borderColor = Color.Black;
-    private Color fillColor = DefaultColors.PrimaryColor;
+    private Color fillColor = ColorPalette.Blue;
     private Padding customBorderThickness = new Padding(0);
     private Color pressedColor = Color.Black;
     private int pressedDepth = 30;
@@ -110,7 +110,7 @@ namespace Guna.UI2.WinForms
     /// hover, pressed and focus looks.
     /// </summary>
     internal MouseState mouseState = MouseState.OUT;
-    private Color fillColor2 = DefaultColors.GradientColor;
+    private Color fillColor2 = ColorPalette.Pink;
     /// <summary>
     /// Scratch state object that UpdateCurrentState overwrites on every paint with the resolved
     /// colours, font and image, which DrawButton then reads.
@@ -143,7 +143,7 @@ namespace Guna.UI2.WinForms
       disabledState.FillColor = Color.FromArgb(169, 169, 169);
       disabledState.FillColor2 = Color.FromArgb(169, 169, 169);
       customizableEdges = new CustomizableEdges();
-      customizableEdges.Parent = this;
+      customizableEdges.Owner = this;
       dialogResult = DialogResult.None;
       // Runs after the state objects exist; it sets the image size, alignments, white fore colour,
       // the font and a 180 by 45 size through the normal setters.
@@ -338,7 +338,7 @@ namespace Guna.UI2.WinForms
         // Negative radii are stored as 0, and the clamped value is also passed to the shadow
         // decoration so its outline matches the control.
         borderRadius = value < 0 ? 0 : value;
-        ShadowDecoration.UpdateBorderRadius(borderRadius);
+        ShadowDecoration.BorderRadius = borderRadius;
         Invalidate();
       }
     }
@@ -901,7 +901,7 @@ namespace Guna.UI2.WinForms
           return;
         customizableEdges = value;
         if (customizableEdges != null)
-          customizableEdges.Parent = this;
+          customizableEdges.Owner = this;
         Invalidate();
       }
     }
@@ -1134,9 +1134,9 @@ namespace Guna.UI2.WinForms
         // blend.
         if (mouseState == MouseState.DOWN && PressedDepth > 0)
         {
-          currentState.FillColor = GraphicsHelper.BlendColors(currentState.FillColor, PressedColor, PressedDepth);
-          currentState.CustomBorderColor = GraphicsHelper.BlendColors(currentState.CustomBorderColor, PressedColor, PressedDepth);
-          currentState.BorderColor = GraphicsHelper.BlendColors(currentState.BorderColor, PressedColor, PressedDepth);
+          currentState.FillColor = GraphicsHelper.BlendColor(PressedDepth, currentState.FillColor, PressedColor);
+          currentState.CustomBorderColor = GraphicsHelper.BlendColor(PressedDepth, currentState.CustomBorderColor, PressedColor);
+          currentState.BorderColor = GraphicsHelper.BlendColor(PressedDepth, currentState.BorderColor, PressedColor);
         }
       }
       else
@@ -1155,19 +1155,19 @@ namespace Guna.UI2.WinForms
       if (Animated && !IsDesignMode)
       {
         int hoverProgress = (int) Math.Round(HoveredAnimationManager.GetProgress() * 100.0);
-        currentState.FillColor = GraphicsHelper.BlendColors(DefaultState.FillColor, PickColor(HoverState.FillColor, DefaultState.FillColor, true), hoverProgress);
-        currentState.FillColor2 = GraphicsHelper.BlendColors(DefaultState.FillColor2, PickColor(HoverState.FillColor2, DefaultState.FillColor2, true), hoverProgress);
-        currentState.ForeColor = GraphicsHelper.BlendColors(DefaultState.ForeColor, PickColor(HoverState.ForeColor, DefaultState.ForeColor, false), hoverProgress);
-        currentState.BorderColor = GraphicsHelper.BlendColors(DefaultState.BorderColor, PickColor(HoverState.BorderColor, DefaultState.BorderColor, true), hoverProgress);
-        currentState.CustomBorderColor = GraphicsHelper.BlendColors(DefaultState.CustomBorderColor, PickColor(HoverState.CustomBorderColor, DefaultState.CustomBorderColor, true), hoverProgress);
+        currentState.FillColor = GraphicsHelper.BlendColor(hoverProgress, DefaultState.FillColor, PickColor(HoverState.FillColor, DefaultState.FillColor, true));
+        currentState.FillColor2 = GraphicsHelper.BlendColor(hoverProgress, DefaultState.FillColor2, PickColor(HoverState.FillColor2, DefaultState.FillColor2, true));
+        currentState.ForeColor = GraphicsHelper.BlendColor(hoverProgress, DefaultState.ForeColor, PickColor(HoverState.ForeColor, DefaultState.ForeColor, false));
+        currentState.BorderColor = GraphicsHelper.BlendColor(hoverProgress, DefaultState.BorderColor, PickColor(HoverState.BorderColor, DefaultState.BorderColor, true));
+        currentState.CustomBorderColor = GraphicsHelper.BlendColor(hoverProgress, DefaultState.CustomBorderColor, PickColor(HoverState.CustomBorderColor, DefaultState.CustomBorderColor, true));
         // The checked fade starts from the hover-blended result, so a fade-out of Checked returns
         // to whatever hover level is current.
         int checkedProgress = (int) Math.Round(CheckedAnimationManager.GetProgress() * 100.0);
-        currentState.BorderColor = GraphicsHelper.BlendColors(currentState.BorderColor, PickColor(CheckedState.BorderColor, PickColor(HoverState.BorderColor, DefaultState.BorderColor, true), true), checkedProgress);
-        currentState.CustomBorderColor = GraphicsHelper.BlendColors(currentState.CustomBorderColor, PickColor(CheckedState.CustomBorderColor, PickColor(HoverState.CustomBorderColor, DefaultState.CustomBorderColor, true), true), checkedProgress);
-        currentState.FillColor = GraphicsHelper.BlendColors(currentState.FillColor, PickColor(CheckedState.FillColor, PickColor(HoverState.FillColor, DefaultState.FillColor, true), true), checkedProgress);
-        currentState.FillColor2 = GraphicsHelper.BlendColors(currentState.FillColor2, PickColor(CheckedState.FillColor2, PickColor(HoverState.FillColor2, DefaultState.FillColor2, true), true), checkedProgress);
-        currentState.ForeColor = GraphicsHelper.BlendColors(currentState.ForeColor, PickColor(CheckedState.ForeColor, PickColor(HoverState.ForeColor, DefaultState.ForeColor, false), false), checkedProgress);
+        currentState.BorderColor = GraphicsHelper.BlendColor(checkedProgress, currentState.BorderColor, PickColor(CheckedState.BorderColor, PickColor(HoverState.BorderColor, DefaultState.BorderColor, true), true));
+        currentState.CustomBorderColor = GraphicsHelper.BlendColor(checkedProgress, currentState.CustomBorderColor, PickColor(CheckedState.CustomBorderColor, PickColor(HoverState.CustomBorderColor, DefaultState.CustomBorderColor, true), true));
+        currentState.FillColor = GraphicsHelper.BlendColor(checkedProgress, currentState.FillColor, PickColor(CheckedState.FillColor, PickColor(HoverState.FillColor, DefaultState.FillColor, true), true));
+        currentState.FillColor2 = GraphicsHelper.BlendColor(checkedProgress, currentState.FillColor2, PickColor(CheckedState.FillColor2, PickColor(HoverState.FillColor2, DefaultState.FillColor2, true), true));
+        currentState.ForeColor = GraphicsHelper.BlendColor(checkedProgress, currentState.ForeColor, PickColor(CheckedState.ForeColor, PickColor(HoverState.ForeColor, DefaultState.ForeColor, false), false));
       }
       // A checked control never shows the focus tint.
       if (Checked)
@@ -1177,10 +1177,10 @@ namespace Guna.UI2.WinForms
       // animation result.
       if (indicateFocus && mouseState == MouseState.OUT && Focused)
       {
-        currentState.FillColor = GraphicsHelper.BlendColors(DefaultState.FillColor, FocusedColor, 20);
-        currentState.FillColor2 = GraphicsHelper.BlendColors(DefaultState.FillColor2, FocusedColor, 20);
-        currentState.CustomBorderColor = GraphicsHelper.BlendColors(DefaultState.CustomBorderColor, FocusedColor, 20);
-        currentState.BorderColor = GraphicsHelper.BlendColors(DefaultState.BorderColor, FocusedColor, 20);
+        currentState.FillColor = GraphicsHelper.BlendColor(20, DefaultState.FillColor, FocusedColor);
+        currentState.FillColor2 = GraphicsHelper.BlendColor(20, DefaultState.FillColor2, FocusedColor);
+        currentState.CustomBorderColor = GraphicsHelper.BlendColor(20, DefaultState.CustomBorderColor, FocusedColor);
+        currentState.BorderColor = GraphicsHelper.BlendColor(20, DefaultState.BorderColor, FocusedColor);
       }
     }
 
@@ -1194,7 +1194,7 @@ namespace Guna.UI2.WinForms
       if (color != Color.Empty)
         return color;
       if (derive)
-        return GraphicsHelper.GetAutoColor(fallback, Color.Black, Color.White, 15);
+        return GraphicsHelper.BlendByBrightness(fallback, Color.Black, Color.White, 15);
       return fallback;
     }
 
@@ -1213,14 +1213,14 @@ namespace Guna.UI2.WinForms
           graphics.SmoothingMode = SmoothingMode.AntiAlias;
           // The outline is built with twice the radius as the corner size and with the
           // CustomizableEdges settings, and is kept in borderPath for the ripple overlay.
-          borderPath = GraphicsHelper.RoundRect(GraphicsHelper.GetPathRectangle((RectangleF) ClientRectangle), BorderRadius * 2, CustomizableEdges);
+          borderPath = GraphicsHelper.CreateRoundedPath(GraphicsHelper.DeflateRectangle((RectangleF) ClientRectangle), BorderRadius * 2, CustomizableEdges);
           graphics.FillPath((Brush) brush, borderPath);
           // A focus border with BorderThickness 0 is drawn 1 pixel thick so the focus stays
           // visible.
           if (drawFocus)
-            GraphicsHelper.DrawRoundBorder(graphics, new SolidBrush(FocusedColor), ClientRectangle, borderRadius, borderThickness == 0 ? 1 : borderThickness, borderStyle, CustomizableEdges);
+            GraphicsHelper.DrawRoundedBorder(graphics, new SolidBrush(FocusedColor), ClientRectangle, borderRadius, borderThickness == 0 ? 1 : borderThickness, borderStyle, CustomizableEdges);
           else
-            GraphicsHelper.DrawRoundBorder(graphics, new SolidBrush(currentState.BorderColor), ClientRectangle, borderRadius, borderThickness, borderStyle, CustomizableEdges);
+            GraphicsHelper.DrawRoundedBorder(graphics, new SolidBrush(currentState.BorderColor), ClientRectangle, borderRadius, borderThickness, borderStyle, CustomizableEdges);
         }
         else
         {
@@ -1253,7 +1253,7 @@ namespace Guna.UI2.WinForms
         // Measures the untransformed Text, so the text width used to centre the image beside the
         // text comes from the original casing.
         int textWidth = (int) graphics.MeasureString(Text, Font).Width;
-        HorizontalAlignment alignment = GraphicsHelper.GetRightToLeftAlignment(RightToLeft, ImageAlign);
+        HorizontalAlignment alignment = GraphicsHelper.RtlTranslateAlignment(RightToLeft, ImageAlign);
         switch (alignment)
         {
           case HorizontalAlignment.Left:
@@ -1282,7 +1282,7 @@ namespace Guna.UI2.WinForms
         }
         else
         {
-          HorizontalAlignment textAlignment = GraphicsHelper.GetRightToLeftAlignment(RightToLeft, TextAlign);
+          HorizontalAlignment textAlignment = GraphicsHelper.RtlTranslateAlignment(RightToLeft, TextAlign);
           // Compares the raw TextAlign and ImageAlign, while the left and right cases below use
           // the right-to-left adjusted values; with text 60 wide and an image 20 wide, the image
           // moves left by 31 and the text right by 12.
@@ -1336,7 +1336,7 @@ namespace Guna.UI2.WinForms
         // Placed like the main image without Tile, using the CustomImages offset, size and
         // alignment.
         Rectangle customImageRect = new Rectangle(CustomImages.ImageOffset.X, CustomImages.ImageOffset.Y, CustomImages.ImageSize.Width, CustomImages.ImageSize.Height);
-        switch (GraphicsHelper.GetRightToLeftAlignment(RightToLeft, CustomImages.ImageAlign))
+        switch (GraphicsHelper.RtlTranslateAlignment(RightToLeft, CustomImages.ImageAlign))
         {
           case HorizontalAlignment.Left:
             customImageRect.X += 10;
@@ -1359,7 +1359,7 @@ namespace Guna.UI2.WinForms
 
       // Draws the transformed text with the resolved font and colour and the right-to-left
       // adjusted alignment; ampersand prefixes are processed unless TextFormatNoPrefix is set.
-      GraphicsHelper.DrawText(this, graphics, text, currentState.Font, currentState.ForeColor, textRect, GraphicsHelper.GetTextFormatFlags(GraphicsHelper.GetRightToLeftAlignment(RightToLeft, TextAlign)), !textFormatNoPrefix, Padding, true);
+      GraphicsHelper.DrawText(this, graphics, text, currentState.Font, currentState.ForeColor, textRect, GraphicsHelper.ToStringAlignment(GraphicsHelper.RtlTranslateAlignment(RightToLeft, TextAlign)), !textFormatNoPrefix, Padding, true);
 
       // Ripples are drawn only when Animated is on, PressedDepth is non-zero and a ripple
       // animation is running.

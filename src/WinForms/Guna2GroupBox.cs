@@ -45,7 +45,7 @@ namespace Guna.UI2.WinForms
                 | ControlStyles.SupportsTransparentBackColor
                 | ControlStyles.AllPaintingInWmPaint
                 | ControlStyles.OptimizedDoubleBuffer, true);
-            DoubleBuffered = Helpers.GraphicsHelper.DoubleBuffer;
+            DoubleBuffered = Helpers.GraphicsHelper.UseDoubleBuffering;
             Size = new Size(300, 200);
             Font = new Font("Segoe UI", 9f);
             ForeColor = Color.FromArgb(125, 137, 149);
@@ -65,7 +65,7 @@ namespace Guna.UI2.WinForms
             _CustomizableEdges = new CustomizableEdges();
             // The edges object is given this control as its parent, just as ShadowDecoration
             // receives this in its constructor.
-            _CustomizableEdges.Parent = this;
+            _CustomizableEdges.Owner = this;
         }
 
         /// <summary>
@@ -136,7 +136,7 @@ namespace Guna.UI2.WinForms
         private CustomizableEdges _CustomizableEdges;
         [Browsable(true)]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
-        [TypeConverter(typeof(CustomizableEdgesConverter))]
+        [TypeConverter(typeof(ExpandableObjectConverter))]
         [Description("Style the control's border sides.")]
         public virtual CustomizableEdges CustomizableEdges
         {
@@ -145,7 +145,7 @@ namespace Guna.UI2.WinForms
             {
                 if (_CustomizableEdges == value) return;
                 _CustomizableEdges = value;
-                if (_CustomizableEdges != null) _CustomizableEdges.Parent = this;
+                if (_CustomizableEdges != null) _CustomizableEdges.Owner = this;
                 Invalidate();
             }
         }
@@ -232,8 +232,8 @@ namespace Guna.UI2.WinForms
                 // Negative radii are clamped to 0, and the clamped value is forwarded to the
                 // shadow so its outline matches the box.
                 _BorderRadius = (value < 0) ? 0 : value;
-                ShadowDecoration.SetBorderRadius(
-                    _BorderRadius);
+                ShadowDecoration.BorderRadius =
+                    _BorderRadius;
                 Invalidate();
             }
         }
@@ -408,16 +408,16 @@ namespace Guna.UI2.WinForms
                 graphics.SmoothingMode = SmoothingMode.AntiAlias;
                 // The helper receives BorderRadius * 2, while DrawRoundBorder below receives
                 // BorderRadius itself.
-                GraphicsPath path = GraphicsHelper.RoundRect(GraphicsHelper.ShrinkRect(ClientRectangle), BorderRadius * 2, CustomizableEdges);
+                GraphicsPath path = GraphicsHelper.CreateRoundedPath(GraphicsHelper.DeflateRectangle(ClientRectangle), BorderRadius * 2, CustomizableEdges);
                 graphics.FillPath(new SolidBrush(FillColor), path);
                 graphics.SmoothingMode = SmoothingMode.HighQuality;
 
                 // With no background image and zero thickness the border is drawn Solid whatever
                 // BorderStyle is set to; in every other case BorderStyle is used.
                 if (BackgroundImage == null && BorderThickness == 0)
-                    GraphicsHelper.DrawRoundBorder(graphics, new SolidBrush(BorderColor), ClientRectangle, BorderRadius, BorderThickness, DashStyle.Solid, CustomizableEdges);
+                    GraphicsHelper.DrawRoundedBorder(graphics, new SolidBrush(BorderColor), ClientRectangle, BorderRadius, BorderThickness, DashStyle.Solid, CustomizableEdges);
                 else
-                    GraphicsHelper.DrawRoundBorder(graphics, new SolidBrush(BorderColor), ClientRectangle, BorderRadius, BorderThickness, BorderStyle, CustomizableEdges);
+                    GraphicsHelper.DrawRoundedBorder(graphics, new SolidBrush(BorderColor), ClientRectangle, BorderRadius, BorderThickness, BorderStyle, CustomizableEdges);
             }
             else
             {
@@ -454,7 +454,7 @@ namespace Guna.UI2.WinForms
             StringFormat format = new StringFormat
             {
                 FormatFlags = StringFormatFlags.NoWrap,
-                Alignment = TextAlign.GetAlignment(),
+                Alignment = GraphicsHelper.ToStringAlignment(TextAlign),
                 LineAlignment = StringAlignment.Center
             };
             try

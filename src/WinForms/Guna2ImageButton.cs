@@ -61,7 +61,7 @@ namespace Guna.UI2.WinForms
             // BackColor without it, and PaintTransparentBackground assigns one. Selectable lets
             // the control take focus, so OnKeyDown and the focus border can work.
             SetStyle(ControlStyles.UserPaint | ControlStyles.ResizeRedraw | ControlStyles.Selectable | ControlStyles.UserMouse | ControlStyles.SupportsTransparentBackColor | ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer, true);
-            DoubleBuffered = GraphicsHelper.DoubleBufferedEnabled;
+            DoubleBuffered = GraphicsHelper.UseDoubleBuffering;
             _shadowDecoration = new ShadowDecoration(this);
             _pressedState = new ImageControlState() { Parent = this };
             _hoverState = new ImageControlState() { Parent = this };
@@ -79,7 +79,7 @@ namespace Guna.UI2.WinForms
             _invalidateOnMouse = true;
             _invalidateOnFocus = true;
             Size = new Size(64, 54);
-            _image = ImageResources.DefaultImage;
+            _image = Properties.Resources.DefaultImage;
         }
 
         [UIPermission(SecurityAction.LinkDemand, Window = UIPermissionWindow.AllWindows)]
@@ -637,7 +637,7 @@ namespace Guna.UI2.WinForms
             // until a mouse or focus handler clears it.
             if (_indicateFocus && Focused && !_focusIndicated)
             {
-                GraphicsHelper.DrawBorder(graphics, new SolidBrush(GraphicsHelper.GetContrastColor(BackColor, Color.Black, Color.White, 30)), ClientRectangle, 1, DashStyle.Dot);
+                GraphicsHelper.DrawBorder(graphics, new SolidBrush(GraphicsHelper.BlendByBrightness(BackColor, Color.Black, Color.White, 30)), ClientRectangle, 1, DashStyle.Dot);
                 _focusIndicated = true;
             }
         }

@@ -80,9 +80,9 @@ namespace Guna.UI2.WinForms
             // BlurBackground sets, and Selectable lets the control take focus for the focus
             // outline.
             SetStyle(ControlStyles.UserPaint | ControlStyles.ResizeRedraw | ControlStyles.Selectable | ControlStyles.UserMouse | ControlStyles.SupportsTransparentBackColor | ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer, true);
-            // Assigning DoubleBuffered after SetStyle lets GraphicsHelper.UseDoubleBuffer decide
+            // Assigning DoubleBuffered after SetStyle lets GraphicsHelper.UseDoubleBuffering decide
             // whether buffering stays on.
-            DoubleBuffered = GraphicsHelper.UseDoubleBuffer;
+            DoubleBuffered = GraphicsHelper.UseDoubleBuffering;
             shadowDecoration = new ShadowDecoration(this);
             // Each state object gets Parent set to this control, as the property setters below
             // also do when a state is replaced.
@@ -555,11 +555,11 @@ namespace Guna.UI2.WinForms
             {
                 var imgRect = new Rectangle(imgOffset.X, imgOffset.Y, imgSize.Width, imgSize.Height);
 
-                // GraphicsHelper.CenterOffset of the image size and control size is added to the
+                // GraphicsHelper.GetCenterOffset of the image size and control size is added to the
                 // offset in each direction, so ImageOffset moves the image away from that computed
                 // position.
-                imgRect.X += GraphicsHelper.CenterOffset(imgSize.Width, Width);
-                imgRect.Y += GraphicsHelper.CenterOffset(imgSize.Height, Height);
+                imgRect.X += GraphicsHelper.GetCenterOffset(imgSize.Width, Width);
+                imgRect.Y += GraphicsHelper.GetCenterOffset(imgSize.Height, Height);
 
                 // Flip and rotation are applied by GraphicsHelper.FlipRotateImage before the image
                 // is drawn into imgRect.
@@ -570,7 +570,7 @@ namespace Guna.UI2.WinForms
             // Its colour is derived from BackColor with an intensity of 30.
             if (indicateFocus && Focused)
             {
-                Color c = GraphicsHelper.IntensifyOrBrighten(BackColor, Color.Black, Color.White, 30);
+                Color c = GraphicsHelper.BlendByBrightness(BackColor, Color.Black, Color.White, 30);
                 var rect = ClientRectangle;
                 GraphicsHelper.DrawBorder(g, new SolidBrush(c), rect, 1, DashStyle.Dot);
             }

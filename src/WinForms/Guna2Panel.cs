@@ -47,12 +47,12 @@ namespace Guna.UI2.WinForms
             // because WinForms throws when Color.Transparent is assigned to BackColor without it,
             // which DrawTransparentBackground does.
             this.SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.ResizeRedraw | ControlStyles.UserPaint | ControlStyles.UserMouse | ControlStyles.Selectable | ControlStyles.SupportsTransparentBackColor, true);
-            this.DoubleBuffered = GraphicsHelper.IsDoubleBufferingEnabled;
+            this.DoubleBuffered = GraphicsHelper.UseDoubleBuffering;
             _shadowDecoration = new ShadowDecoration(this);
             _customizableEdges = new CustomizableEdges();
             // The edges object gets a reference back to this panel, as the CustomizableEdges
             // setter also does for a replacement.
-            _customizableEdges.Parent = this;
+            _customizableEdges.Owner = this;
         }
         [Browsable(true), Description("If true, the border on the control is rounded off automatically."), DefaultValue(false)]
         public virtual bool AutoRoundedCorners
@@ -102,14 +102,17 @@ namespace Guna.UI2.WinForms
         /// <summary>
         /// True only when LicenseManager reports design-time usage, as in a forms designer.
         /// </summary>
-        public virtual bool get_IsDesignMode()
+        public virtual bool IsDesignMode
         {
-            return LicenseManager.UsageMode == LicenseUsageMode.Designtime;
+            get
+            {
+                return LicenseManager.UsageMode == LicenseUsageMode.Designtime;
+            }
         }
 
 
 
-        [Browsable(true), Description("Style the control's border sides."), TypeConverter(typeof(CustomizableEdgesConverter)), DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
+        [Browsable(true), Description("Style the control's border sides."), TypeConverter(typeof(ExpandableObjectConverter)), DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public virtual CustomizableEdges CustomizableEdges
         {
             get
@@ -125,7 +128,7 @@ namespace Guna.UI2.WinForms
                     _customizableEdges = value;
                     if (_customizableEdges != null)
                     {
-                        _customizableEdges.Parent = this;
+                        _customizableEdges.Owner = this;
                     }
                     this.Invalidate();
                 }
@@ -249,7 +252,7 @@ namespace Guna.UI2.WinForms
                 // Negative radii become 0. The shadow is updated on every set, so it always uses
                 // the same corner radius as the painted outline.
                 _borderRadius = value < 0 ? 0 : value;
-                ShadowDecoration.SetBorderRadius(_borderRadius);
+                ShadowDecoration.BorderRadius = _borderRadius;
                 this.Invalidate();
             }
         }
@@ -345,7 +348,7 @@ namespace Guna.UI2.WinForms
                 graphics.SmoothingMode = SmoothingMode.AntiAlias;
                 // The path's size argument is the radius doubled, in a checked context, so a
                 // radius near int.MaxValue throws OverflowException instead of wrapping.
-                path = GraphicsHelper.RoundRect(GraphicsHelper.GetSafeRectangle((RectangleF)this.ClientRectangle), checked(_borderRadius * 2), CustomizableEdges);
+                path = GraphicsHelper.CreateRoundedPath(GraphicsHelper.DeflateRectangle((RectangleF)this.ClientRectangle), checked(_borderRadius * 2), CustomizableEdges);
                 graphics.FillPath(new SolidBrush(_fillColor), path);
                 graphics.SmoothingMode = SmoothingMode.HighQuality;
                 // With no background image and a border thickness of 0, the rounded border is
@@ -353,11 +356,11 @@ namespace Guna.UI2.WinForms
                 // BorderStyle is passed through.
                 if (BackgroundImage == null & _borderThickness == 0)
                 {
-                    GraphicsHelper.DrawRoundBorder(graphics, new SolidBrush(_borderColor), this.ClientRectangle, _borderRadius, _borderThickness, DashStyle.Solid, CustomizableEdges);
+                    GraphicsHelper.DrawRoundedBorder(graphics, new SolidBrush(_borderColor), this.ClientRectangle, _borderRadius, _borderThickness, DashStyle.Solid, CustomizableEdges);
                 }
                 else
                 {
-                    GraphicsHelper.DrawRoundBorder(graphics, new SolidBrush(_borderColor), this.ClientRectangle, _borderRadius, _borderThickness, _borderStyle, CustomizableEdges);
+                    GraphicsHelper.DrawRoundedBorder(graphics, new SolidBrush(_borderColor), this.ClientRectangle, _borderRadius, _borderThickness, _borderStyle, CustomizableEdges);
                 }
             }
             else

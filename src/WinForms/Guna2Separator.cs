@@ -31,7 +31,7 @@ namespace Guna.UI2.WinForms
                 ControlStyles.UserMouse | ControlStyles.SupportsTransparentBackColor |
                 ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer,
                 true);
-            DoubleBuffered = GraphicsHelper.Default;
+            DoubleBuffered = GraphicsHelper.UseDoubleBuffering;
             // Starting horizontal gives the default size of 200 by 10.
             SetOrientation(Orientation.Horizontal);
         }

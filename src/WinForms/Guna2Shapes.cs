@@ -54,11 +54,11 @@ namespace Guna.UI2.WinForms
             // and SupportsTransparentBackColor lets the background painter set BackColor to
             // Color.Transparent without an exception.
             SetStyle(ControlStyles.UserPaint | ControlStyles.ResizeRedraw | ControlStyles.SupportsTransparentBackColor | ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer, true);
-            DoubleBuffered = GraphicsHelper.DoubleBuffered;
+            DoubleBuffered = GraphicsHelper.UseDoubleBuffering;
             roundedEdges = new CustomizableEdges();
             // The RoundedEdges setter restores this same link whenever a non-null object is
             // assigned.
-            roundedEdges.Parent = this;
+            roundedEdges.Owner = this;
             Size = new Size(200, 200);
         }
 
@@ -99,7 +99,7 @@ namespace Guna.UI2.WinForms
         public int Zoom { get { return zoom; } set { zoom = value < 1 ? 1 : value; Invalidate(); } }
 
         [Browsable(true)]
-        [TypeConverter(typeof(CustomizableEdgesConverter))]
+        [TypeConverter(typeof(ExpandableObjectConverter))]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public virtual CustomizableEdges RoundedEdges
         {
@@ -112,7 +112,7 @@ namespace Guna.UI2.WinForms
                 {
                     roundedEdges = value;
                     if (roundedEdges != null)
-                        roundedEdges.Parent = this;
+                        roundedEdges.Owner = this;
                     Invalidate();
                 }
             }

@@ -215,7 +215,7 @@ namespace Guna.UI2.WinForms
 
 		[Browsable(true)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
-		[TypeConverter(typeof(CustomizableEdgesConverter))]
+		[TypeConverter(typeof(ExpandableObjectConverter))]
 		public virtual CustomizableEdges RoundedEdges
 		{
 			get
@@ -231,7 +231,7 @@ namespace Guna.UI2.WinForms
 					roundedEdges = value;
 					if (roundedEdges != null)
 					{
-						roundedEdges.TargetControl = TargetControl;
+						roundedEdges.Owner = TargetControl;
 					}
 					RefreshTarget();
 				}
@@ -396,7 +396,7 @@ namespace Guna.UI2.WinForms
 						// null.
 						if (roundedEdges != null)
 						{
-							roundedEdges.TargetControl = targetControl;
+							roundedEdges.Owner = targetControl;
 						}
 						RefreshTarget();
 					}

@@ -130,7 +130,7 @@ namespace Guna.UI2.WinForms.Suite
 
 		[Browsable(true)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
-		[TypeConverter(typeof(CustomizableEdgesConverter))]
+		[TypeConverter(typeof(ExpandableObjectConverter))]
 		[Description("Style the control's border sides.")]
 		public virtual CustomizableEdges CustomizableEdges
 		{
@@ -416,7 +416,7 @@ namespace Guna.UI2.WinForms.Suite
 						graphics.SmoothingMode = SmoothingMode.AntiAlias;
 						// Custom mode fills a rounded rectangle, using CustomizableEdges for the
 						// corner choice; any other mode fills an ellipse instead.
-						graphics.FillPath(new SolidBrush(Color.FromArgb(Depth, Color)), GraphicsHelper.RoundRect(GraphicsHelper.NormalizeRect(new RectangleF(0f, 0f, rectangle.Width / 2, rectangle.Height / 2)), (BorderRadius < 2) ? 2 : BorderRadius, CustomizableEdges));
+						graphics.FillPath(new SolidBrush(Color.FromArgb(Depth, Color)), GraphicsHelper.CreateRoundedPath(GraphicsHelper.DeflateRectangle(new RectangleF(0f, 0f, rectangle.Width / 2, rectangle.Height / 2)), (BorderRadius < 2) ? 2 : BorderRadius, CustomizableEdges));
 					}
 					else
 					{

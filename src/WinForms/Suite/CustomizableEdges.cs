@@ -1,17 +1,18 @@
 /*
- * Holds four per-corner flags, all true by default, that CreateRoundedPath reads to choose which
- * corners of an outline are rounded. A change to any flag asks the owning control to repaint.
+ * Holds four per-corner flags, all true by default, that GraphicsHelper.CreateRoundedPath reads to
+ * choose which corners of an outline are rounded. A change to any flag asks the owning control to
+ * repaint.
  */
 using System.ComponentModel;
 using System.Drawing.Drawing2D;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 
-internal partial class ThemeHelper
+namespace Guna.UI2.WinForms.Suite
 {
 	[Description("You can choose which edges will be included when styling the border radius")]
 	[TypeConverter(typeof(ExpandableObjectConverter))]
-	public class RoundedCorners
+	public class CustomizableEdges
 	{
 		/// <summary>
 		/// If Owner is null, changing a corner updates the flag but repaints nothing.
