@@ -21,7 +21,7 @@ namespace Guna.UI2.WinForms
         /// <summary>
         /// The binder created for the current BindingContainer; null when nothing is bound.
         /// </summary>
-        private ScrollBar_Binder _Binder;
+        private ScrollBarBindingBase _Binder;
         private Control _BindingContainer;
 
         public Guna2VScrollBar()
@@ -77,7 +77,7 @@ namespace Guna.UI2.WinForms
                     }
                     else if (value is RichTextBox)
                     {
-                        _Binder = new RichTextBox_Binder((RichTextBox)value, this, true);
+                        _Binder = new RichTextBoxScrollBarBinding((RichTextBox)value, this, true);
                     }
                     else if (value is DataGridView)
                     {
@@ -97,7 +97,7 @@ namespace Guna.UI2.WinForms
                     }
                     else if (value is ListView)
                     {
-                        _Binder = new ListView_Binder((ListView)value, this, true);
+                        _Binder = new ListViewScrollHelperCore((ListView)value, this, true);
                     }
                     else if (value is Form)
                     {

@@ -13,7 +13,7 @@ namespace Guna.UI2.WinForms.Helpers
 		/// Both constructors store the same core type, so later calls behave alike whichever bar
 		/// kind was given.
 		/// </summary>
-		private ScrollHelperBase scrollHelper;
+		private ScrollBarBindingBase scrollHelper;
 
 		public ListViewScrollHelper(ListView a, VScrollBar b, bool c = true)
 		{
