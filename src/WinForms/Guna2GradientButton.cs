@@ -889,7 +889,7 @@ namespace Guna.UI2.WinForms
     }
 
     [Browsable(true)]
-    [TypeConverter(typeof (CustomizableEdgesConverter))]
+    [TypeConverter(typeof (ExpandableObjectConverter))]
     [Description("Style the control's border sides.")]
     [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
     public virtual CustomizableEdges CustomizableEdges
