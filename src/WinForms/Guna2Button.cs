@@ -281,7 +281,7 @@ namespace Guna.UI2.WinForms
             bool hovered = _MouseState == MouseState.HOVER || _MouseState == MouseState.DOWN;
 
             // Two-stage blend. Manager progress is scaled to a whole percentage, e.g. 0.436
-            // becomes round(43.6) = 44. GetAnimateColor is applied first from the normal colours
+            // becomes round(43.6) = 44. BlendColor is applied first from the normal colours
             // toward the hover targets by the hover percentage, then from that result toward the
             // checked targets by the checked percentage.
             if (Animated)
@@ -357,7 +357,7 @@ namespace Guna.UI2.WinForms
 
             // Pressed darkening starts from the colour already chosen, so a hovered or checked
             // button darkens from its own colour; PressedDepth of 0 or less skips it. With the
-            // default depth, 30 is passed to GetAnimateColor toward PressedColor, which defaults
+            // default depth, 30 is passed to BlendColor toward PressedColor, which defaults
             // to black.
             if (PressedDepth > 0 && _MouseState == MouseState.DOWN)
             {
@@ -384,8 +384,8 @@ namespace Guna.UI2.WinForms
 
             if (_BorderRadius > 0)
             {
-                // RoundRect receives the radius doubled and the client rectangle after
-                // GraphicsHelper.ReduceRect; CustomizableEdges is passed to both the path and the
+                // CreateRoundedPath receives the radius doubled and the client rectangle after
+                // GraphicsHelper.DeflateRectangle; CustomizableEdges is passed to both the path and the
                 // border calls.
                 _Path = GraphicsHelper.CreateRoundedPath(GraphicsHelper.DeflateRectangle((RectangleF)ClientRectangle), _BorderRadius * 2, CustomizableEdges);
                 graphics.SmoothingMode = SmoothingMode.AntiAlias;
@@ -464,7 +464,7 @@ namespace Guna.UI2.WinForms
 
             if (_CurrentState.Image != null)
             {
-                // imageRect starts at ImageOffset and the alignment adds to it; GetRtlAlignment
+                // imageRect starts at ImageOffset and the alignment adds to it; RtlTranslateAlignment
                 // receives RightToLeft together with each alignment before it is used.
                 Rectangle imageRect = new Rectangle(_ImageOffset.X, _ImageOffset.Y, ImageSize.Width, ImageSize.Height);
                 HorizontalAlignment textAlign = GraphicsHelper.RtlTranslateAlignment(RightToLeft, TextAlign);

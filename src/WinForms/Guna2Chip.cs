@@ -600,7 +600,7 @@ public class Guna2Chip : System.Windows.Forms.Control, Guna.UI2.WinForms.Interfa
             Guna.UI2.WinForms.Helpers.GraphicsHelper.DrawBorder(graphics, new System.Drawing.SolidBrush(BorderColor), ClientRectangle, BorderThickness, _borderStyle);
         } else {
             graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
-            // RoundRect is given the diameter, hence the doubled radius; checked arithmetic throws
+            // CreateRoundedPath is given the diameter, hence the doubled radius; checked arithmetic throws
             // OverflowException for very large radii.
             var path = Guna.UI2.WinForms.Helpers.GraphicsHelper.CreateRoundedPath(Guna.UI2.WinForms.Helpers.GraphicsHelper.DeflateRectangle(ClientRectangle), checked(BorderRadius * 2), CustomizableEdges);
             graphics.FillPath(new System.Drawing.SolidBrush(FillColor), path);

@@ -631,7 +631,7 @@ namespace Guna.UI2.WinForms
         }
 
         /// <summary>
-        /// Amount passed to GraphicsHelper.Lerp for the pressed tint; zero turns off both that tint
+        /// Amount passed to GraphicsHelper.BlendColor for the pressed tint; zero turns off both that tint
         /// and ripple painting.
         /// </summary>
         [

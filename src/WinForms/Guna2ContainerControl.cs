@@ -322,7 +322,7 @@ namespace Guna.UI2.WinForms
             if (borderRadius > 0)
             {
                 graph.SmoothingMode = SmoothingMode.AntiAlias;
-                // RoundRect is given borderRadius * 2 as the corner size, while DrawRoundBorder
+                // CreateRoundedPath is given borderRadius * 2 as the corner size, while DrawRoundedBorder
                 // below is given the radius itself.
                 GraphicsPath path = GraphicsHelper.CreateRoundedPath(
                     GraphicsHelper.DeflateRectangle(this.ClientRectangle), borderRadius * 2, corners: CustomizableEdges);

@@ -394,7 +394,7 @@ namespace Guna.UI2.WinForms
                 {
                     percent = Math.Round(y / (double)_gradientBitmap.Height * 100);
                     // The vertical blend runs from FillColor3 at the top towards FillColor2 at the
-                    // bottom. BindColor then merges it with the column colour into the pixel.
+                    // bottom. BlendColor at 50 percent then merges it with the column colour into the pixel.
                     Color verticalColor = GraphicsHelper.BlendColor(int.Parse(percent.ToString()), _fillColor3, _fillColor2);
                     _gradientBitmap.SetPixel(x, y, GraphicsHelper.BlendColor(50, horizontalColor, verticalColor));
                 }

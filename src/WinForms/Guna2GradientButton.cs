@@ -1107,7 +1107,7 @@ namespace Guna.UI2.WinForms
       {
         // Each checked colour falls back to the hover colour, and that falls back to a shade
         // derived from the default; for example with neither CheckedState nor HoverState FillColor
-        // set, the default FillColor is passed through GetAutoColor twice.
+        // set, the default FillColor is passed through BlendByBrightness twice.
         currentState.BorderColor = PickColor(CheckedState.BorderColor, PickColor(HoverState.BorderColor, DefaultState.BorderColor, true), true);
         currentState.CustomBorderColor = PickColor(CheckedState.CustomBorderColor, PickColor(HoverState.CustomBorderColor, DefaultState.CustomBorderColor, true), true);
         currentState.FillColor = PickColor(CheckedState.FillColor, PickColor(HoverState.FillColor, DefaultState.FillColor, true), true);
@@ -1186,7 +1186,7 @@ namespace Guna.UI2.WinForms
 
     /// <summary>
     /// Color.Empty means not set: a set colour is returned as is, and an unset one becomes either
-    /// the fallback passed through GetAutoColor with black, white and 15 (derive true) or the
+    /// the fallback passed through BlendByBrightness with black, white and 15 (derive true) or the
     /// fallback unchanged (derive false, used for ForeColor).
     /// </summary>
     private Color PickColor(Color color, Color fallback, bool derive = true)

@@ -31,7 +31,7 @@ namespace Guna.UI2.WinForms
     {
         /// <summary>
         /// Sets defaults by writing the backing fields directly, so
-        /// ShadowDecoration.SetBorderRadius is never reached before the shadow object is created a
+        /// ShadowDecoration.BorderRadius is never reached before the shadow object is created a
         /// few lines later.
         /// </summary>
         public Guna2GroupBox()
@@ -406,7 +406,7 @@ namespace Guna.UI2.WinForms
             if (BorderRadius > 0)
             {
                 graphics.SmoothingMode = SmoothingMode.AntiAlias;
-                // The helper receives BorderRadius * 2, while DrawRoundBorder below receives
+                // The helper receives BorderRadius * 2, while DrawRoundedBorder below receives
                 // BorderRadius itself.
                 GraphicsPath path = GraphicsHelper.CreateRoundedPath(GraphicsHelper.DeflateRectangle(ClientRectangle), BorderRadius * 2, CustomizableEdges);
                 graphics.FillPath(new SolidBrush(FillColor), path);

@@ -632,7 +632,7 @@ namespace Guna.UI2.WinForms
                 graphics.DrawImage(GraphicsHelper.FlipRotateImage(image, flip, rotate), rect);
             }
 
-            // The dotted one-pixel border is drawn in black or white, whichever GetContrastColor
+            // The dotted one-pixel border is drawn in black or white, whichever BlendByBrightness
             // picks against BackColor. After one draw, _focusIndicated blocks further borders
             // until a mouse or focus handler clears it.
             if (_indicateFocus && Focused && !_focusIndicated)

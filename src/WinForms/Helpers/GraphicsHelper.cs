@@ -3,7 +3,7 @@
  * builds and strokes square and rounded border paths, and interpolates colours, keeping no state.
  * DrawText relies on GetTextFormatFlags, which builds on TranslateAlignment and the four static
  * masks. DrawRoundedBorder asks GetRoundedBorderPath for an inset rectangle, which it passes to
- * CreateRoundedPath; that method reads per-corner flags from RoundedCorners. BlendByBrightness
+ * CreateRoundedPath; that method reads per-corner flags from CustomizableEdges. BlendByBrightness
  * picks a target and delegates to BlendColor. The image helpers scale, flip, rotate and lay out
  * the pictures that the controls draw.
  */
