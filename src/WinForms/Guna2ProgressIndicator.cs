@@ -69,7 +69,7 @@ namespace Guna.UI2.WinForms
 
         private ProgressIndicatorStyle _style = ProgressIndicatorStyle.Default;
         [DefaultValue(ProgressIndicatorStyle.Default)]
-        [Description("The progress style of the ProressIndicator control.")]
+        [Description("The progress style of the ProgressIndicator control.")]
         public virtual ProgressIndicatorStyle Style
         {
             get { return _style; }
