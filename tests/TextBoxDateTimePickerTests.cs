@@ -52,4 +52,73 @@ public class TextBoxDateTimePickerTests
 			}
 		});
 	}
+
+	[Fact]
+	public void PickingADayInTheDropDownSetsValue()
+	{
+		var picker = new Guna2DateTimePicker { Value = new DateTime(2024, 3, 10, 8, 30, 0), ForeColor = Hint, Width = 260 };
+		int changes = 0;
+		picker.ValueChanged += (s, e) => changes++;
+		TestSupport.Show(picker, form =>
+		{
+			int before;
+			using (var bmp = TestSupport.Capture(picker))
+				before = TestSupport.Count(bmp, Hint);
+			Assert.True(before > 0);
+			Mouse(picker, "OnMouseDown", Point.Empty);
+			TestSupport.Pump();
+			var calendar = (MonthCalendar)typeof(Guna2DateTimePicker).GetField("_calendar", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(picker);
+			Assert.True(calendar.Visible);
+			var day = new DateTime(2024, 3, 20);
+			Point? at = null;
+			for (int y = 0; y < calendar.Height && at == null; y += 2)
+				for (int x = 0; x < calendar.Width && at == null; x += 2)
+				{
+					var hit = calendar.HitTest(x, y);
+					if (hit.HitArea == MonthCalendar.HitArea.Date && hit.Time.Date == day)
+						at = new Point(x, y);
+				}
+			Mouse(calendar, "OnMouseDown", at.Value);
+			Mouse(calendar, "OnMouseUp", at.Value);
+			TestSupport.Pump();
+			Assert.Equal(day.AddHours(8.5), picker.Value);
+			Assert.Equal(1, changes);
+			Assert.False(calendar.Visible);
+			using (var bmp = TestSupport.Capture(picker))
+				Assert.NotEqual(before, TestSupport.Count(bmp, Hint));
+		});
+	}
+
+	[Theory]
+	[InlineData(typeof(Guna2TextBox), "PlaceholderText", "Name")]
+	[InlineData(typeof(Guna2DateTimePicker), "BorderRadius", 7)]
+	public void DesignerItemChangesControlThroughHost(Type type, string item, object value)
+	{
+		using (var surface = new DesignSurface(typeof(Form)))
+		{
+			var host = (IDesignerHost)surface.GetService(typeof(IDesignerHost));
+			var control = (Control)host.CreateComponent(type);
+			var designer = (ComponentDesigner)host.GetDesigner(control);
+			var changed = new System.Collections.Generic.List<string>();
+			((IComponentChangeService)host.GetService(typeof(IComponentChangeService))).ComponentChanged += (s, e) => changed.Add(e.Member.Name);
+			var list = designer.ActionLists[0];
+			var items = list.GetSortedActionItems();
+			Assert.True(items.Count > 5);
+			// Every offered item reads the control and writes back through its descriptor.
+			foreach (DesignerActionPropertyItem i in items)
+			{
+				var p = list.GetType().GetProperty(i.MemberName);
+				p.SetValue(list, p.GetValue(list));
+			}
+			changed.Clear();
+			list.GetType().GetProperty(item).SetValue(list, value);
+			Assert.Equal(value, TypeDescriptor.GetProperties(control)[item].GetValue(control));
+			Assert.Equal(new[] { item }, changed);
+		}
+	}
+
+	static void Mouse(Control c, string handler, Point p)
+	{
+		typeof(Control).GetMethod(handler, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(c, new object[] { new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0) });
+	}
 }
