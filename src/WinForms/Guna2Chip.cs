@@ -217,12 +217,12 @@ public class Guna2Chip : System.Windows.Forms.Control, Guna.UI2.WinForms.Interfa
     }
 
     /// <summary>
-    /// Hit test along X only: the point is compared with the close mark's left edge, or with its
-    /// right edge in right-to-left layout.
+    /// Hit test along X only: the point is compared with the close mark's right edge, or with its
+    /// left edge in right-to-left layout, where the mark sits against the right side.
     /// </summary>
     private bool IsOverCloseButton(System.Drawing.Point a) {
         var val = GetCloseButtonLocation();
-        if (RightToLeft != System.Windows.Forms.RightToLeft.No) {
+        if (RightToLeft == System.Windows.Forms.RightToLeft.No) {
             var val2 = (System.Drawing.SizeF) GetCloseButtonSize();
             return a.X < val.X + (int)val2.Width;
         }

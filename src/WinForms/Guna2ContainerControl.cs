@@ -60,11 +60,11 @@ namespace Guna.UI2.WinForms
         public virtual bool AutoRoundedCorners
         {
             get => autoRoundedCorners;
-            // The manual radius is captured only when false is assigned while the feature is
-            // already off; switching it off from on restores the last captured value.
+            // The manual radius is captured when the feature is switched on from off; switching
+            // it off again restores that value.
             set
             {
-                if (!autoRoundedCorners && !value)
+                if (!autoRoundedCorners && value)
                     manualBorderRadius = BorderRadius;
 
                 autoRoundedCorners = value;

@@ -62,8 +62,8 @@ namespace Guna.UI2.WinForms.Suite
 		private int _BorderRadius;
 
 		/// <summary>
-		/// SetEvents flips this flag on every call, attaching the container handlers when it is 0
-		/// and detaching them when it is 1.
+		/// 1 while the container handlers are attached: SetEvents attaches them when asked to
+		/// enable at 0 and detaches them when asked to disable at 1.
 		/// </summary>
 		private int _EventsState;
 
@@ -291,14 +291,14 @@ namespace Guna.UI2.WinForms.Suite
 				{
 					Parent.Resize -= Parent_Resize;
 				}
-				if (_EventsState == 0)
+				if (enable && _EventsState == 0)
 				{
 					_Container.ControlRemoved += Container_ControlRemoved;
 					_Container.Paint += Container_Paint;
 					_Container.Resize += Container_Resize;
 					_EventsState = 1;
 				}
-				else
+				else if (!enable && _EventsState == 1)
 				{
 					_Container.ControlRemoved -= Container_ControlRemoved;
 					_Container.Paint -= Container_Paint;

@@ -1,0 +1,253 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using Guna.UI2.WinForms;
+using Guna.UI2.WinForms.Enums;
+using Xunit;
+
+// The panels, separators, chip, pictures, shapes and image buttons, each shown on a real form.
+public class CoreControlsTests
+{
+	static readonly Color Back = Color.FromArgb(250, 250, 250), Fill = Color.FromArgb(30, 160, 90),
+		Edge = Color.FromArgb(200, 40, 40), Extra = Color.FromArgb(40, 40, 200), Ink = Color.FromArgb(250, 200, 0);
+
+	// Shows the controls on a form of the given colour, then runs check.
+	static void Show(Action<Form> check, params Control[] controls)
+	{
+		using (var form = new Form { StartPosition = FormStartPosition.Manual, Location = Point.Empty, ClientSize = new Size(320, 240), BackColor = Back })
+		{
+			form.Controls.AddRange(controls);
+			form.Show();
+			TestSupport.Pump(300);
+			check(form);
+		}
+	}
+
+	static void Set(object o, string name, object value) => o.GetType().GetProperty(name).SetValue(o, value);
+
+	// Calls a protected handler as the control's own message handling would.
+	static void Raise(Control c, string handler, EventArgs e)
+	{
+		c.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(c, new object[] { e });
+		TestSupport.Pump(100);
+	}
+
+	static Color At(Control c, int x, int y)
+	{
+		using (var bmp = TestSupport.Capture(c))
+			return Color.FromArgb(bmp.GetPixel(x, y).ToArgb());
+	}
+
+	static Bitmap Solid(Color c, int size = 64)
+	{
+		var bmp = new Bitmap(size, size);
+		using (var g = Graphics.FromImage(bmp))
+			g.Clear(c);
+		return bmp;
+	}
+
+	[Fact]
+	public void PanelsPaintFillRoundedBorderCustomBorderAndCaption()
+	{
+		var gradient = new Guna2CustomGradientPanel { FillColor2 = Fill, FillColor3 = Fill, FillColor4 = Fill };
+		var box = new Guna2GroupBox { Text = "WWWWWW", ForeColor = Ink, Font = new Font(FontFamily.GenericSansSerif, 12f) };
+		Control[] panels = { new Guna2Panel(), gradient, new Guna2ContainerControl(), box };
+		for (int i = 0; i < panels.Length; i++)
+		{
+			var p = panels[i];
+			p.Bounds = new Rectangle(10 + (i % 2) * 150, 10 + (i / 2) * 115, 140, 105);
+			Set(p, "FillColor", Fill);
+			Set(p, "BorderRadius", 20);
+			Set(p, "BorderThickness", 3);
+			Set(p, "BorderColor", Edge);
+			Set(p, "CustomBorderColor", Extra);
+			Set(p, "CustomBorderThickness", new Padding(0, 0, 0, 8));
+		}
+		box.CustomBorderThickness = new Padding(0, 40, 0, 8);
+		Show(form =>
+		{
+			foreach (var p in panels)
+			{
+				Assert.Equal(Fill, At(p, 70, 60));
+				Assert.Equal(Edge, At(p, 1, 50));
+				Assert.Equal(Extra, At(p, 70, 101));
+				Assert.Equal(Back, At(p, 0, 0));
+			}
+			using (var bmp = TestSupport.Capture(box))
+			using (var band = bmp.Clone(new Rectangle(0, 0, 140, 40), bmp.PixelFormat))
+				Assert.True(TestSupport.Count(band, Ink) > 20);
+		}, panels);
+	}
+
+	[Fact]
+	public void ShadowShowsOnParent()
+	{
+		var panel = new Guna2Panel { Bounds = new Rectangle(60, 60, 100, 60), FillColor = Fill };
+		panel.ShadowDecoration.Shadow = new Padding(10);
+		panel.ShadowDecoration.Depth = 120;
+		panel.ShadowDecoration.Enabled = true;
+		Show(form =>
+		{
+			TestSupport.Pump(400);
+			form.Invalidate();
+			TestSupport.Pump(200);
+			Color below = At(form, 110, 125);
+			Assert.True(below.R < Back.R - 10, below.ToString());
+			Assert.Equal(Back, At(form, 110, 150));
+		}, panel);
+	}
+
+	[Fact]
+	public void ShadowFollowsOwnerWhenFormShownLaterAndOnHideOrDisable()
+	{
+		var panel = new Guna2Panel { Bounds = new Rectangle(60, 60, 100, 60), FillColor = Fill };
+		panel.ShadowDecoration.Shadow = new Padding(10);
+		panel.ShadowDecoration.Depth = 120;
+		panel.ShadowDecoration.Enabled = true;
+		using (var form = new Form { StartPosition = FormStartPosition.Manual, Location = Point.Empty, ClientSize = new Size(320, 240), BackColor = Back })
+		{
+			form.Controls.Add(panel);
+			System.Threading.Thread.Sleep(400);
+			form.Show();
+			TestSupport.Pump(300);
+			TestSupport.Capture(form).Save("/tmp/shadow2.png");
+			Assert.NotEqual(Back, At(form, 110, 125));
+			panel.Visible = false;
+			TestSupport.Pump(200);
+			Assert.Equal(Back, At(form, 110, 125));
+			panel.Visible = true;
+			TestSupport.Pump(200);
+			Assert.NotEqual(Back, At(form, 110, 125));
+			panel.ShadowDecoration.Enabled = false;
+			TestSupport.Pump(200);
+			Assert.Equal(Back, At(form, 110, 125));
+		}
+	}
+
+	[Fact]
+	public void SeparatorDrawsLineAcrossOrDown()
+	{
+		var h = new Guna2Separator { Location = new Point(10, 10), FillColor = Edge, FillThickness = 2 };
+		var v = new Guna2VSeparator { Location = new Point(250, 10), FillColor = Edge, FillThickness = 2 };
+		Show(form =>
+		{
+			Assert.Equal(new Size(200, 10), h.Size);
+			Assert.Equal(new Size(10, 200), v.Size);
+			Assert.Equal(Edge, At(h, 100, 5));
+			Assert.Equal(Back, At(h, 100, 1));
+			Assert.Equal(Edge, At(v, 5, 100));
+			Assert.Equal(Back, At(v, 1, 100));
+		}, h, v);
+	}
+
+	[Fact]
+	public void ChipRemovesItselfWhenCloseMarkClicked()
+	{
+		var chip = new Guna2Chip { Location = new Point(10, 10), Text = "tag" };
+		int clicks = 0;
+		chip.Click += (s, e) => clicks++;
+		Show(form =>
+		{
+			TestSupport.Capture(form).Save("/tmp/chip.png");
+			Raise(chip, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, 120, 20, 0));
+			Raise(chip, "OnClick", EventArgs.Empty);
+			Assert.Equal(1, clicks);
+			Assert.Same(form, chip.Parent);
+			Raise(chip, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, 8, 20, 0));
+			Raise(chip, "OnClick", EventArgs.Empty);
+			Assert.Null(chip.Parent);
+		}, chip);
+	}
+
+	[Fact]
+	public void CirclePictureBoxShowsFileImageInCircleElseErrorImage()
+	{
+		string path = Path.Combine(Path.GetTempPath(), "circle-test.png");
+		using (var bmp = Solid(Edge))
+			bmp.Save(path);
+		var pic = new Guna2CirclePictureBox { Bounds = new Rectangle(10, 10, 80, 80), SizeMode = PictureBoxSizeMode.StretchImage, ErrorImage = Solid(Extra) };
+		Show(form =>
+		{
+			pic.ImageLocation = path;
+			TestSupport.Pump(100);
+			TestSupport.Capture(form).Save("/tmp/circle.png");
+			Assert.Equal(Edge, At(pic, 40, 40));
+			Assert.Equal(Edge, At(pic, 40, 2));
+			Assert.Equal(Back, At(pic, 4, 4));
+			pic.ImageLocation = path + ".missing";
+			TestSupport.Pump(100);
+			Assert.Equal(Extra, At(pic, 40, 40));
+		}, pic);
+		File.Delete(path);
+	}
+
+	[Fact]
+	public void ShapesAndShapesToolDrawEveryShapeType()
+	{
+		var shapes = new Guna2Shapes { Bounds = new Rectangle(0, 0, 100, 100), FillColor = Fill, BorderColor = Edge };
+		var host = new Panel { Bounds = new Rectangle(110, 0, 100, 100) };
+		var tool = new Guna2ShapesTool { TargetControl = host, Size = new Size(100, 100), FillColor = Fill, BorderColor = Edge };
+		Show(form =>
+		{
+			foreach (ShapeType type in Enum.GetValues(typeof(ShapeType)))
+			{
+				shapes.Shape = tool.Shape = type;
+				TestSupport.Pump(100);
+				TestSupport.Capture(form).Save("/tmp/shape" + type + ".png");
+				foreach (Control c in new Control[] { shapes, host })
+					using (var bmp = TestSupport.Capture(c))
+						Assert.True(bmp.GetPixel(50, 50).ToArgb() == Fill.ToArgb(), type + " " + c);
+			}
+		}, shapes, host);
+	}
+
+	[Fact]
+	public void ImageButtonSwapsImagesAndClicks()
+	{
+		Color hover = Color.FromArgb(255, 0, 0), pressed = Color.FromArgb(0, 255, 0), ticked = Color.FromArgb(0, 0, 255);
+		var button = new Guna2ImageButton { Location = new Point(10, 10), Image = Solid(Fill) };
+		button.HoverState.Image = Solid(hover);
+		button.PressedState.Image = Solid(pressed);
+		button.CheckedState.Image = Solid(ticked);
+		int clicks = 0;
+		button.Click += (s, e) => clicks++;
+		Show(form =>
+		{
+			Assert.Equal(Fill, At(button, 32, 27));
+			Raise(button, "OnMouseEnter", EventArgs.Empty);
+			Assert.Equal(hover, At(button, 32, 27));
+			Raise(button, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 32, 27, 0));
+			Assert.Equal(pressed, At(button, 32, 27));
+			Raise(button, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 32, 27, 0));
+			Assert.Equal(hover, At(button, 32, 27));
+			Raise(button, "OnClick", EventArgs.Empty);
+			Raise(button, "OnKeyDown", new KeyEventArgs(Keys.Space));
+			Assert.Equal(2, clicks);
+			button.Checked = true;
+			TestSupport.Pump(100);
+			Assert.Equal(ticked, At(button, 32, 27));
+		}, button);
+	}
+
+	[Fact]
+	public void ImageRadioButtonUnchecksItsSiblings()
+	{
+		var buttons = new Guna2ImageRadioButton[3];
+		for (int i = 0; i < 3; i++)
+		{
+			buttons[i] = new Guna2ImageRadioButton { Location = new Point(10 + 30 * i, 10), Image = Solid(Fill, 20) };
+			buttons[i].CheckedState.Image = Solid(Edge, 20);
+		}
+		Show(form =>
+		{
+			buttons[0].Checked = true;
+			Raise(buttons[1], "OnClick", EventArgs.Empty);
+			Assert.False(buttons[0].Checked);
+			Assert.True(buttons[1].Checked);
+			Assert.Equal(Fill, At(buttons[0], 12, 12));
+			Assert.Equal(Edge, At(buttons[1], 12, 12));
+		}, buttons);
+	}
+}
