@@ -26,6 +26,7 @@ public class CoreControlsTests
 	}
 
 	static void Set(object o, string name, object value) => o.GetType().GetProperty(name).SetValue(o, value);
+	static object Get(object o, string name) => o.GetType().GetProperty(name).GetValue(o);
 
 	// Calls a protected handler as the control's own message handling would.
 	static void Raise(Control c, string handler, EventArgs e)
@@ -74,6 +75,7 @@ public class CoreControlsTests
 				Assert.Equal(Edge, At(p, 1, 50));
 				Assert.Equal(Extra, At(p, 70, 101));
 				Assert.Equal(Back, At(p, 0, 0));
+				Assert.Equal(Back, At(p, 1, 104));
 			}
 			using (var bmp = TestSupport.Capture(box))
 			using (var band = bmp.Clone(new Rectangle(0, 0, 140, 40), bmp.PixelFormat))
@@ -112,7 +114,6 @@ public class CoreControlsTests
 			System.Threading.Thread.Sleep(400);
 			form.Show();
 			TestSupport.Pump(300);
-			TestSupport.Capture(form).Save("/tmp/shadow2.png");
 			Assert.NotEqual(Back, At(form, 110, 125));
 			panel.Visible = false;
 			TestSupport.Pump(200);
@@ -150,7 +151,6 @@ public class CoreControlsTests
 		chip.Click += (s, e) => clicks++;
 		Show(form =>
 		{
-			TestSupport.Capture(form).Save("/tmp/chip.png");
 			Raise(chip, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, 120, 20, 0));
 			Raise(chip, "OnClick", EventArgs.Empty);
 			Assert.Equal(1, clicks);
@@ -172,7 +172,6 @@ public class CoreControlsTests
 		{
 			pic.ImageLocation = path;
 			TestSupport.Pump(100);
-			TestSupport.Capture(form).Save("/tmp/circle.png");
 			Assert.Equal(Edge, At(pic, 40, 40));
 			Assert.Equal(Edge, At(pic, 40, 2));
 			Assert.Equal(Back, At(pic, 4, 4));
@@ -184,6 +183,34 @@ public class CoreControlsTests
 	}
 
 	[Fact]
+	public void CirclePictureBoxPlacesFlipsAndTurnsItsImage()
+	{
+		var half = new Bitmap(80, 80);
+		using (var g = Graphics.FromImage(half))
+			g.FillRectangle(new SolidBrush(Edge), 0, 0, 40, 80);
+		var pic = new Guna2CirclePictureBox { Bounds = new Rectangle(10, 10, 80, 80), SizeMode = PictureBoxSizeMode.StretchImage, Image = half };
+		Show(form =>
+		{
+			Assert.True(Edge == At(pic, 20, 40) && Edge != At(pic, 60, 40));
+			pic.ImageFlip = FlipOrientation.Horizontal;
+			TestSupport.Pump(100);
+			Assert.True(Edge != At(pic, 20, 40) && Edge == At(pic, 60, 40));
+			pic.ImageFlip = FlipOrientation.Normal;
+			pic.ImageRotate = 90;
+			TestSupport.Pump(100);
+			Assert.True(Edge == At(pic, 40, 20) && Edge != At(pic, 40, 60));
+			pic.ImageRotate = 0;
+			var wide = new Bitmap(80, 40);
+			using (var g = Graphics.FromImage(wide))
+				g.Clear(Edge);
+			pic.Image = wide;
+			pic.SizeMode = PictureBoxSizeMode.Zoom;
+			TestSupport.Pump(100);
+			Assert.True(Back == At(pic, 40, 15) && Edge == At(pic, 40, 40));
+		}, pic);
+	}
+
+	[Fact]
 	public void ShapesAndShapesToolDrawEveryShapeType()
 	{
 		var shapes = new Guna2Shapes { Bounds = new Rectangle(0, 0, 100, 100), FillColor = Fill, BorderColor = Edge };
@@ -191,15 +218,20 @@ public class CoreControlsTests
 		var tool = new Guna2ShapesTool { TargetControl = host, Size = new Size(100, 100), FillColor = Fill, BorderColor = Edge };
 		Show(form =>
 		{
+			var areas = new System.Collections.Generic.HashSet<int>();
 			foreach (ShapeType type in Enum.GetValues(typeof(ShapeType)))
 			{
 				shapes.Shape = tool.Shape = type;
 				TestSupport.Pump(100);
-				TestSupport.Capture(form).Save("/tmp/shape" + type + ".png");
-				foreach (Control c in new Control[] { shapes, host })
-					using (var bmp = TestSupport.Capture(c))
-						Assert.True(bmp.GetPixel(50, 50).ToArgb() == Fill.ToArgb(), type + " " + c);
+				using (Bitmap a = TestSupport.Capture(shapes), b = TestSupport.Capture(host))
+				{
+					Assert.True(Fill == At(shapes, 50, 50) && Fill == At(host, 50, 50), type.ToString());
+					areas.Add(TestSupport.Count(a, Fill));
+					areas.Add(TestSupport.Count(b, Fill) * 1000);
+				}
 			}
+			// Every shape covers its own area, on the control and on the tool's host alike.
+			Assert.Equal(10, areas.Count);
 		}, shapes, host);
 	}
 
@@ -249,5 +281,70 @@ public class CoreControlsTests
 			Assert.Equal(Fill, At(buttons[0], 12, 12));
 			Assert.Equal(Edge, At(buttons[1], 12, 12));
 		}, buttons);
+	}
+
+	[Fact]
+	public void AutoRoundedCornersFollowSizeAndGiveBackTheHandRadius()
+	{
+		foreach (Control c in new Control[] { new Guna2Panel(), new Guna2ContainerControl(), new Guna2GroupBox(), new Guna2Chip() })
+		{
+			Set(c, "AutoRoundedCorners", false);
+			c.Size = new Size(120, 50);
+			Set(c, "BorderRadius", 7);
+			Set(c, "AutoRoundedCorners", true);
+			Assert.Equal(24, Get(c, "BorderRadius"));
+			c.Size = new Size(40, 80);
+			Assert.Equal(19, Get(c, "BorderRadius"));
+			Assert.Equal(19, Get(Get(c, "ShadowDecoration"), "BorderRadius"));
+			Set(c, "AutoRoundedCorners", false);
+			Assert.True(7.Equals(Get(c, "BorderRadius")), c.GetType().Name);
+		}
+	}
+
+	[Fact]
+	public void OutOfRangeSettingsAreClamped()
+	{
+		foreach (Control c in new Control[] { new Guna2Panel(), new Guna2CustomGradientPanel(), new Guna2ContainerControl(), new Guna2GroupBox() })
+		{
+			Set(c, "BorderRadius", -4);
+			Assert.True(0.Equals(Get(c, "BorderRadius")), c.GetType().Name);
+		}
+		var shadow = new Guna2Panel().ShadowDecoration;
+		shadow.Depth = 300;
+		Assert.Equal(255, shadow.Depth);
+		shadow.Depth = -5;
+		shadow.BorderRadius = -1;
+		Assert.Equal(0, shadow.Depth + shadow.BorderRadius);
+		var separator = new Guna2Separator { FillThickness = 3 };
+		separator.FillThickness = 0;
+		Assert.Equal(3, separator.FillThickness);
+		var pic = new Guna2CirclePictureBox { ImageRotate = 90 };
+		pic.ImageRotate = 400;
+		Assert.Equal(0f, pic.ImageRotate);
+		var shapes = new Guna2Shapes { Zoom = 0, PolygonSides = 1, PolygonSkip = 0, RoundedRadius = 1, LineThickness = 0 };
+		Assert.Equal(new[] { 1, 2, 1, 2, 1 }, new[] { shapes.Zoom, shapes.PolygonSides, shapes.PolygonSkip, shapes.RoundedRadius, shapes.LineThickness });
+	}
+
+	[Fact]
+	public void FocusIndicatorShowsOnceTurnedOn()
+	{
+		Color dots = Color.FromArgb(175, 175, 175);
+		var radio = new Guna2ImageRadioButton { Location = new Point(10, 10) };
+		var button = new Guna2ImageButton { Location = new Point(50, 10) };
+		Show(form =>
+		{
+			foreach (Control c in new Control[] { radio, button })
+			{
+				c.Focus();
+				TestSupport.Pump(100);
+				Assert.True(c.Focused);
+				using (var bmp = TestSupport.Capture(c))
+					Assert.Equal(0, TestSupport.Count(bmp, dots));
+				Set(c, "IndicateFocus", true);
+				TestSupport.Pump(100);
+				using (var bmp = TestSupport.Capture(c))
+					Assert.True(TestSupport.Count(bmp, dots) > 10, c.GetType().Name);
+			}
+		}, radio, button);
 	}
 }

@@ -182,8 +182,7 @@ namespace Guna.UI2.WinForms
             set
             {
                 indicateFocus = value;
-                // At run time no repaint is requested here, so a change shows on the next paint.
-                if (DesignMode) Invalidate();
+                if (!DesignMode) Invalidate();
             }
         }
 

@@ -499,14 +499,22 @@ namespace Guna.UI2.WinForms.Helpers
 		/// </summary>
 		internal static Image FlipRotateImage(Image image, FlipOrientation flip, float angle)
 		{
-			Bitmap flipped = new Bitmap(image);
-			if (flip == FlipOrientation.Horizontal)
+			// The mirror is drawn through a negative scale: libgdiplus leaves a bitmap unchanged on
+			// RotateFlip with a flip-only type.
+			Bitmap flipped = new Bitmap(image.Width, image.Height);
+			using (Graphics graphics = Graphics.FromImage(flipped))
 			{
-				flipped.RotateFlip(RotateFlipType.RotateNoneFlipX);
-			}
-			else if (flip == FlipOrientation.Vertical)
-			{
-				flipped.RotateFlip(RotateFlipType.RotateNoneFlipY);
+				if (flip == FlipOrientation.Horizontal)
+				{
+					graphics.TranslateTransform(image.Width, 0);
+					graphics.ScaleTransform(-1, 1);
+				}
+				else if (flip == FlipOrientation.Vertical)
+				{
+					graphics.TranslateTransform(0, image.Height);
+					graphics.ScaleTransform(1, -1);
+				}
+				graphics.DrawImage(image, 0, 0, image.Width, image.Height);
 			}
 			if (angle % 360f == 0f)
 			{
