@@ -80,6 +80,11 @@ public class CoreControlsTests
 			using (var bmp = TestSupport.Capture(box))
 			using (var band = bmp.Clone(new Rectangle(0, 0, 140, 40), bmp.PixelFormat))
 				Assert.True(TestSupport.Count(band, Ink) > 20);
+			// The gradient runs from FillColor at the left towards FillColor4 at the right.
+			gradient.FillColor4 = Extra;
+			TestSupport.Pump(100);
+			Color left = At(gradient, 12, 50), right = At(gradient, 128, 50);
+			Assert.True(right.B > left.B + 40 && right.G < left.G, left + " " + right);
 		}, panels);
 	}
 
