@@ -13,7 +13,7 @@ public class CoreControlsTests
 	static readonly Color Back = Color.FromArgb(250, 250, 250), Fill = Color.FromArgb(30, 160, 90),
 		Edge = Color.FromArgb(200, 40, 40), Extra = Color.FromArgb(40, 40, 200), Ink = Color.FromArgb(250, 200, 0);
 
-	// Shows the controls on a form of the given colour, then runs check.
+	// Shows the controls on a form painted Back, then runs check.
 	static void Show(Action<Form> check, params Control[] controls)
 	{
 		using (var form = new Form { StartPosition = FormStartPosition.Manual, Location = Point.Empty, ClientSize = new Size(320, 240), BackColor = Back })
@@ -156,6 +156,7 @@ public class CoreControlsTests
 		chip.Click += (s, e) => clicks++;
 		Show(form =>
 		{
+			// A click on the body is only a click; one on the close mark (drawn at the left) removes the chip.
 			Raise(chip, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, 120, 20, 0));
 			Raise(chip, "OnClick", EventArgs.Empty);
 			Assert.Equal(1, clicks);
