@@ -189,25 +189,25 @@ public class Guna2Elipse : Component
 
 	private void applyRadius(int x)
 	{
-		if (x == 0)
-		{
-			region2 = Region.FromHrgn(Guna.UI2.Native.WinApi.CreateRoundRectRgn(0, 0, _targetControl.Width, _targetControl.Height, 0, 0));
-			resetRegion();
-			return;
-		}
 		if (_targetControl == null)
 		{
+			return;
+		}
+		if (x == 0)
+		{
+			region2 = Region.FromHrgn(Guna.UI2.WinForms.Helpers.WinApi.CreateRoundRectRgn(0, 0, _targetControl.Width, _targetControl.Height, 0, 0));
+			resetRegion();
 			return;
 		}
 		try
 		{
 			// The last two arguments are the corner ellipse's width and height, so a radius of 6
 			// cuts each corner along a 6 by 6 ellipse; any failure falls back to square corners.
-			region2 = Region.FromHrgn(Guna.UI2.Native.WinApi.CreateRoundRectRgn(0, 0, _targetControl.Width, _targetControl.Height, x, x));
+			region2 = Region.FromHrgn(Guna.UI2.WinForms.Helpers.WinApi.CreateRoundRectRgn(0, 0, _targetControl.Width, _targetControl.Height, x, x));
 		}
 		catch
 		{
-			region2 = Region.FromHrgn(Guna.UI2.Native.WinApi.CreateRoundRectRgn(0, 0, _targetControl.Width, _targetControl.Height, 0, 0));
+			region2 = Region.FromHrgn(Guna.UI2.WinForms.Helpers.WinApi.CreateRoundRectRgn(0, 0, _targetControl.Width, _targetControl.Height, 0, 0));
 		}
 		_targetControl.Region = region2;
 	}

@@ -20,24 +20,24 @@ namespace Guna.UI2.WinForms
 
         public Guna2ResizeForm()
         {
-            InitializeComponent();
             ComponentLicense.Validator.Check();
+            InitializeComponent();
         }
 
         public Guna2ResizeForm(System.Windows.Forms.Form a)
         {
+            ComponentLicense.Validator.Check();
             InitializeComponent();
             SetResizeForm(a);
-            ComponentLicense.Validator.Check();
         }
 
         public Guna2ResizeForm(System.ComponentModel.IContainer a)
         {
+            ComponentLicense.Validator.Check();
             // Joining the container means that disposing the container also disposes this
             // component and its handler.
             a.Add(this);
             InitializeComponent();
-            ComponentLicense.Validator.Check();
         }
 
         private void InitializeComponent()

@@ -39,22 +39,22 @@ namespace Guna.UI2.WinForms
 
         public Guna2ShadowForm()
         {
-            InitializeComponent();
             ComponentLicense.Validator.Check();
+            InitializeComponent();
         }
 
         public Guna2ShadowForm(System.Windows.Forms.Form a)
         {
+            ComponentLicense.Validator.Check();
             InitializeComponent();
             SetShadowForm(a);
-            ComponentLicense.Validator.Check();
         }
 
         public Guna2ShadowForm(System.ComponentModel.IContainer a)
         {
+            ComponentLicense.Validator.Check();
             a.Add(this);
             InitializeComponent();
-            ComponentLicense.Validator.Check();
         }
 
         protected override void Dispose(bool disposing)
