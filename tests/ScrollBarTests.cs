@@ -164,7 +164,8 @@ public class ScrollBarTests
 		var bar = new Guna2VScrollBar { Bounds = new Rectangle(160, 0, 18, 120) };
 		RunInForm(form =>
 		{
-			Assert.Throws<Exception>(() => bar.BindingContainer = new Form());
+			using (var stray = new Form())
+				Assert.Throws<Exception>(() => bar.BindingContainer = stray);
 			Assert.Throws<Exception>(() => bar.BindingContainer = new Button());
 			Assert.Null(bar.BindingContainer);
 
