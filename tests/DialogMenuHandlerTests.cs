@@ -60,7 +60,7 @@ public class DialogMenuHandlerTests
 			Form overlay = null;
 			var result = Drive(() => MessageDialog.Show(parent, "Delete the file?", "Confirm", MessageDialogButtons.YesNoCancel, MessageDialogIcon.Question, MessageDialogStyle.Dark), dialog =>
 			{
-				overlay = Application.OpenForms.Cast<Form>().Single(f => f != parent && f != dialog);
+				overlay = Application.OpenForms.Cast<Form>().Single(f => f != dialog && f.Owner == parent);
 				Assert.Same(parent, overlay.Owner);
 				Assert.Equal(new Rectangle(parent.Left + 7, parent.Top, parent.Width - 14, parent.Height - 7), overlay.Bounds);
 				Assert.Equal(overlay.Left + overlay.Width / 2, dialog.Left + dialog.Width / 2);
