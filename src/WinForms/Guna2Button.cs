@@ -1655,6 +1655,10 @@ namespace Guna.UI2.WinForms
                 Checked = !_Checked;
             }
             Focus();
+            // The form that holds the button takes its DialogResult, as with a standard button.
+            Form form = FindForm();
+            if (form != null)
+                form.DialogResult = DialogResult;
             base.OnClick(e);
         }
 

@@ -932,6 +932,10 @@ namespace Guna.UI2.WinForms
             if (Checked)
                 Focus();
 
+            // The form that holds the button takes its DialogResult, as with a standard button.
+            Form form = FindForm();
+            if (form != null)
+                form.DialogResult = DialogResult;
             base.OnClick(e);
         }
 

@@ -870,6 +870,10 @@ namespace Guna.UI2.WinForms
       // raises the Click event.
       if (!isChecked)
         Focus();
+      // The form that holds the button takes its DialogResult, as with a standard button.
+      Form form = FindForm();
+      if (form != null)
+        form.DialogResult = dialogResult;
       base.OnClick(e);
     }
 
