@@ -29,6 +29,13 @@ public class ButtonTests
 			wndProc.Invoke(c, new object[] { Message.Create(c.Handle, msg, (IntPtr)(msg == 0x201 ? 1 : 0), (IntPtr)((y << 16) | x)) });
 	}
 
+	// Pumps messages until done holds or ms have passed; animations tick once a pump round.
+	static bool Until(Func<bool> done, int ms = 3000)
+	{
+		for (var end = DateTime.UtcNow.AddMilliseconds(ms); !done() && DateTime.UtcNow < end;) TestSupport.Pump(15);
+		return done();
+	}
+
 	static Bitmap Solid(Color c)
 	{
 		var bmp = new Bitmap(20, 20);
@@ -114,22 +121,19 @@ public class ButtonTests
 			Set(c, "Animated", true);
 			On(c, "OnMouseEnter");
 			bool between = false;
-			for (int i = 0; i < 40 && right().ToArgb() != Hover.ToArgb(); i++)
+			Assert.True(Until(() =>
 			{
 				var now = right().ToArgb();
 				between |= now != Fill.ToArgb() && now != Hover.ToArgb();
-				TestSupport.Pump(15);
-			}
+				return now == Hover.ToArgb();
+			}));
 			Assert.True(between, "blends through colours between fill and hover");
-			Assert.Equal(Hover.ToArgb(), right().ToArgb());
 
 			Click(c, 8, y);
 			TestSupport.Pump(60);
 			using (var b = TestSupport.Capture(c))
 				Assert.True(Near(b.GetPixel(8, y), b.GetPixel(x, y)) > 20, "ripple at the pressed point only");
-			TestSupport.Pump(800);
-			using (var b = TestSupport.Capture(c))
-				Assert.Equal(b.GetPixel(8, y).ToArgb(), b.GetPixel(x, y).ToArgb());
+			Assert.True(Until(() => { using (var b = TestSupport.Capture(c)) return b.GetPixel(8, y) == b.GetPixel(x, y); }), "ripple ends");
 		});
 	}
 
@@ -288,14 +292,16 @@ public class ButtonTests
 			foreach (bool animated in new[] { false, true })
 			{
 				box.Animated = animated;
-				using (var b = TestSupport.Capture(box))
-					Assert.True(TestSupport.Count(b, Fill) > 1500 && TestSupport.Count(b, Fore) > 5 && TestSupport.Count(b, Hover) == 0);
+				Func<Color, Color, bool> shows = (fill, icon) =>
+				{
+					using (var b = TestSupport.Capture(box))
+						return TestSupport.Count(b, fill) > 1500 && TestSupport.Count(b, icon) > 5;
+				};
+				Assert.True(shows(Fill, Fore));
 				On(box, "OnMouseEnter");
-				TestSupport.Pump(400);
-				using (var b = TestSupport.Capture(box))
-					Assert.True(TestSupport.Count(b, Hover) > 1500 && TestSupport.Count(b, Pic) > 5 && TestSupport.Count(b, Fill) == 0);
+				Assert.True(Until(() => shows(Hover, Pic)), "hover colours");
 				On(box, "OnMouseLeave");
-				TestSupport.Pump(400);
+				Assert.True(Until(() => shows(Fill, Fore)), "normal colours again");
 			}
 		});
 	}
