@@ -5,8 +5,8 @@
  * scrolls, changes its content or is resized, the bar is read again from it. Only the targets'
  * managed members are used: a ScrollableControl's VerticalScroll, HorizontalScroll and
  * AutoScrollPosition (in pixels), and the first visible line, row, item or node of a text box,
- * DataGridView, ListBox, ListView or TreeView (in lines, rows, items or nodes). For those the
- * vertical orientation is the one served.
+ * DataGridView, ListBox, ListView or TreeView (in lines, rows, items or nodes). For those only
+ * the vertical orientation is served.
  */
 using System;
 using System.Collections.Generic;
@@ -33,7 +33,9 @@ namespace Guna.UI2.WinForms
         /// </summary>
         protected void BindScrollBar(Control target, Control scrollBar, ScrollOrientation orientation, bool enabled)
         {
-            if (!enabled)
+            // Only a ScrollableControl has a managed horizontal scroll position: for other targets a
+            // horizontal bar stays unbound rather than move them along the other axis.
+            if (!enabled || (orientation == ScrollOrientation.HorizontalScroll && !(target is ScrollableControl)))
             {
                 return;
             }
