@@ -68,10 +68,10 @@ public class ScrollBarTests
 				box.Text = string.Join("\n", Lines(0, 60));
 				return box;
 			default:
-				var guna = new Guna2TextBox();
-				guna.InnerTextBox.Multiline = true;
-				guna.Text = string.Join("\n", Lines(0, 60));
-				return guna;
+				var textBox = new Guna2TextBox();
+				textBox.InnerTextBox.Multiline = true;
+				textBox.Text = string.Join("\n", Lines(0, 60));
+				return textBox;
 		}
 	}
 

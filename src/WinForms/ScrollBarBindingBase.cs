@@ -96,12 +96,12 @@ namespace Guna.UI2.WinForms
                 }
                 else
                 {
-                    Guna2HScrollBar guna = (Guna2HScrollBar)scrollBar;
-                    guna.Minimum = 0;
-                    guna.Maximum = maximum;
-                    guna.LargeChange = Math.Max(1, page);
-                    guna.SmallChange = Math.Max(1, small);
-                    guna.Value = value;
+                    Guna2HScrollBar customBar = (Guna2HScrollBar)scrollBar;
+                    customBar.Minimum = 0;
+                    customBar.Maximum = maximum;
+                    customBar.LargeChange = Math.Max(1, page);
+                    customBar.SmallChange = Math.Max(1, small);
+                    customBar.Value = value;
                 }
             }
             finally
