@@ -89,6 +89,17 @@ public class CoreControlsTests
 	}
 
 	[Fact]
+	public void GradientPanelOfOneColourShowsItUpToItsEdges()
+	{
+		var panel = new Guna2CustomGradientPanel { Bounds = new Rectangle(10, 10, 120, 60), FillColor = Fill, FillColor2 = Fill, FillColor3 = Fill, FillColor4 = Fill };
+		Show(form =>
+		{
+			foreach (var p in new[] { new Point(2, 30), new Point(117, 30), new Point(60, 2), new Point(60, 57) })
+				Assert.Equal(Fill, At(panel, p.X, p.Y));
+		}, panel);
+	}
+
+	[Fact]
 	public void ShadowShowsOnParent()
 	{
 		var panel = new Guna2Panel { Bounds = new Rectangle(60, 60, 100, 60), FillColor = Fill };
