@@ -590,8 +590,8 @@ namespace Guna.UI2.WinForms.Helpers
 				{
 					rect.X = bounds.Right - (rect.Right - bounds.X);
 				}
-				// A scaled image of more than one pixel is read from half a pixel inside its edges, so interpolation does
-				// not blend its outer pixels with the empty space beyond them.
+				// A scaled image of more than one pixel is read from half a pixel inside its edges,
+				// so interpolation does not blend its outer pixels with the empty space beyond them.
 				if (rect.Size != image.Size && image.Width > 1 && image.Height > 1)
 					graphics.DrawImage(image, rect, new RectangleF(0.5f, 0.5f, image.Width - 1, image.Height - 1), GraphicsUnit.Pixel);
 				else
