@@ -157,6 +157,30 @@ public class ScrollBarTests
 	}
 
 	[Fact]
+	public void GridBarReadsTheLastPageAndClicksBackFromIt()
+	{
+		var grid = Make("DataGridView");
+		grid.Bounds = new Rectangle(0, 0, 150, 200);
+		var bar = new Guna2VScrollBar { Bounds = new Rectangle(160, 0, 18, 200) };
+		RunInForm(form =>
+		{
+			bar.BindingContainer = grid;
+			// Mono's grid, wheeled to its end, reports an offset past all of its rows.
+			for (int i = 0; i < 30; i++)
+				Send(grid, "OnMouseWheel", new MouseEventArgs(MouseButtons.None, 0, 5, 5, -120));
+			TestSupport.Pump(200);
+			int last = Position(grid);
+			Assert.Equal(last, bar.Value);
+			Assert.Equal(bar.Maximum - bar.LargeChange + 1, bar.Value);
+			Send(bar, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 9, 5, 0));
+			Send(bar, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 9, 5, 0));
+			TestSupport.Pump(200);
+			Assert.Equal(last - bar.LargeChange, Position(grid));
+			Assert.Equal(Position(grid), bar.Value);
+		}, grid, bar);
+	}
+
+	[Fact]
 	public void BindingRejectsFormsAndOtherControlsAndUnbinds()
 	{
 		var list = new ListBox { Bounds = new Rectangle(0, 0, 150, 120) };

@@ -214,15 +214,18 @@ namespace Guna.UI2.WinForms
                     if (value < grid.Rows.Count && value != TopRow(grid))
                     {
                         grid.FirstDisplayedScrollingRowIndex = value;
-                        // Mono records the index above without scrolling; moving the current cell
-                        // brings the row in, at the top when it lies above the view and at the
-                        // bottom when below.
-                        int top = TopRow(grid);
-                        if (top != value && grid.ColumnCount > 0)
+                        // Mono records the index above without scrolling; the grid's own scroll bar
+                        // is then scrolled to the row's offset, as a drag of its thumb would.
+                        if (TopRow(grid) != value)
                         {
-                            int row = value < top ? value : Math.Min(grid.Rows.Count - 1, value + grid.DisplayedRowCount(false) - 1);
-                            int column = grid.CurrentCell != null ? grid.CurrentCell.ColumnIndex : 0;
-                            grid.CurrentCell = grid.Rows[row].Cells[column];
+                            int offset = 0;
+                            for (int i = 0; i < value; i++)
+                            {
+                                offset += grid.Rows[i].Visible ? grid.Rows[i].Height : 0;
+                            }
+                            ScrollBar own = (ScrollBar)typeof(DataGridView).GetProperty("VerticalScrollBar", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(grid, null);
+                            own.Value = Math.Min(own.Maximum, offset);
+                            typeof(ScrollBar).GetMethod("OnScroll", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(own, new object[] { new ScrollEventArgs(ScrollEventType.ThumbPosition, offset) });
                         }
                     }
                     break;
@@ -280,9 +283,12 @@ namespace Guna.UI2.WinForms
             return box.GetLineFromCharIndex(index) - box.GetLineFromCharIndex(0);
         }
 
-        // The first row in view, found from the scrolled distance.
+        // The first row in view, found from the scrolled distance. Mono's offset can run past the
+        // last page's top (to the rows' height plus the column header's); its grid then shows the
+        // last page.
         private static int TopRow(DataGridView grid)
         {
+            int lastPage = Math.Max(0, grid.Rows.Count - grid.DisplayedRowCount(false));
             int offset = grid.VerticalScrollingOffset;
             for (int i = 0; i < grid.Rows.Count; i++)
             {
@@ -292,11 +298,11 @@ namespace Guna.UI2.WinForms
                 }
                 if (offset < grid.Rows[i].Height)
                 {
-                    return i;
+                    return Math.Min(i, lastPage);
                 }
                 offset -= grid.Rows[i].Height;
             }
-            return 0;
+            return lastPage;
         }
 
         // The nodes a user can scroll to, top to bottom: those whose parents are all expanded.
