@@ -6,7 +6,8 @@
  * managed members are used: a ScrollableControl's VerticalScroll, HorizontalScroll and
  * AutoScrollPosition (in pixels), and the first visible line, row, item or node of a text box,
  * DataGridView, ListBox, ListView or TreeView (in lines, rows, items or nodes). For those only
- * the vertical orientation is served.
+ * the vertical orientation is served. A DataGridView that does not scroll to its
+ * FirstDisplayedScrollingRowIndex (Mono's) is scrolled through its own scroll bar.
  */
 using System;
 using System.Collections.Generic;
