@@ -105,6 +105,24 @@ public class DialogMenuHandlerTests
 	}
 
 	[Fact]
+	public void ShortTextKeepsTheMinimumWithEverythingInside_LongTextStopsAtTheMaximum()
+	{
+		Drive(() => MessageDialog.Show("Save?", "Short", MessageDialogButtons.YesNoCancel), dialog =>
+		{
+			Assert.True(dialog.Width >= 298 && dialog.Height >= 150, dialog.Size.ToString());
+			foreach (Control c in dialog.Controls)
+				if (c.Visible)
+					Assert.True(dialog.ClientRectangle.Contains(c.Bounds), c.Name + " " + c.Bounds);
+			Buttons(dialog)[0].PerformClick();
+		});
+		Drive(() => MessageDialog.Show(string.Join(" ", Enumerable.Repeat("words", 400)), "Long"), dialog =>
+		{
+			Assert.Equal(dialog.MaximumSize.Width, dialog.Width);
+			Buttons(dialog)[0].PerformClick();
+		});
+	}
+
+	[Fact]
 	public void StylesPaintTheirColours_AndEmptyCaptionIsHidden()
 	{
 		var styles = new Dictionary<MessageDialogStyle, Color>
