@@ -19,6 +19,9 @@ public class ButtonTests
 	static void On(Control c, string handler) =>
 		typeof(Control).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(c, new object[] { EventArgs.Empty });
 
+	static void Press(Control c, string handler) =>
+		typeof(Control).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(c, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 10, 10, 0) });
+
 	static void Set(object o, string name, object value) => TypeDescriptor.GetProperties(o)[name].SetValue(o, value);
 
 	// A left click as the window delivers it: button down and up through WndProc.
@@ -114,6 +117,14 @@ public class ButtonTests
 			On(c, "OnMouseEnter");
 			TestSupport.Pump(50);
 			Assert.Equal(Hover.ToArgb(), right().ToArgb());
+			// A HoverState change while hovering shows at once.
+			foreach (var colour in new[] { Fore, Hover })
+			{
+				Set(hover, "FillColor", colour);
+				if (kind == "Gradient") Set(hover, "FillColor2", colour);
+				TestSupport.Pump(50);
+				Assert.Equal(colour.ToArgb(), right().ToArgb());
+			}
 			On(c, "OnMouseLeave");
 			TestSupport.Pump(50);
 			Assert.Equal(Fill.ToArgb(), right().ToArgb());
@@ -300,6 +311,12 @@ public class ButtonTests
 				Assert.True(shows(Fill, Fore));
 				On(box, "OnMouseEnter");
 				Assert.True(Until(() => shows(Hover, Pic)), "hover colours");
+				// A press blends the hover fill 30 % towards PressedColor (black); the release
+				// returns to the hover look.
+				Press(box, "OnMouseDown");
+				Assert.True(Until(() => shows(Color.FromArgb(14, 126, 42), Pic)), "pressed colour");
+				Press(box, "OnMouseUp");
+				Assert.True(Until(() => shows(Hover, Pic)), "hover colours after the press");
 				On(box, "OnMouseLeave");
 				Assert.True(Until(() => shows(Fill, Fore)), "normal colours again");
 			}

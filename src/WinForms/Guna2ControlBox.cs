@@ -482,6 +482,7 @@ namespace Guna.UI2.WinForms
             if (_IsButtonTypeFocusable)
                 Invalidate();
             base.OnMouseDown(e);
+            Invalidate();
         }
 
         protected override void OnMouseUp(MouseEventArgs e)

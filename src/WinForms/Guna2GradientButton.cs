@@ -133,6 +133,7 @@ namespace Guna.UI2.WinForms
       checkedState = new GradientButtonState();
       checkedState.Parent = this;
       hoverState = new GradientButtonState();
+      hoverState.Parent = this;
       disabledState = new GradientButtonState();
       disabledState.Parent = this;
       // The disabled look starts as grey fills and borders, so a disabled control shows greys
