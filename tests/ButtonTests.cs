@@ -235,6 +235,25 @@ public class ButtonTests
 		});
 	}
 
+	// A see-through button shows a sibling behind it where that sibling lies, and the form elsewhere.
+	[Fact]
+	public void SeeThroughButtonShowsTheSiblingBehindItInPlace()
+	{
+		var c = new Guna2Button { Bounds = new Rectangle(50, 50, 100, 40), FillColor = Color.Transparent, Text = "", UseTransparentBackground = true };
+		TestSupport.Show(c, form =>
+		{
+			form.Controls.Add(new Panel { Bounds = new Rectangle(30, 30, 60, 40), BackColor = Fill2 });
+			c.Invalidate();
+			TestSupport.Pump();
+			using (var b = TestSupport.Capture(c))
+			{
+				Assert.Equal(Fill2.ToArgb(), b.GetPixel(5, 5).ToArgb());
+				Assert.Equal(form.BackColor.ToArgb(), b.GetPixel(45, 5).ToArgb());
+				Assert.Equal(form.BackColor.ToArgb(), b.GetPixel(70, 30).ToArgb());
+			}
+		});
+	}
+
 	// AutoSize (DefaultAutoSize in the grid) fits the button to its text, and follows it.
 	[Theory]
 	[InlineData("Button")]

@@ -303,11 +303,11 @@ public class CoreControlsTests
 	[Fact]
 	public void AutoRoundedCornersFollowSizeAndGiveBackTheHandRadius()
 	{
-		foreach (Control c in new Control[] { new Guna2Panel(), new Guna2ContainerControl(), new Guna2GroupBox(), new Guna2Chip() })
+		foreach (Control c in new Control[] { new Guna2Panel(), new Guna2ContainerControl(), new Guna2GroupBox(), new Guna2Chip(), new Guna2Button(), new Guna2GradientButton() })
 		{
-			Set(c, "AutoRoundedCorners", false);
 			c.Size = new Size(120, 50);
 			Set(c, "BorderRadius", 7);
+			Set(c, "AutoRoundedCorners", false);
 			Set(c, "AutoRoundedCorners", true);
 			Assert.Equal(24, Get(c, "BorderRadius"));
 			c.Size = new Size(40, 80);
@@ -361,6 +361,11 @@ public class CoreControlsTests
 				TestSupport.Pump(100);
 				using (var bmp = TestSupport.Capture(c))
 					Assert.True(TestSupport.Count(bmp, dots) > 10, c.GetType().Name);
+				// It stays through later repaints while the control keeps its focus.
+				c.Invalidate();
+				TestSupport.Pump(100);
+				using (var bmp = TestSupport.Capture(c))
+					Assert.True(TestSupport.Count(bmp, dots) > 10, c.GetType().Name + " repainted");
 			}
 		}, radio, button);
 	}

@@ -387,20 +387,23 @@ namespace Guna.UI2.WinForms
                 // CreateRoundedPath receives the radius doubled and the client rectangle after
                 // GraphicsHelper.DeflateRectangle; CustomizableEdges is passed to both the path and the
                 // border calls.
+                _Path?.Dispose();
                 _Path = GraphicsHelper.CreateRoundedPath(GraphicsHelper.DeflateRectangle((RectangleF)ClientRectangle), _BorderRadius * 2, CustomizableEdges);
                 graphics.SmoothingMode = SmoothingMode.AntiAlias;
-                graphics.FillPath(new SolidBrush(_CurrentState.FillColor), _Path);
+                using (var brush = new SolidBrush(_CurrentState.FillColor)) graphics.FillPath(brush, _Path);
 
                 if (indicateFocus)
                 {
                     // With focus indication, a BorderThickness of 0 is raised to 1 when drawing so
                     // the focus border still appears.
-                    GraphicsHelper.DrawRoundedBorder(graphics, new SolidBrush(FocusedColor), ClientRectangle, _BorderRadius,
+                    using (var brush = new SolidBrush(FocusedColor))
+                        GraphicsHelper.DrawRoundedBorder(graphics, brush, ClientRectangle, _BorderRadius,
                         _BorderThickness == 0 ? 1 : _BorderThickness, _BorderStyle, CustomizableEdges);
                 }
                 else
                 {
-                    GraphicsHelper.DrawRoundedBorder(graphics, new SolidBrush(_CurrentState.BorderColor), ClientRectangle, _BorderRadius,
+                    using (var brush = new SolidBrush(_CurrentState.BorderColor))
+                        GraphicsHelper.DrawRoundedBorder(graphics, brush, ClientRectangle, _BorderRadius,
                         _BorderThickness, _BorderStyle, CustomizableEdges);
                 }
             }
@@ -409,16 +412,18 @@ namespace Guna.UI2.WinForms
                 // Square corners: a plain rectangle fill without antialiasing, followed by the
                 // straight-edged border helpers.
                 graphics.SmoothingMode = SmoothingMode.Default;
-                graphics.FillRectangle(new SolidBrush(_CurrentState.FillColor), ClientRectangle);
+                using (var brush = new SolidBrush(_CurrentState.FillColor)) graphics.FillRectangle(brush, ClientRectangle);
 
                 if (indicateFocus)
                 {
-                    GraphicsHelper.DrawBorder(graphics, new SolidBrush(FocusedColor), ClientRectangle,
+                    using (var brush = new SolidBrush(FocusedColor))
+                        GraphicsHelper.DrawBorder(graphics, brush, ClientRectangle,
                         _BorderThickness == 0 ? 1 : _BorderThickness, _BorderStyle);
                 }
                 else
                 {
-                    GraphicsHelper.DrawBorder(graphics, new SolidBrush(_CurrentState.BorderColor), ClientRectangle,
+                    using (var brush = new SolidBrush(_CurrentState.BorderColor))
+                        GraphicsHelper.DrawBorder(graphics, brush, ClientRectangle,
                         _BorderThickness, _BorderStyle);
                 }
             }
@@ -643,8 +648,8 @@ namespace Guna.UI2.WinForms
         /// <summary>
         /// Turning this on saves the current BorderRadius in _SavedBorderRadius before
         /// CheckRoundedCorners overwrites it, and turning it off restores the saved value. Setting
-        /// true twice keeps the first saved radius, because the save runs only on the off-to-on
-        /// change.
+        /// true twice keeps the first saved radius, because the save runs only while it is off;
+        /// setting false while off keeps the current radius.
         /// </summary>
         [Browsable(true)]
         [DefaultValue(false)]
@@ -654,7 +659,7 @@ namespace Guna.UI2.WinForms
             get { return _AutoRoundedCorners; }
             set
             {
-                if (!_AutoRoundedCorners && value)
+                if (!_AutoRoundedCorners)
                 {
                     _SavedBorderRadius = BorderRadius;
                 }
@@ -1470,12 +1475,12 @@ namespace Guna.UI2.WinForms
                     using (var bitmap = new Bitmap(control.Width, control.Height, graphics))
                     {
                         control.DrawToBitmap(bitmap, control.ClientRectangle);
-                        graphics.TranslateTransform(Left - control.Left, Top - control.Top);
+                        graphics.TranslateTransform(control.Left - Left, control.Top - Top);
                         graphics.CompositingQuality = CompositingQuality.GammaCorrected;
                         graphics.SmoothingMode = SmoothingMode.AntiAlias;
                         graphics.PixelOffsetMode = PixelOffsetMode.HighQuality;
                         graphics.DrawImageUnscaled(bitmap, Point.Empty);
-                        graphics.TranslateTransform(control.Left - Left, control.Top - Top);
+                        graphics.TranslateTransform(Left - control.Left, Top - control.Top);
                     }
                 }
             }

@@ -94,8 +94,11 @@ public class Guna2Chip : System.Windows.Forms.Control, Guna.UI2.WinForms.Interfa
     /// calculation, hit test and paint.
     /// </summary>
     private System.Drawing.Size GetCloseButtonSize() {
-        var val = CreateGraphics().MeasureString("r", new System.Drawing.Font("Marlett", _closeFontSize));
-        return new System.Drawing.Size((int)val.Width + 6, (int)val.Width + 6);
+        using (var graphics = CreateGraphics())
+        using (var font = new System.Drawing.Font("Marlett", _closeFontSize)) {
+            var val = graphics.MeasureString("r", font);
+            return new System.Drawing.Size((int)val.Width + 6, (int)val.Width + 6);
+        }
     }
 
     /// <summary>
@@ -105,13 +108,17 @@ public class Guna2Chip : System.Windows.Forms.Control, Guna.UI2.WinForms.Interfa
     private System.Drawing.Bitmap CreateCloseButtonImage() {
         var val = (System.Drawing.SizeF) GetCloseButtonSize();
         var val2 = new System.Drawing.Bitmap((int)val.Width, (int)val.Width);
-        var graphics = System.Drawing.Graphics.FromImage(val2);
-        graphics.TextRenderingHint = System.Drawing.Text.TextRenderingHint.SystemDefault;
-        graphics.DrawString("r", new System.Drawing.Font("Marlett", _closeFontSize), new System.Drawing.SolidBrush(ForeColor), new System.Drawing.Rectangle(0, 1, val2.Width, val2.Width), new System.Drawing.StringFormat {
+        using (var graphics = System.Drawing.Graphics.FromImage(val2))
+        using (var font = new System.Drawing.Font("Marlett", _closeFontSize))
+        using (var brush = new System.Drawing.SolidBrush(ForeColor))
+        using (var format = new System.Drawing.StringFormat {
             FormatFlags = System.Drawing.StringFormatFlags.NoWrap,
             Alignment = System.Drawing.StringAlignment.Center,
             LineAlignment = System.Drawing.StringAlignment.Center
-        });
+        }) {
+            graphics.TextRenderingHint = System.Drawing.Text.TextRenderingHint.SystemDefault;
+            graphics.DrawString("r", font, brush, new System.Drawing.Rectangle(0, 1, val2.Width, val2.Width), format);
+        }
         return val2;
     }
 
@@ -596,21 +603,22 @@ public class Guna2Chip : System.Windows.Forms.Control, Guna.UI2.WinForms.Interfa
         graphics = e.Graphics;
         // Zero or negative radius: plain rectangle fill and rectangular border.
         if (BorderRadius <= 0) {
-            graphics.FillRectangle(new System.Drawing.SolidBrush(FillColor), ClientRectangle);
-            Guna.UI2.WinForms.Helpers.GraphicsHelper.DrawBorder(graphics, new System.Drawing.SolidBrush(BorderColor), ClientRectangle, BorderThickness, _borderStyle);
+            using (var brush = new System.Drawing.SolidBrush(FillColor)) graphics.FillRectangle(brush, ClientRectangle);
+            using (var brush = new System.Drawing.SolidBrush(BorderColor)) Guna.UI2.WinForms.Helpers.GraphicsHelper.DrawBorder(graphics, brush, ClientRectangle, BorderThickness, _borderStyle);
         } else {
             graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
             // CreateRoundedPath is given the diameter, hence the doubled radius; checked arithmetic throws
             // OverflowException for very large radii.
             var path = Guna.UI2.WinForms.Helpers.GraphicsHelper.CreateRoundedPath(Guna.UI2.WinForms.Helpers.GraphicsHelper.DeflateRectangle(ClientRectangle), checked(BorderRadius * 2), CustomizableEdges);
-            graphics.FillPath(new System.Drawing.SolidBrush(FillColor), path);
+            using (var brush = new System.Drawing.SolidBrush(FillColor)) graphics.FillPath(brush, path);
+            path.Dispose();
             graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
             // With no background image and zero thickness the border is drawn solid; otherwise
             // BorderStyle applies.
             if (BackgroundImage == null && BorderThickness == 0) {
-                Guna.UI2.WinForms.Helpers.GraphicsHelper.DrawRoundedBorder(graphics, new System.Drawing.SolidBrush(BorderColor), ClientRectangle, BorderRadius, BorderThickness, System.Drawing.Drawing2D.DashStyle.Solid, CustomizableEdges);
+                using (var brush = new System.Drawing.SolidBrush(BorderColor)) Guna.UI2.WinForms.Helpers.GraphicsHelper.DrawRoundedBorder(graphics, brush, ClientRectangle, BorderRadius, BorderThickness, System.Drawing.Drawing2D.DashStyle.Solid, CustomizableEdges);
             } else {
-                Guna.UI2.WinForms.Helpers.GraphicsHelper.DrawRoundedBorder(graphics, new System.Drawing.SolidBrush(BorderColor), ClientRectangle, BorderRadius, BorderThickness, BorderStyle, CustomizableEdges);
+                using (var brush = new System.Drawing.SolidBrush(BorderColor)) Guna.UI2.WinForms.Helpers.GraphicsHelper.DrawRoundedBorder(graphics, brush, ClientRectangle, BorderRadius, BorderThickness, BorderStyle, CustomizableEdges);
             }
         }
 

@@ -1247,11 +1247,13 @@ namespace Guna.UI2.WinForms
 
             graphics.SmoothingMode = SmoothingMode.AntiAlias;
 
+            circlePath?.Dispose();
             circlePath = new GraphicsPath();
             // Width-1 and Height-1 keep the ellipse's right and bottom edges inside the client
             // area.
             circlePath.AddEllipse(0, 0, Width - 1, Height - 1);
-            graphics.FillPath(new SolidBrush(currentState.FillColor), circlePath);
+            using (SolidBrush fillBrush = new SolidBrush(currentState.FillColor))
+                graphics.FillPath(fillBrush, circlePath);
 
             // The focus ring replaces the normal border only while the control is focused, enabled
             // and unchecked, with the pointer away.
@@ -1260,12 +1262,14 @@ namespace Guna.UI2.WinForms
             {
                 if (drawFocus)
                 {
-                    GraphicsHelper.DrawCircleBorder(graphics, new SolidBrush(FocusedColor), ClientRectangle, BorderThickness == 0 ? 1 : borderThickness, borderStyle);
+                    using (SolidBrush borderBrush = new SolidBrush(FocusedColor))
+                        GraphicsHelper.DrawCircleBorder(graphics, borderBrush, ClientRectangle, BorderThickness == 0 ? 1 : borderThickness, borderStyle);
                     focusIndicatorDrawn = true;
                 }
                 else
                 {
-                    GraphicsHelper.DrawCircleBorder(graphics, new SolidBrush(currentState.BorderColor), ClientRectangle, borderThickness, borderStyle);
+                    using (SolidBrush borderBrush = new SolidBrush(currentState.BorderColor))
+                        GraphicsHelper.DrawCircleBorder(graphics, borderBrush, ClientRectangle, borderThickness, borderStyle);
                 }
             }
 

@@ -714,32 +714,35 @@ namespace Guna.UI2.WinForms
         {
             var closeGlyph = new Bitmap(10, 10);
             var graph = Graphics.FromImage(closeGlyph);
+            var pen = new Pen(Forecolor, 1F);
             switch (_Type)
             {
                 case ControlBoxType.MinimizeBox:
-                    graph.DrawLine(new Pen(Forecolor, 1F), new Point(0, 5), new Point(10, 5));
+                    graph.DrawLine(pen, new Point(0, 5), new Point(10, 5));
                     break;
                 case ControlBoxType.MaximizeBox:
                     // When the form is maximized, two overlapping squares are drawn; filling the
                     // front one with the back colour hides the rear square's lines behind it.
                     if (FindForm().WindowState == FormWindowState.Maximized)
                     {
-                        graph.DrawRectangle(new Pen(Forecolor, 1F), new Rectangle(2, 0, 7, 7));
-                        graph.FillRectangle(new SolidBrush(BackColor), new Rectangle(0, 2, 7, 7));
-                        graph.DrawRectangle(new Pen(Forecolor, 1F), new Rectangle(0, 2, 7, 7));
+                        graph.DrawRectangle(pen, new Rectangle(2, 0, 7, 7));
+                        using (var brush = new SolidBrush(BackColor)) graph.FillRectangle(brush, new Rectangle(0, 2, 7, 7));
+                        graph.DrawRectangle(pen, new Rectangle(0, 2, 7, 7));
                     }
                     else
-                        graph.DrawRectangle(new Pen(Forecolor, 1F), new Rectangle(0, 0, 9, 9));
+                        graph.DrawRectangle(pen, new Rectangle(0, 0, 9, 9));
                     break;
                 case ControlBoxType.CloseBox:
                     graph.SmoothingMode = SmoothingMode.AntiAlias;
-                    graph.DrawLine(new Pen(Forecolor, 1F), new Point(0, 0), new Point(10, 10));
-                    graph.DrawLine(new Pen(Forecolor, 1F), new Point(0, 9), new Point(9, 0));
-                    graph.DrawLine(new Pen(Forecolor, 1F), new Point(0, 0), new Point(10, 10));
-                    graph.DrawLine(new Pen(Forecolor, 1F), new Point(0, 9), new Point(9, 0));
+                    graph.DrawLine(pen, new Point(0, 0), new Point(10, 10));
+                    graph.DrawLine(pen, new Point(0, 9), new Point(9, 0));
+                    graph.DrawLine(pen, new Point(0, 0), new Point(10, 10));
+                    graph.DrawLine(pen, new Point(0, 9), new Point(9, 0));
                     break;
             }
 
+            pen.Dispose();
+            graph.Dispose();
             return closeGlyph;
         }
         /// <summary>
@@ -780,19 +783,22 @@ namespace Guna.UI2.WinForms
                 // a border is drawn only when BorderThickness is not 0.
                 GraphicsPath RoundControlBox = GraphicsHelper.CreateRoundedPath(GraphicsHelper.DeflateRectangle(ClientRectangle), BorderRadius * 2, CustomizableEdges);
                 g.SmoothingMode = SmoothingMode.AntiAlias;
-                g.FillPath(new SolidBrush(backcolor), RoundControlBox);
+                using (var brush = new SolidBrush(backcolor)) g.FillPath(brush, RoundControlBox);
+                RoundControlBox.Dispose();
 
                 if (BorderThickness != 0)
                 {
-                    GraphicsHelper.DrawRoundedBorder(g, new SolidBrush(borderColor), ClientRectangle, BorderRadius, BorderThickness, BorderStyle, CustomizableEdges);
+                    using (var brush = new SolidBrush(borderColor))
+                        GraphicsHelper.DrawRoundedBorder(g, brush, ClientRectangle, BorderRadius, BorderThickness, BorderStyle, CustomizableEdges);
                 }
             }
             else
             {
                 g.SmoothingMode = SmoothingMode.Default;
-                g.FillRectangle(new SolidBrush(backcolor), ClientRectangle);
+                using (var brush = new SolidBrush(backcolor)) g.FillRectangle(brush, ClientRectangle);
 
-                GraphicsHelper.DrawBorder(g, new SolidBrush(borderColor), ClientRectangle, BorderThickness, BorderStyle);
+                using (var brush = new SolidBrush(borderColor))
+                    GraphicsHelper.DrawBorder(g, brush, ClientRectangle, BorderThickness, BorderStyle);
             }
 
             // With ShowIcon off only the body and border are drawn.
@@ -827,6 +833,7 @@ namespace Guna.UI2.WinForms
                     Alignment = StringAlignment.Center,
                     LineAlignment = StringAlignment.Center
                 };
+                var iconBrush = new SolidBrush(foreColorControlBox);
                 try
                 {
                     switch (_Type)
@@ -834,13 +841,13 @@ namespace Guna.UI2.WinForms
                         case ControlBoxType.MinimizeBox:
                             // Each type draws its own Marlett character centred in a rectangle
                             // moved down by one pixel.
-                            g.DrawString("0", _customIconFont, new SolidBrush(foreColorControlBox), new Rectangle(0, 1, Width, Height), stringFormat);
+                            g.DrawString("0", _customIconFont, iconBrush, new Rectangle(0, 1, Width, Height), stringFormat);
                             break;
                         case ControlBoxType.MaximizeBox:
-                            g.DrawString((FindForm().WindowState == FormWindowState.Maximized ? "2" : "1"), _customIconFont, new SolidBrush(foreColorControlBox), new Rectangle(0, 1, Width, Height), stringFormat);
+                            g.DrawString((FindForm().WindowState == FormWindowState.Maximized ? "2" : "1"), _customIconFont, iconBrush, new Rectangle(0, 1, Width, Height), stringFormat);
                             break;
                         case ControlBoxType.CloseBox:
-                            g.DrawString("r", _customIconFont, new SolidBrush(foreColorControlBox), new Rectangle(0, 1, Width, Height), stringFormat);
+                            g.DrawString("r", _customIconFont, iconBrush, new Rectangle(0, 1, Width, Height), stringFormat);
                             break;
                     }
                 }
@@ -850,6 +857,7 @@ namespace Guna.UI2.WinForms
                     {
                         ((IDisposable)stringFormat).Dispose();
                     }
+                    iconBrush.Dispose();
                 }
             }
         }

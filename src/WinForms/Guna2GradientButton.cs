@@ -235,9 +235,9 @@ namespace Guna.UI2.WinForms
       get => autoRoundedCorners;
       set
       {
-        // The radius is saved only on the false-to-true switch, so setting true again does not
+        // The radius is saved only while the option is off, so setting true again does not
         // overwrite the saved value with the automatic radius.
-        if (!autoRoundedCorners && value)
+        if (!autoRoundedCorners)
           savedBorderRadius = BorderRadius;
         autoRoundedCorners = value;
         if (autoRoundedCorners)
@@ -1218,23 +1218,28 @@ namespace Guna.UI2.WinForms
           graphics.SmoothingMode = SmoothingMode.AntiAlias;
           // The outline is built with twice the radius as the corner size and with the
           // CustomizableEdges settings, and is kept in borderPath for the ripple overlay.
+          borderPath?.Dispose();
           borderPath = GraphicsHelper.CreateRoundedPath(GraphicsHelper.DeflateRectangle((RectangleF) ClientRectangle), BorderRadius * 2, CustomizableEdges);
           graphics.FillPath((Brush) brush, borderPath);
           // A focus border with BorderThickness 0 is drawn 1 pixel thick so the focus stays
           // visible.
           if (drawFocus)
-            GraphicsHelper.DrawRoundedBorder(graphics, new SolidBrush(FocusedColor), ClientRectangle, borderRadius, borderThickness == 0 ? 1 : borderThickness, borderStyle, CustomizableEdges);
+            using (SolidBrush borderBrush = new SolidBrush(FocusedColor))
+              GraphicsHelper.DrawRoundedBorder(graphics, borderBrush, ClientRectangle, borderRadius, borderThickness == 0 ? 1 : borderThickness, borderStyle, CustomizableEdges);
           else
-            GraphicsHelper.DrawRoundedBorder(graphics, new SolidBrush(currentState.BorderColor), ClientRectangle, borderRadius, borderThickness, borderStyle, CustomizableEdges);
+            using (SolidBrush borderBrush = new SolidBrush(currentState.BorderColor))
+              GraphicsHelper.DrawRoundedBorder(graphics, borderBrush, ClientRectangle, borderRadius, borderThickness, borderStyle, CustomizableEdges);
         }
         else
         {
           graphics.SmoothingMode = SmoothingMode.Default;
           graphics.FillRectangle((Brush) brush, ClientRectangle);
           if (drawFocus)
-            GraphicsHelper.DrawBorder(graphics, new SolidBrush(FocusedColor), ClientRectangle, borderThickness == 0 ? 1 : borderThickness, borderStyle);
+            using (SolidBrush borderBrush = new SolidBrush(FocusedColor))
+              GraphicsHelper.DrawBorder(graphics, borderBrush, ClientRectangle, borderThickness == 0 ? 1 : borderThickness, borderStyle);
           else
-            GraphicsHelper.DrawBorder(graphics, new SolidBrush(currentState.BorderColor), ClientRectangle, borderThickness, borderStyle);
+            using (SolidBrush borderBrush = new SolidBrush(currentState.BorderColor))
+              GraphicsHelper.DrawBorder(graphics, borderBrush, ClientRectangle, borderThickness, borderStyle);
         }
       }
       // Drawn over the normal border using the CustomBorderThickness sides, the radius and the

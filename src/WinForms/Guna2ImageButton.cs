@@ -629,15 +629,17 @@ namespace Guna.UI2.WinForms
                 }
                 // The flipped and rotated copy from GraphicsHelper is what gets drawn. The source
                 // image is never drawn directly.
-                graphics.DrawImage(GraphicsHelper.FlipRotateImage(image, flip, rotate), rect);
+                using (Image turned = GraphicsHelper.FlipRotateImage(image, flip, rotate))
+                    graphics.DrawImage(turned, rect);
             }
 
             // The dotted one-pixel border is drawn in black or white, whichever BlendByBrightness
-            // picks against BackColor. After one draw, _focusIndicated blocks further borders
-            // until a mouse or focus handler clears it.
-            if (_indicateFocus && Focused && !_focusIndicated)
+            // picks against BackColor. It is drawn on every paint while focused, since each paint
+            // covers the whole control; _focusIndicated records that it was drawn.
+            if (_indicateFocus && Focused)
             {
-                GraphicsHelper.DrawBorder(graphics, new SolidBrush(GraphicsHelper.BlendByBrightness(BackColor, Color.Black, Color.White, 30)), ClientRectangle, 1, DashStyle.Dot);
+                using (var brush = new SolidBrush(GraphicsHelper.BlendByBrightness(BackColor, Color.Black, Color.White, 30)))
+                    GraphicsHelper.DrawBorder(graphics, brush, ClientRectangle, 1, DashStyle.Dot);
                 _focusIndicated = true;
             }
         }

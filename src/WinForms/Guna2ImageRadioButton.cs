@@ -562,7 +562,8 @@ namespace Guna.UI2.WinForms
 
                 // Flip and rotation are applied by GraphicsHelper.FlipRotateImage before the image
                 // is drawn into imgRect.
-                g.DrawImage(GraphicsHelper.FlipRotateImage(img, flip, angle), imgRect);
+                using (Image turned = GraphicsHelper.FlipRotateImage(img, flip, angle))
+                    g.DrawImage(turned, imgRect);
             }
 
             // The dotted border is drawn only when IndicateFocus is on and the control has focus.
@@ -571,7 +572,8 @@ namespace Guna.UI2.WinForms
             {
                 Color c = GraphicsHelper.BlendByBrightness(BackColor, Color.Black, Color.White, 30);
                 var rect = ClientRectangle;
-                GraphicsHelper.DrawBorder(g, new SolidBrush(c), rect, 1, DashStyle.Dot);
+                using (var brush = new SolidBrush(c))
+                    GraphicsHelper.DrawBorder(g, brush, rect, 1, DashStyle.Dot);
             }
         }
 
@@ -585,6 +587,8 @@ namespace Guna.UI2.WinForms
                 Graphics settingimage = Graphics.FromImage(objBitmap);
                 PaintControl(settingimage);
                 ControlPaint.DrawImageDisabled(e.Graphics, objBitmap, 0, 0, Color.White);
+                settingimage.Dispose();
+                objBitmap.Dispose();
             }
             else PaintControl(g: e.Graphics);
             base.OnPaint(e);
