@@ -154,7 +154,7 @@ namespace Guna.UI2.WinForms
 			if (remoteImageStream != null)
 			{
 				remoteImageStream.Dispose();
-				localImageReader = null;
+				remoteImageStream = null;
 			}
 		}
 
@@ -325,12 +325,20 @@ namespace Guna.UI2.WinForms
 			// color.
 			if (Image == null)
 			{
-				graphics.FillRectangle(new SolidBrush(fillColor), ClientRectangle);
+				using (SolidBrush brush = new SolidBrush(fillColor))
+				{
+					graphics.FillRectangle(brush, ClientRectangle);
+				}
+				graphics.Dispose();
 				return bitmap;
 			}
 			// Advances animated images such as GIFs to their current frame before drawing.
 			ImageAnimator.UpdateFrames(Image);
-			graphics.DrawImage(Guna.UI2.WinForms.Helpers.GraphicsHelper.FlipRotateImage(Image, orientation, rotate), Guna.UI2.WinForms.Helpers.GraphicsHelper.GetImageRectangle(Image, ClientRectangle, Padding, SizeMode));
+			using (Image image = Guna.UI2.WinForms.Helpers.GraphicsHelper.FlipRotateImage(Image, orientation, rotate))
+			{
+				graphics.DrawImage(image, Guna.UI2.WinForms.Helpers.GraphicsHelper.GetImageRectangle(Image, ClientRectangle, Padding, SizeMode));
+			}
+			graphics.Dispose();
 			return bitmap;
 		}
 
@@ -342,7 +350,8 @@ namespace Guna.UI2.WinForms
 			// the background.
 			if (Image != null || fillColor != Color.Empty)
 			{
-				using (TextureBrush textureBrush = new TextureBrush(CreateImageBitmap()))
+				using (Bitmap bitmap = CreateImageBitmap())
+				using (TextureBrush textureBrush = new TextureBrush(bitmap))
 				{
 					using (GraphicsPath graphicsPath = new GraphicsPath())
 					{
