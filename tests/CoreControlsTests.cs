@@ -96,6 +96,14 @@ public class CoreControlsTests
 		{
 			foreach (var p in new[] { new Point(2, 30), new Point(117, 30), new Point(60, 2), new Point(60, 57) })
 				Assert.Equal(Fill, At(panel, p.X, p.Y));
+			// At quality 100 the gradient follows the size, down to none, as when a form is minimized.
+			panel.Quality = 100;
+			panel.Size = new Size(0, 60);
+			panel.Size = new Size(120, 0);
+			TestSupport.Pump(100);
+			panel.Size = new Size(120, 60);
+			TestSupport.Pump(100);
+			Assert.Equal(Fill, At(panel, 117, 57));
 		}, panel);
 	}
 
@@ -328,6 +336,10 @@ public class CoreControlsTests
 			Assert.Equal(19, Get(Get(c, "ShadowDecoration"), "BorderRadius"));
 			Set(c, "AutoRoundedCorners", false);
 			Assert.True(7.Equals(Get(c, "BorderRadius")), c.GetType().Name);
+			// Turning it off while it is already off keeps the radius set by hand.
+			Set(c, "BorderRadius", 5);
+			Set(c, "AutoRoundedCorners", false);
+			Assert.True(5.Equals(Get(c, "BorderRadius")), c.GetType().Name);
 		}
 	}
 

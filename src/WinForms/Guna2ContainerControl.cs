@@ -60,11 +60,11 @@ namespace Guna.UI2.WinForms
         public virtual bool AutoRoundedCorners
         {
             get => autoRoundedCorners;
-            // The manual radius is captured when the feature is switched on from off; switching
-            // it off again restores that value.
+            // The manual radius is captured on every assignment while the feature is off, so
+            // switching it off from on restores the radius set by hand, and off again keeps it.
             set
             {
-                if (!autoRoundedCorners && value)
+                if (!autoRoundedCorners)
                     manualBorderRadius = BorderRadius;
 
                 autoRoundedCorners = value;
@@ -326,27 +326,33 @@ namespace Guna.UI2.WinForms
                 // below is given the radius itself.
                 GraphicsPath path = GraphicsHelper.CreateRoundedPath(
                     GraphicsHelper.DeflateRectangle(this.ClientRectangle), borderRadius * 2, corners: CustomizableEdges);
-                graph.FillPath(new SolidBrush(fillColor), path);
+                using (var brush = new SolidBrush(fillColor))
+                    graph.FillPath(brush, path);
+                path.Dispose();
                 graph.SmoothingMode = SmoothingMode.HighQuality;
 
                 // With no background image and a thickness of 0, the border is always requested as
                 // solid, and borderStyle is ignored. In every other case the chosen dash style is
                 // used.
                 if (BackgroundImage == null && _borderThickness == 0)
-                    GraphicsHelper.DrawRoundedBorder(graph, new SolidBrush(BorderColor), ClientRectangle,
-                        borderRadius, _borderThickness, DashStyle.Solid, CustomizableEdges);
+                    using (var brush = new SolidBrush(BorderColor))
+                        GraphicsHelper.DrawRoundedBorder(graph, brush, ClientRectangle,
+                            borderRadius, _borderThickness, DashStyle.Solid, CustomizableEdges);
                 else
-                    GraphicsHelper.DrawRoundedBorder(graph, new SolidBrush(BorderColor), ClientRectangle,
-                        borderRadius, _borderThickness, borderStyle, CustomizableEdges);
+                    using (var brush = new SolidBrush(BorderColor))
+                        GraphicsHelper.DrawRoundedBorder(graph, brush, ClientRectangle,
+                            borderRadius, _borderThickness, borderStyle, CustomizableEdges);
 
             }
             else
             {
                 // With a radius of 0, a plain rectangle fill and a square border are used.
-                graph.FillRectangle(new SolidBrush(fillColor), this.ClientRectangle);
+                using (var brush = new SolidBrush(fillColor))
+                    graph.FillRectangle(brush, this.ClientRectangle);
 
-                GraphicsHelper.DrawBorder(graph, new SolidBrush(BorderColor), ClientRectangle,
-                    _borderThickness, borderStyle);
+                using (var brush = new SolidBrush(BorderColor))
+                    GraphicsHelper.DrawBorder(graph, brush, ClientRectangle,
+                        _borderThickness, borderStyle);
             }
             // The per-side custom border is drawn in both branches, after the main border, so it
             // paints over it where they meet.
