@@ -161,8 +161,8 @@ namespace Guna.UI2.WinForms
             set
             {
                 // The value must be positive, because the Bitmap constructor throws for a zero or
-                // negative size. At 100 the control's own Width and Height are used instead, so
-                // those must also be non-zero.
+                // negative size. At 100 the control's own Width and Height are used instead, each
+                // at least 1.
                 _quality = value;
                 GradientCache();
             }
@@ -321,15 +321,17 @@ namespace Guna.UI2.WinForms
                     // and BorderStyle on the same edges as the fill.
                     if (_borderThickness > 0)
                     {
-                        GraphicsHelper.DrawRoundedBorder(g, 
-                            _borderThickness > 0 ? 
+                        using (var brush = _borderThickness > 0 ? 
                             new SolidBrush(_borderColor) : 
-                            new SolidBrush(_fillColor), 
-                            ClientRectangle, 
-                            _borderRadius, 
-                            _borderThickness, 
-                            _borderStyle, CustomizableEdges);
+                            new SolidBrush(_fillColor))
+                            GraphicsHelper.DrawRoundedBorder(g, 
+                                brush, 
+                                ClientRectangle, 
+                                _borderRadius, 
+                                _borderThickness, 
+                                _borderStyle, CustomizableEdges);
                     }
+                    path.Dispose();
                 }
                 else
                 {
@@ -341,10 +343,11 @@ namespace Guna.UI2.WinForms
 
                     // The square branch always calls DrawBorder and passes a thickness of zero for
                     // any negative value.
-                    GraphicsHelper.DrawBorder(g,
-                        new SolidBrush(_borderColor), ClientRectangle,
-                        _borderThickness > 0 ? _borderThickness : 0,
-                        _borderStyle);
+                    using (var brush = new SolidBrush(_borderColor))
+                        GraphicsHelper.DrawBorder(g,
+                            brush, ClientRectangle,
+                            _borderThickness > 0 ? _borderThickness : 0,
+                            _borderStyle);
                 }
 
                 // Runs in both branches and after the main border, so the custom border colour
@@ -371,14 +374,15 @@ namespace Guna.UI2.WinForms
             if (_gradientBitmap != null)
                 _gradientBitmap.Dispose();
             // The square bitmap is allocated before the quality-100 check. At 100 it is disposed
-            // and replaced by a bitmap of the control's size.
+            // and replaced by a bitmap of the control's size, at least 1x1 so that a control sized
+            // to nothing, such as one docked in a minimized form, still has one.
             _gradientBitmap = new Bitmap(_quality, _quality);
 
             if (_quality == 100)
             {
                 if (_gradientBitmap != null)
                     _gradientBitmap.Dispose();
-                _gradientBitmap = new Bitmap(Width, Height);
+                _gradientBitmap = new Bitmap(Math.Max(Width, 1), Math.Max(Height, 1));
             }
 
             for (int x = 0; x <= _gradientBitmap.Width - 1; x++)
