@@ -409,21 +409,27 @@ namespace Guna.UI2.WinForms
                 // The helper receives BorderRadius * 2, while DrawRoundedBorder below receives
                 // BorderRadius itself.
                 GraphicsPath path = GraphicsHelper.CreateRoundedPath(GraphicsHelper.DeflateRectangle(ClientRectangle), BorderRadius * 2, CustomizableEdges);
-                graphics.FillPath(new SolidBrush(FillColor), path);
+                using (var brush = new SolidBrush(FillColor))
+                    graphics.FillPath(brush, path);
+                path.Dispose();
                 graphics.SmoothingMode = SmoothingMode.HighQuality;
 
                 // With no background image and zero thickness the border is drawn Solid whatever
                 // BorderStyle is set to; in every other case BorderStyle is used.
                 if (BackgroundImage == null && BorderThickness == 0)
-                    GraphicsHelper.DrawRoundedBorder(graphics, new SolidBrush(BorderColor), ClientRectangle, BorderRadius, BorderThickness, DashStyle.Solid, CustomizableEdges);
+                    using (var brush = new SolidBrush(BorderColor))
+                        GraphicsHelper.DrawRoundedBorder(graphics, brush, ClientRectangle, BorderRadius, BorderThickness, DashStyle.Solid, CustomizableEdges);
                 else
-                    GraphicsHelper.DrawRoundedBorder(graphics, new SolidBrush(BorderColor), ClientRectangle, BorderRadius, BorderThickness, BorderStyle, CustomizableEdges);
+                    using (var brush = new SolidBrush(BorderColor))
+                        GraphicsHelper.DrawRoundedBorder(graphics, brush, ClientRectangle, BorderRadius, BorderThickness, BorderStyle, CustomizableEdges);
             }
             else
             {
-                graphics.FillRectangle(new SolidBrush(FillColor), ClientRectangle);
-                GraphicsHelper.DrawBorder(graphics, new SolidBrush(BorderColor),
-                    ClientRectangle, BorderThickness, BorderStyle);
+                using (var brush = new SolidBrush(FillColor))
+                    graphics.FillRectangle(brush, ClientRectangle);
+                using (var brush = new SolidBrush(BorderColor))
+                    GraphicsHelper.DrawBorder(graphics, brush,
+                        ClientRectangle, BorderThickness, BorderStyle);
             }
 
             // Drawn after the main border on every paint, so the custom bands cover the fill and
@@ -457,26 +463,28 @@ namespace Guna.UI2.WinForms
                 Alignment = GraphicsHelper.ToStringAlignment(TextAlign),
                 LineAlignment = StringAlignment.Center
             };
+            SolidBrush textBrush = new SolidBrush(this.ForeColor);
             try
             {
                 switch (TextTransform)
                 {
                     case TextTransform.None:
-                        graphics.DrawString(Text, this.Font, new SolidBrush(this.ForeColor), headingRect, format);
+                        graphics.DrawString(Text, this.Font, textBrush, headingRect, format);
                         break;
                     case TextTransform.UpperCase:
                         // ToUpper and ToLower use the current culture, so the cased caption can
                         // differ between cultures.
-                        graphics.DrawString(Text.ToUpper(), this.Font, new SolidBrush(this.ForeColor), headingRect, format);
+                        graphics.DrawString(Text.ToUpper(), this.Font, textBrush, headingRect, format);
                         break;
                     case TextTransform.LowerCase:
-                        graphics.DrawString(Text.ToLower(), this.Font, new SolidBrush(this.ForeColor), headingRect, format);
+                        graphics.DrawString(Text.ToLower(), this.Font, textBrush, headingRect, format);
                         break;
                 }
             }
             finally
             {
                 format?.Dispose();
+                textBrush.Dispose();
             }
 
             // Called last, so the Paint event fires after the custom drawing and handlers draw

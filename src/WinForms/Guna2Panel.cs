@@ -349,24 +349,40 @@ namespace Guna.UI2.WinForms
                 // The path's size argument is the radius doubled, in a checked context, so a
                 // radius near int.MaxValue throws OverflowException instead of wrapping.
                 path = GraphicsHelper.CreateRoundedPath(GraphicsHelper.DeflateRectangle((RectangleF)this.ClientRectangle), checked(_borderRadius * 2), CustomizableEdges);
-                graphics.FillPath(new SolidBrush(_fillColor), path);
+                using (SolidBrush brush = new SolidBrush(_fillColor))
+                {
+                    graphics.FillPath(brush, path);
+                }
+                path.Dispose();
                 graphics.SmoothingMode = SmoothingMode.HighQuality;
                 // With no background image and a border thickness of 0, the rounded border is
                 // drawn with a solid dash style whatever BorderStyle holds. In every other case
                 // BorderStyle is passed through.
                 if (BackgroundImage == null & _borderThickness == 0)
                 {
-                    GraphicsHelper.DrawRoundedBorder(graphics, new SolidBrush(_borderColor), this.ClientRectangle, _borderRadius, _borderThickness, DashStyle.Solid, CustomizableEdges);
+                    using (SolidBrush brush = new SolidBrush(_borderColor))
+                    {
+                        GraphicsHelper.DrawRoundedBorder(graphics, brush, this.ClientRectangle, _borderRadius, _borderThickness, DashStyle.Solid, CustomizableEdges);
+                    }
                 }
                 else
                 {
-                    GraphicsHelper.DrawRoundedBorder(graphics, new SolidBrush(_borderColor), this.ClientRectangle, _borderRadius, _borderThickness, _borderStyle, CustomizableEdges);
+                    using (SolidBrush brush = new SolidBrush(_borderColor))
+                    {
+                        GraphicsHelper.DrawRoundedBorder(graphics, brush, this.ClientRectangle, _borderRadius, _borderThickness, _borderStyle, CustomizableEdges);
+                    }
                 }
             }
             else
             {
-                graphics.FillRectangle(new SolidBrush(_fillColor), this.ClientRectangle);
-                GraphicsHelper.DrawBorder(graphics, new SolidBrush(_borderColor), this.ClientRectangle, _borderThickness, _borderStyle);
+                using (SolidBrush brush = new SolidBrush(_fillColor))
+                {
+                    graphics.FillRectangle(brush, this.ClientRectangle);
+                }
+                using (SolidBrush brush = new SolidBrush(_borderColor))
+                {
+                    GraphicsHelper.DrawBorder(graphics, brush, this.ClientRectangle, _borderThickness, _borderStyle);
+                }
             }
             // The per-side custom border is drawn in both branches, after the main border, and
             // receives the radius and edge settings.
