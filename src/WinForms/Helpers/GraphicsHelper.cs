@@ -159,12 +159,16 @@ namespace Guna.UI2.WinForms.Helpers
 			}
 			else
 			{
-				graphics.DrawString(text, font, new SolidBrush(color), rect, new StringFormat
+				using (SolidBrush brush = new SolidBrush(color))
+				using (StringFormat format = new StringFormat
 				{
 					FormatFlags = StringFormatFlags.LineLimit,
 					Alignment = alignment,
 					LineAlignment = StringAlignment.Center
-				});
+				})
+				{
+					graphics.DrawString(text, font, brush, rect, format);
+				}
 			}
 		}
 
@@ -257,6 +261,7 @@ namespace Guna.UI2.WinForms.Helpers
 					rectangleF.Height -= thickness;
 					graphicsPath.AddRectangle(rectangleF);
 					graphics.DrawPath(pen, graphicsPath);
+					graphicsPath.Dispose();
 				}
 				finally
 				{
@@ -285,6 +290,7 @@ namespace Guna.UI2.WinForms.Helpers
 					{
 						((IDisposable)pen).Dispose();
 					}
+					graphicsPath.Dispose();
 				}
 			}
 		}
