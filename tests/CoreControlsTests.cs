@@ -326,9 +326,9 @@ public class CoreControlsTests
 	{
 		foreach (Control c in new Control[] { new Guna2Panel(), new Guna2ContainerControl(), new Guna2GroupBox(), new Guna2Chip(), new Guna2Button(), new Guna2GradientButton() })
 		{
+			Set(c, "AutoRoundedCorners", false);
 			c.Size = new Size(120, 50);
 			Set(c, "BorderRadius", 7);
-			Set(c, "AutoRoundedCorners", false);
 			Set(c, "AutoRoundedCorners", true);
 			Assert.Equal(24, Get(c, "BorderRadius"));
 			c.Size = new Size(40, 80);

@@ -277,7 +277,8 @@ namespace Guna.UI2.WinForms
             }
             // Drawing into ClientRectangle scales the flipped and rotated image to fill the client
             // area.
-            e.Graphics.DrawImage(GraphicsHelper.FlipRotateImage(bitmap, Flip, Rotate), ClientRectangle);
+            using (Image turned = GraphicsHelper.FlipRotateImage(bitmap, Flip, Rotate))
+                e.Graphics.DrawImage(turned, ClientRectangle);
             bitmap.Dispose();
             // Raises the Paint event after the shape, so user handlers draw on top of it.
             base.OnPaint(e);

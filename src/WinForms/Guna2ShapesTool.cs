@@ -528,7 +528,8 @@ namespace Guna.UI2.WinForms
 				// Drawing into TargetBounds scales the flipped and rotated image to exactly Size
 				// at Location. For example, Size 200x200 at Location (10, 20) fills the host area
 				// from (10, 20) to (210, 220).
-				e.Graphics.DrawImage(GraphicsHelper.FlipRotateImage(bitmap, Flip, Rotate), TargetBounds);
+				using (Image turned = GraphicsHelper.FlipRotateImage(bitmap, Flip, Rotate))
+					e.Graphics.DrawImage(turned, TargetBounds);
 				// The source bitmap is disposed after every paint, because a new one is created on
 				// each call.
 				bitmap.Dispose();
