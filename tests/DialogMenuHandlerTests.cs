@@ -244,6 +244,10 @@ public class DialogMenuHandlerTests
 			TestSupport.Pump(100);
 			Assert.True(handler.IsFocused);
 			Assert.Equal(new[] { "got" }, log);
+			// A control added while the group has focus joins it unfocused.
+			var late = new TextBox { Bounds = new Rectangle(100, 0, 80, 20) };
+			form.Controls.Add(late);
+			handler.Add(late);
 			other.Focus();
 			TestSupport.Pump(100);
 			Assert.False(handler.IsFocused);

@@ -135,15 +135,15 @@ namespace Guna.UI2.WinForms
 
             }
 
-            void activate()
+            void activate(List<GunaControlFocusHandler> items)
             {
                 // The pause lets focus settle. When focus moves between two group controls, the
                 // second one's GotFocus sets its flag first, so the scan finds it and the group
                 // stays focused.
                 Thread.Sleep(10);
-                int count = self.controls.Count;
+                int count = items.Count;
                 int countOUT = 0;
-                foreach (GunaControlFocusHandler item in self.controls)
+                foreach (GunaControlFocusHandler item in items)
                 {
                     if (item.IsFocused)
                     {
@@ -183,7 +183,10 @@ namespace Guna.UI2.WinForms
                     IsFocused = value;
                     if (!value)
                     {
-                        new Thread(new ThreadStart(activate)).Start();
+                        // The scan runs over a copy taken here on the UI thread, so adding or
+                        // removing controls meanwhile cannot break it.
+                        List<GunaControlFocusHandler> items = new List<GunaControlFocusHandler>(self.controls);
+                        new Thread(() => activate(items)).Start();
                     }
                     else
                     {
@@ -206,12 +209,12 @@ namespace Guna.UI2.WinForms
             }
 
             // Parent must be set before IsFocusedControl, because that setter reads it. The new
-            // item starts with the group's current focus state.
+            // item starts with its control's own focus state.
             controls.Add(new GunaControlFocusHandler()
             {
                 Parent = this,
                 control = control,
-                IsFocusedControl = IsFocused
+                IsFocusedControl = control.Focused
             });
         }
 
