@@ -219,6 +219,9 @@ namespace Guna.UI2.WinForms
                     state = value;
                     if (value == MouseState.OUT)
                     {
+                        // The count runs over a copy taken here on the UI thread, so adding or
+                        // removing controls meanwhile cannot break it.
+                        List<ControlEvents> items = new List<ControlEvents>(Parent.controlEvents);
                         new Thread((ThreadStart)delegate
                         {
                             // The pause gives a MouseEnter on a neighbouring control time to mark
@@ -227,9 +230,9 @@ namespace Guna.UI2.WinForms
                             Thread.Sleep(10);
                             // For example, with three wrappers of which two are OUT, count is 3
                             // and num is 2, and the group stays as it is.
-                            int count = Parent.controlEvents.Count;
+                            int count = items.Count;
                             int num = 0;
-                            using (List<ControlEvents>.Enumerator enumerator = Parent.controlEvents.GetEnumerator())
+                            using (List<ControlEvents>.Enumerator enumerator = items.GetEnumerator())
                             {
                                 while (enumerator.MoveNext())
                                 {
