@@ -248,6 +248,7 @@ public class ScrollBarTests
 		var pressed = Color.FromArgb(0, 0, 255);
 		var bar = new Guna2VScrollBar { Bounds = new Rectangle(0, 0, 18, 100), ThumbColor = thumb, LargeChange = 50 };
 		bar.PressedState.ThumbColor = pressed;
+		Assert.Same(bar, bar.PressedState.Parent);
 		TestSupport.Show(bar, form =>
 		{
 			using (var bmp = TestSupport.Capture(bar))

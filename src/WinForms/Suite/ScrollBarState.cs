@@ -25,7 +25,7 @@ namespace Guna.UI2.WinForms.Suite
             get => ScrollBar;
             set
             {
-                if (ScrollBar != null)
+                if (ScrollBar == null)
                     ScrollBar = value;
             }
         }
