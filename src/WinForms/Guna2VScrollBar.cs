@@ -83,13 +83,13 @@ namespace Guna.UI2.WinForms
                     {
                         _Binder = new DataGridView_Binder((DataGridView)value, this, true);
                     }
-                    else if (value is ListBox)
-                    {
-                        _Binder = new ListBox_Binder((ListBox)value, this, true);
-                    }
                     else if (value is CheckedListBox)
                     {
                         _Binder = new CheckedListBox_Binder((CheckedListBox)value, this, true);
+                    }
+                    else if (value is ListBox)
+                    {
+                        _Binder = new ListBox_Binder((ListBox)value, this, true);
                     }
                     else if (value is TreeView)
                     {
