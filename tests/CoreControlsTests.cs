@@ -114,6 +114,13 @@ public class CoreControlsTests
 			Color below = At(form, 110, 125);
 			Assert.True(below.R < Back.R - 10, below.ToString());
 			Assert.Equal(Back, At(form, 110, 150));
+			// A rebuild after a resize lets go of the old shadow image.
+			var cache = panel.ShadowDecoration.GetType().GetField("_Bitmap", BindingFlags.Instance | BindingFlags.NonPublic);
+			var old = (Bitmap)cache.GetValue(panel.ShadowDecoration);
+			panel.Width = 120;
+			TestSupport.Pump(200);
+			Assert.NotSame(old, cache.GetValue(panel.ShadowDecoration));
+			Assert.Throws<ArgumentException>(() => old.Width);
 		}, panel);
 	}
 

@@ -67,6 +67,12 @@ namespace Guna.UI2.WinForms.Suite
 		/// </summary>
 		private int _EventsState;
 
+		/// <summary>
+		/// True once a WaitForContainer thread has started, so toggling Enabled before the owner
+		/// has a parent starts no second one.
+		/// </summary>
+		private bool _Waiting;
+
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		[EditorBrowsable(EditorBrowsableState.Never)]
@@ -168,15 +174,16 @@ namespace Guna.UI2.WinForms.Suite
 					{
 						Parent.BackColor = Color.Transparent;
 					}
-					// With a known container the handlers are rewired at once; otherwise a
+					// With a known container the handlers are rewired at once; otherwise a single
 					// background thread polls until the owner gets a parent.
 					if (_Container != null)
 					{
 						SetEvents(_Enabled);
 					}
-					else
+					else if (!_Waiting)
 					{
-						new Thread(WaitForContainer).Start();
+						_Waiting = true;
+						new Thread(WaitForContainer) { IsBackground = true }.Start();
 					}
 				}
 				// Runs even when the value did not change, so setting Enabled always forces a
@@ -416,15 +423,25 @@ namespace Guna.UI2.WinForms.Suite
 						graphics.SmoothingMode = SmoothingMode.AntiAlias;
 						// Custom mode fills a rounded rectangle, using CustomizableEdges for the
 						// corner choice; any other mode fills an ellipse instead.
-						graphics.FillPath(new SolidBrush(Color.FromArgb(Depth, Color)), GraphicsHelper.CreateRoundedPath(GraphicsHelper.DeflateRectangle(new RectangleF(0f, 0f, rectangle.Width / 2, rectangle.Height / 2)), (BorderRadius < 2) ? 2 : BorderRadius, CustomizableEdges));
+						using (SolidBrush brush = new SolidBrush(Color.FromArgb(Depth, Color)))
+						using (GraphicsPath path = GraphicsHelper.CreateRoundedPath(GraphicsHelper.DeflateRectangle(new RectangleF(0f, 0f, rectangle.Width / 2, rectangle.Height / 2)), (BorderRadius < 2) ? 2 : BorderRadius, CustomizableEdges))
+						{
+							graphics.FillPath(brush, path);
+						}
 					}
 					else
 					{
 						GraphicsPath graphicsPath = new GraphicsPath();
 						graphicsPath.AddEllipse(0, 0, rectangle.Width / 2 - 1, rectangle.Height / 2 - 1);
 						graphics.SmoothingMode = SmoothingMode.AntiAlias;
-						graphics.FillPath(new SolidBrush(Color.FromArgb(Depth, Color)), graphicsPath);
+						using (SolidBrush brush = new SolidBrush(Color.FromArgb(Depth, Color)))
+						{
+							graphics.FillPath(brush, graphicsPath);
+						}
+						graphicsPath.Dispose();
 					}
+					graphics.Dispose();
+					_Bitmap?.Dispose();
 					_Bitmap = new Bitmap(rectangle.Width, rectangle.Height);
 					Graphics shadowGraphics = Graphics.FromImage(_Bitmap);
 					shadowGraphics.PixelOffsetMode = PixelOffsetMode.HighQuality;
@@ -438,6 +455,7 @@ namespace Guna.UI2.WinForms.Suite
 						shadowGraphics.DrawImage(bitmap, new Rectangle(i, i, checked(rectangle.Width - i * 2), checked(rectangle.Height - i * 2)));
 					}
 					bitmap.Dispose();
+					shadowGraphics.Dispose();
 					_Drawn = true;
 				}
 				e.Graphics.PixelOffsetMode = PixelOffsetMode.HighQuality;
