@@ -195,7 +195,9 @@ public class Guna2Elipse : Component
 		}
 		if (x == 0)
 		{
-			region2 = Region.FromHrgn(Guna.UI2.WinForms.Helpers.WinApi.CreateRoundRectRgn(0, 0, _targetControl.Width, _targetControl.Height, 0, 0));
+			IntPtr hrgn = Guna.UI2.WinForms.Helpers.WinApi.CreateRoundRectRgn(0, 0, _targetControl.Width, _targetControl.Height, 0, 0);
+			region2 = Region.FromHrgn(hrgn);
+			region2.ReleaseHrgn(hrgn);
 			resetRegion();
 			return;
 		}
@@ -203,11 +205,16 @@ public class Guna2Elipse : Component
 		{
 			// The last two arguments are the corner ellipse's width and height, so a radius of 6
 			// cuts each corner along a 6 by 6 ellipse; any failure falls back to square corners.
-			region2 = Region.FromHrgn(Guna.UI2.WinForms.Helpers.WinApi.CreateRoundRectRgn(0, 0, _targetControl.Width, _targetControl.Height, x, x));
+			// The Region keeps its own copy, so the handle is released once it is read.
+			IntPtr hrgn = Guna.UI2.WinForms.Helpers.WinApi.CreateRoundRectRgn(0, 0, _targetControl.Width, _targetControl.Height, x, x);
+			region2 = Region.FromHrgn(hrgn);
+			region2.ReleaseHrgn(hrgn);
 		}
 		catch
 		{
-			region2 = Region.FromHrgn(Guna.UI2.WinForms.Helpers.WinApi.CreateRoundRectRgn(0, 0, _targetControl.Width, _targetControl.Height, 0, 0));
+			IntPtr hrgn = Guna.UI2.WinForms.Helpers.WinApi.CreateRoundRectRgn(0, 0, _targetControl.Width, _targetControl.Height, 0, 0);
+			region2 = Region.FromHrgn(hrgn);
+			region2.ReleaseHrgn(hrgn);
 		}
 		_targetControl.Region = region2;
 	}
