@@ -4,7 +4,7 @@
  * timer, and its first tick stops the timer and creates the shadow on the UI thread from whatever
  * those three fields hold at that moment. BorderRadius and ShadowColor are kept locally and pushed
  * to the live shadow when one exists. The Load event keeps its subscribers in loadHandler and is
- * raised through OnLoad.
+ * raised through OnLoad when the target form loads.
  */
 namespace Guna.UI2.WinForms
 {
@@ -207,16 +207,20 @@ namespace Guna.UI2.WinForms
             // the next tick builds a fresh one.
             if (targetForm != null && !DesignMode)
             {
+                targetForm.Load -= HandleLoad;
                 if (shadowForm != null)
                 {
                     shadowForm.Dispose();
                 }
             }
 
+            // A tick still pending for the old target would build a shadow for a cleared one.
+            startTimer.Stop();
             targetForm = form;
 
             if (targetForm != null && !DesignMode)
             {
+                targetForm.Load += HandleLoad;
                 startTimer.Start();
             }
         }
@@ -232,15 +236,23 @@ namespace Guna.UI2.WinForms
             }
             set
             {
-                // Assigning the current form again does nothing; a new non-null target only
-                // restarts the timer, while clearing the target or changing it in the designer
-                // disposes the current shadow.
+                // Assigning the current form again does nothing. Any other value stops a pending
+                // tick; a new non-null target then disposes the current shadow and restarts the
+                // timer, while clearing the target or changing it in the designer only disposes
+                // the current shadow.
                 if (value != targetForm)
                 {
+                    if (targetForm != null)
+                    {
+                        targetForm.Load -= HandleLoad;
+                    }
+                    startTimer.Stop();
                     targetForm = value;
 
                     if ((targetForm != null) && !DesignMode)
                     {
+                        targetForm.Load += HandleLoad;
+                        shadowForm?.Dispose();
                         startTimer.Start();
                     }
                     else if (shadowForm != null)
