@@ -111,7 +111,7 @@ namespace Guna.UI2.WinForms.Internal
 				{
 					alignment = HorizontalAlignment.Right;
 				}
-				else
+				else if (alignment == HorizontalAlignment.Right)
 				{
 					alignment = HorizontalAlignment.Left;
 				}
