@@ -304,7 +304,10 @@ namespace Guna.UI2.WinForms
             protected override void OnPaint(PaintEventArgs e)
             {
                 e.Graphics.Clear(BackColor);
-                DrawBorder(e.Graphics, new SolidBrush(BorderColor), ClientRectangle, 1, DashStyle.Solid);
+                using (SolidBrush brush = new SolidBrush(BorderColor))
+                {
+                    DrawBorder(e.Graphics, brush, ClientRectangle, 1, DashStyle.Solid);
+                }
                 base.OnPaint(e);
             }
 
@@ -353,6 +356,7 @@ namespace Guna.UI2.WinForms
                     }
                     path.AddRectangle(rect);
                     graphics.DrawPath(pen, path);
+                    path.Dispose();
                 }
                 finally
                 {
@@ -385,6 +389,7 @@ namespace Guna.UI2.WinForms
                 dialog.Width = (int)sizeF.Width + 150;
                 dialog.labelText.Text = text;
                 dialog.ShowDialog();
+                dialog.Dispose();
             }
 
             private SizeF GetTextSize(string text, Font font)
@@ -517,7 +522,8 @@ namespace Guna.UI2.WinForms
         {
             Color accentColor = Color.Empty;
             int buttonCount = 0;
-            MessageDialogForm dialog = new MessageDialogForm();
+            // Disposed when this method returns, once ShowDialog has given its result.
+            using MessageDialogForm dialog = new MessageDialogForm();
             dialog.labelText.Text = text;
             // Only an empty string hides the caption; null is not equal to "" and goes into the
             // label as its text. Without a caption, the text moves up to the caption's top and
@@ -787,6 +793,7 @@ namespace Guna.UI2.WinForms
                 {
                     ((IDisposable)graphics)?.Dispose();
                 }
+                image.Dispose();
                 return bitmap;
             }
             return image;
