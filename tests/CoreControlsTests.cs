@@ -240,16 +240,21 @@ public class CoreControlsTests
 			TestSupport.Pump(100);
 			Assert.True(Back == At(pic, 40, 15) && Edge == At(pic, 40, 40));
 		}, pic);
-		// Each paint's control-sized bitmap is given back: 40 paints at 500x500 would hold 40 MB.
-		pic.Size = new Size(500, 500);
-		var paint = typeof(Guna2CirclePictureBox).GetMethod("OnPaint", BindingFlags.Instance | BindingFlags.NonPublic);
+		AssertPaintsGiveBackTheirBitmaps(pic);
+	}
+
+	// Each paint's control-sized bitmap is given back: 40 paints at 500x500 would hold 40 MB.
+	static void AssertPaintsGiveBackTheirBitmaps(Control c)
+	{
+		c.Size = new Size(500, 500);
+		var paint = c.GetType().GetMethod("OnPaint", BindingFlags.Instance | BindingFlags.NonPublic);
 		var proc = System.Diagnostics.Process.GetCurrentProcess();
 		using (var bmp = new Bitmap(500, 500))
 		using (var g = Graphics.FromImage(bmp))
 		{
 			long before = proc.WorkingSet64;
 			for (int i = 0; i < 40; i++)
-				paint.Invoke(pic, new object[] { new PaintEventArgs(g, pic.ClientRectangle) });
+				paint.Invoke(c, new object[] { new PaintEventArgs(g, c.ClientRectangle) });
 			proc.Refresh();
 			Assert.InRange(proc.WorkingSet64 - before, long.MinValue, 20L << 20);
 		}
@@ -326,6 +331,8 @@ public class CoreControlsTests
 			Assert.Equal(Fill, At(buttons[0], 12, 12));
 			Assert.Equal(Edge, At(buttons[1], 12, 12));
 		}, buttons);
+		buttons[0].Enabled = false;
+		AssertPaintsGiveBackTheirBitmaps(buttons[0]);
 	}
 
 	[Fact]
