@@ -195,9 +195,7 @@ public class Guna2Elipse : Component
 		}
 		if (x == 0)
 		{
-			IntPtr hrgn = Guna.UI2.WinForms.Helpers.WinApi.CreateRoundRectRgn(0, 0, _targetControl.Width, _targetControl.Height, 0, 0);
-			region2 = Region.FromHrgn(hrgn);
-			region2.ReleaseHrgn(hrgn);
+			region2 = createRegion(0);
 			resetRegion();
 			return;
 		}
@@ -205,18 +203,22 @@ public class Guna2Elipse : Component
 		{
 			// The last two arguments are the corner ellipse's width and height, so a radius of 6
 			// cuts each corner along a 6 by 6 ellipse; any failure falls back to square corners.
-			// The Region keeps its own copy, so the handle is released once it is read.
-			IntPtr hrgn = Guna.UI2.WinForms.Helpers.WinApi.CreateRoundRectRgn(0, 0, _targetControl.Width, _targetControl.Height, x, x);
-			region2 = Region.FromHrgn(hrgn);
-			region2.ReleaseHrgn(hrgn);
+			region2 = createRegion(x);
 		}
 		catch
 		{
-			IntPtr hrgn = Guna.UI2.WinForms.Helpers.WinApi.CreateRoundRectRgn(0, 0, _targetControl.Width, _targetControl.Height, 0, 0);
-			region2 = Region.FromHrgn(hrgn);
-			region2.ReleaseHrgn(hrgn);
+			region2 = createRegion(0);
 		}
 		_targetControl.Region = region2;
+	}
+
+	// The Region keeps its own copy of the native region, so the handle is released once it is read.
+	private Region createRegion(int x)
+	{
+		IntPtr hrgn = Guna.UI2.WinForms.Helpers.WinApi.CreateRoundRectRgn(0, 0, _targetControl.Width, _targetControl.Height, x, x);
+		Region region = Region.FromHrgn(hrgn);
+		region.ReleaseHrgn(hrgn);
+		return region;
 	}
 
 	private void resetRegion()
