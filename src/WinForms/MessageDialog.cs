@@ -174,6 +174,15 @@ namespace Guna.UI2.WinForms
                     components.Dispose();
                 }
                 base.Dispose(disposing);
+                // Control.Dispose leaves fonts alone, so the ones set on the buttons and labels
+                // are released here.
+                if (disposing)
+                {
+                    foreach (Control control in new Control[] { button1, button2, button3, labelCaption, labelText })
+                    {
+                        control.Font.Dispose();
+                    }
+                }
             }
 
             /// <summary>
@@ -678,7 +687,9 @@ namespace Guna.UI2.WinForms
             // loop needs no visibility check.
             foreach (Guna2Button button in new Guna2Button[] { dialog.button1, dialog.button2, dialog.button3 })
             {
+                Font designerFont = button.Font;
                 button.Font = new Font(dialog.button3.Font.Name, dialog.button3.Font.Size, FontStyle.Bold);
+                designerFont.Dispose();
                 button.BorderThickness = 1;
                 button.IndicateFocus = true;
                 if (style == MessageDialogStyle.Default)
