@@ -1223,7 +1223,7 @@ namespace Guna.UI2.WinForms
         /// the direct parent's Controls is unchecked. A sibling being unchecked raises its own
         /// CheckedChanged but causes no further pass, because it is then not checked.
         /// </summary>
-        private void functionchange()
+        private void UncheckOtherButtons()
         {
             if (IsHandleCreated)
             {
@@ -1251,7 +1251,7 @@ namespace Guna.UI2.WinForms
         {
             if (ButtonMode == ButtonMode.RadioButton && Checked)
             {
-                functionchange();
+                UncheckOtherButtons();
             }
 
             if (!_Animated || DesignMode)
