@@ -125,7 +125,7 @@ namespace Guna.UI2.WinForms
         }
 
         /// <summary>
-        /// Measures Text on the private offscreen G surface, so it works before a window handle
+        /// Measures Text on the private offscreen _MeasureGraphics, so it works before a window handle
         /// exists. Width adds 26 and height adds 10 to the measured text plus Padding; a side image
         /// adds ImageSize.Width, while a tiled image adds ImageSize.Height instead. Example: text
         /// measuring 60.4 by 15.9, zero padding and a 20 by 20 untiled image give 20 + 60 + 26 =
@@ -135,13 +135,13 @@ namespace Guna.UI2.WinForms
         {
             if (Image != null)
             {
-                return Tile ? new Size((int)G.MeasureString(Text, Font).Width + Padding.Left + Padding.Right + 26,
-                        ImageSize.Height + (int)G.MeasureString(Text, Font).Height + Padding.Top + Padding.Bottom + 10)
-                    : new Size(ImageSize.Width + (int)G.MeasureString(Text, Font).Width + Padding.Left + Padding.Right + 26,
-                        (int)G.MeasureString(Text, Font).Height + Padding.Top + Padding.Bottom + 10);
+                return Tile ? new Size((int)_MeasureGraphics.MeasureString(Text, Font).Width + Padding.Left + Padding.Right + 26,
+                        ImageSize.Height + (int)_MeasureGraphics.MeasureString(Text, Font).Height + Padding.Top + Padding.Bottom + 10)
+                    : new Size(ImageSize.Width + (int)_MeasureGraphics.MeasureString(Text, Font).Width + Padding.Left + Padding.Right + 26,
+                        (int)_MeasureGraphics.MeasureString(Text, Font).Height + Padding.Top + Padding.Bottom + 10);
             }
-            return new Size((int)G.MeasureString(Text, Font).Width + Padding.Left + Padding.Right + 26,
-                    (int)G.MeasureString(Text, Font).Height + Padding.Top + Padding.Bottom + 10);
+            return new Size((int)_MeasureGraphics.MeasureString(Text, Font).Width + Padding.Left + Padding.Right + 26,
+                    (int)_MeasureGraphics.MeasureString(Text, Font).Height + Padding.Top + Padding.Bottom + 10);
         }
 
         /// <summary>
@@ -1712,7 +1712,7 @@ namespace Guna.UI2.WinForms
         /// Graphics over a 10 by 10 offscreen bitmap, used only to measure text in GetPreferedSize
         /// without needing a window handle.
         /// </summary>
-        private Graphics G = Graphics.FromImage(new Bitmap(10, 10));
+        private Graphics _MeasureGraphics = Graphics.FromImage(new Bitmap(10, 10));
         /// <summary>
         /// Scratch state rewritten by UpdateStateColors on every paint and read by DrawButton; it
         /// has no Parent.
