@@ -447,12 +447,12 @@ namespace Guna.UI2.WinForms
             Rectangle textRect = new Rectangle(TextOffset.X, TextOffset.Y, Width, Height);
 
             // GIF frames: the frame-changed handlers are registered once after each
-            // _AllowAnimations reset, which mouse, focus and Checked changes perform, and every
+            // _GifAnimationStarted reset, which mouse, focus and Checked changes perform, and every
             // paint advances frames with UpdateFrames. The custom image is registered only when a
             // main image is present.
             if (AnimatedGIF && Enabled)
             {
-                if (!_AllowAnimations)
+                if (!_GifAnimationStarted)
                 {
                     if (_CurrentState.Image != null)
                     {
@@ -462,7 +462,7 @@ namespace Guna.UI2.WinForms
                             ImageAnimator.Animate(customImage, new EventHandler(OnCustomImageFrameChanged));
                         }
                     }
-                    _AllowAnimations = true;
+                    _GifAnimationStarted = true;
                 }
                 ImageAnimator.UpdateFrames();
             }
@@ -1061,7 +1061,7 @@ namespace Guna.UI2.WinForms
                 }
 
                 _Checked = value;
-                _AllowAnimations = false;
+                _GifAnimationStarted = false;
                 OnCheckedChanged(EventArgs.Empty);
             }
         }
@@ -1501,12 +1501,12 @@ namespace Guna.UI2.WinForms
         }
 
         /// <summary>
-        /// Resetting _AllowAnimations makes the next paint register GIF animation again; the
+        /// Resetting _GifAnimationStarted makes the next paint register GIF animation again; the
         /// repaint shows the focus tint or border.
         /// </summary>
         protected override void OnGotFocus(EventArgs e)
         {
-            _AllowAnimations = false;
+            _GifAnimationStarted = false;
             Invalidate();
             {
                 base.OnGotFocus(e);
@@ -1519,7 +1519,7 @@ namespace Guna.UI2.WinForms
         /// </summary>
         protected override void OnLostFocus(EventArgs e)
         {
-            _AllowAnimations = false;
+            _GifAnimationStarted = false;
             _IsMouseOver = false;
             _MouseState = MouseState.OUT;
             Invalidate();
@@ -1532,7 +1532,7 @@ namespace Guna.UI2.WinForms
         /// </summary>
         protected override void OnMouseDown(MouseEventArgs e)
         {
-            _AllowAnimations = false;
+            _GifAnimationStarted = false;
             _IsMouseOver = true;
             _MouseState = MouseState.DOWN;
 
@@ -1557,7 +1557,7 @@ namespace Guna.UI2.WinForms
         /// </summary>
         protected override void OnMouseUp(MouseEventArgs e)
         {
-            _AllowAnimations = false;
+            _GifAnimationStarted = false;
             _MouseState = _IsMouseOver ? MouseState.HOVER : MouseState.OUT;
 
             if (Animated)
@@ -1581,7 +1581,7 @@ namespace Guna.UI2.WinForms
         /// </summary>
         protected override void OnMouseEnter(EventArgs e)
         {
-            _AllowAnimations = false;
+            _GifAnimationStarted = false;
             _IsMouseOver = true;
             _MouseState = MouseState.HOVER;
 
@@ -1606,7 +1606,7 @@ namespace Guna.UI2.WinForms
         /// </summary>
         protected override void OnMouseLeave(EventArgs e)
         {
-            _AllowAnimations = false;
+            _GifAnimationStarted = false;
             _IsMouseOver = false;
             _MouseState = MouseState.OUT;
 
@@ -1668,10 +1668,10 @@ namespace Guna.UI2.WinForms
         }
 
         /// <summary>
-        /// _AllowAnimations becomes true once GIF frame handlers are registered in DrawButton;
+        /// _GifAnimationStarted becomes true once GIF frame handlers are registered in DrawButton;
         /// _IsMouseOver tracks the cursor between enter and leave for OnMouseUp.
         /// </summary>
-        private bool _AllowAnimations, _IndicateFocus, _AutoRoundedCorners, _TextFormatNoPrefix, _Checked, _IsMouseOver;
+        private bool _GifAnimationStarted, _IndicateFocus, _AutoRoundedCorners, _TextFormatNoPrefix, _Checked, _IsMouseOver;
         private Color _FocusedColor, _CustomBorderColor;
         private Color _BorderColor = Color.Black;
         private Color _FillColor = ColorPalette.Blue;
