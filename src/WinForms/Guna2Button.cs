@@ -196,7 +196,7 @@ namespace Guna.UI2.WinForms
 
                         using (var brush = new SolidBrush(Color.FromArgb((int)Math.Round(101d - (progress * 100d)), PressedColor)))
                         {
-                            int size = (int)Math.Round((double)(progress * Width * 2d));
+                            int size = (int)Math.Round(progress * Width * 2d);
                             graphics.FillEllipse(brush, new Rectangle((int)Math.Round(source.X - size / 2d), (int)Math.Round(source.Y - size / 2d), size, size));
                         }
                     }
@@ -227,14 +227,14 @@ namespace Guna.UI2.WinForms
             double progress;
             int animationCount = AnimationManager.GetAnimationCount() - 1;
 
-            for (int i = 0; i <= animationCount; i = checked(i + 1))
+            for (int i = 0; i <= animationCount; i++)
             {
                 progress = AnimationManager.GetProgress(i);
                 var source = AnimationManager.GetSource(i);
 
                 using (var brush = new SolidBrush(Color.FromArgb((int)Math.Round(101d - (progress * 100d)), PressedColor)))
                 {
-                    int size = (int)Math.Round((double)(progress * Width * 2d));
+                    int size = (int)Math.Round(progress * Width * 2d);
                     graphics.FillEllipse(brush, new Rectangle((int)Math.Round(source.X - size / 2d), (int)Math.Round(source.Y - size / 2d), size, size));
                 }
             }
@@ -388,7 +388,7 @@ namespace Guna.UI2.WinForms
                 // GraphicsHelper.DeflateRectangle; CustomizableEdges is passed to both the path and the
                 // border calls.
                 _Path?.Dispose();
-                _Path = GraphicsHelper.CreateRoundedPath(GraphicsHelper.DeflateRectangle((RectangleF)ClientRectangle), _BorderRadius * 2, CustomizableEdges);
+                _Path = GraphicsHelper.CreateRoundedPath(GraphicsHelper.DeflateRectangle(ClientRectangle), _BorderRadius * 2, CustomizableEdges);
                 graphics.SmoothingMode = SmoothingMode.AntiAlias;
                 using (var brush = new SolidBrush(_CurrentState.FillColor)) graphics.FillPath(brush, _Path);
 
@@ -1492,12 +1492,8 @@ namespace Guna.UI2.WinForms
         protected override void OnResize(EventArgs e)
         {
             Invalidate();
-            {
-                base.OnResize(e);
-            }
-            {
-                CheckRoundedCorners();
-            }
+            base.OnResize(e);
+            CheckRoundedCorners();
         }
 
         /// <summary>
@@ -1508,9 +1504,7 @@ namespace Guna.UI2.WinForms
         {
             _GifAnimationStarted = false;
             Invalidate();
-            {
-                base.OnGotFocus(e);
-            }
+            base.OnGotFocus(e);
         }
 
         /// <summary>
@@ -1636,9 +1630,7 @@ namespace Guna.UI2.WinForms
                 kevent.Handled = true;
                 PerformClick();
             }
-            {
-                base.OnKeyDown(kevent);
-            }
+            base.OnKeyDown(kevent);
         }
 
         /// <summary>
