@@ -99,7 +99,7 @@ namespace Guna.UI2.WinForms
     /// Off-screen graphics from a 10 by 10 bitmap, used to measure the text for the preferred size
     /// even before the control has a handle or is being painted.
     /// </summary>
-    private Graphics measureGraphics = Graphics.FromImage((Image) new Bitmap(10, 10));
+    private Graphics measureGraphics = Graphics.FromImage(new Bitmap(10, 10));
     private Color borderColor = Color.Black;
     private Color fillColor = ColorPalette.Blue;
     private Padding customBorderThickness = new Padding(0);
@@ -640,22 +640,22 @@ namespace Guna.UI2.WinForms
     {
       AnimationManager = new AnimationManager(false)
       {
-        Increment = 0.029999999329447746,
+        Increment = 0.03f,
         AnimationType = AnimationType.EaseOut
       };
-      AnimationManager.OnAnimationProgress += new AnimationManager.AnimationProgress(OnAnimationProgress);
+      AnimationManager.OnAnimationProgress += OnAnimationProgress;
       HoveredAnimationManager = new AnimationManager(true)
       {
-        Increment = 0.07000000029802322,
+        Increment = 0.07f,
         AnimationType = AnimationType.Linear
       };
-      HoveredAnimationManager.OnAnimationProgress += new AnimationManager.AnimationProgress(OnHoveredAnimationProgress);
+      HoveredAnimationManager.OnAnimationProgress += OnHoveredAnimationProgress;
       CheckedAnimationManager = new AnimationManager(true)
       {
-        Increment = 0.07000000029802322,
+        Increment = 0.07f,
         AnimationType = AnimationType.Linear
       };
-      CheckedAnimationManager.OnAnimationProgress += new AnimationManager.AnimationProgress(OnCheckedAnimationProgress);
+      CheckedAnimationManager.OnAnimationProgress += OnCheckedAnimationProgress;
     }
 
     private void OnCheckedAnimationProgress(object sender)
@@ -734,9 +734,9 @@ namespace Guna.UI2.WinForms
         // Shifts the origin by the sibling's offset from this control; for example a sibling at
         // Left 50 behind a control at Left 80 is drawn at x = -30, so the sibling's column 30
         // lands on this control's column 0. The next translation undoes the shift.
-        graphics.TranslateTransform((float) (control.Left - Left), (float) (control.Top - Top));
-        graphics.DrawImageUnscaled((Image) bitmap, Point.Empty);
-        graphics.TranslateTransform((float) (Left - control.Left), (float) (Top - control.Top));
+        graphics.TranslateTransform(control.Left - Left, control.Top - Top);
+        graphics.DrawImageUnscaled(bitmap, Point.Empty);
+        graphics.TranslateTransform(Left - control.Left, Top - control.Top);
         bitmap.Dispose();
       }
     }
@@ -1032,20 +1032,20 @@ namespace Guna.UI2.WinForms
     private Bitmap CreateRippleBitmap()
     {
       Bitmap bitmap = new Bitmap(Width, Height);
-      using (Graphics graphics = Graphics.FromImage((Image) bitmap))
+      using (Graphics graphics = Graphics.FromImage(bitmap))
       {
         if (Enabled)
         {
           graphics.SmoothingMode = SmoothingMode.AntiAlias;
-          int lastIndex = checked (AnimationManager.GetAnimationCount() - 1);
-          for (int index = 0; index <= lastIndex; index = checked (index + 1))
+          int lastIndex = AnimationManager.GetAnimationCount() - 1;
+          for (int index = 0; index <= lastIndex; index++)
           {
             double progress = AnimationManager.GetProgress(index);
             Point source = AnimationManager.GetSource(index);
-            using (Brush brush = (Brush) new SolidBrush(Color.FromArgb(checked ((int) Math.Round(101.0 - progress * 100.0)), PressedColor)))
+            using (Brush brush = new SolidBrush(Color.FromArgb((int) Math.Round(101.0 - progress * 100.0), PressedColor)))
             {
-              int size = checked ((int) Math.Round(progress * (double) Width * 2.0));
-              graphics.FillEllipse(brush, checked (new Rectangle((int) Math.Round((double) source.X - (double) size / 2.0), (int) Math.Round((double) source.Y - (double) size / 2.0), size, size)));
+              int size = (int) Math.Round(progress * Width * 2.0);
+              graphics.FillEllipse(brush, new Rectangle((int) Math.Round(source.X - size / 2.0), (int) Math.Round(source.Y - size / 2.0), size, size));
             }
           }
         }
@@ -1062,15 +1062,15 @@ namespace Guna.UI2.WinForms
       if (!Enabled)
         return;
       graphics.SmoothingMode = SmoothingMode.AntiAlias;
-      int lastIndex = checked (AnimationManager.GetAnimationCount() - 1);
-      for (int index = 0; index <= lastIndex; index = checked (index + 1))
+      int lastIndex = AnimationManager.GetAnimationCount() - 1;
+      for (int index = 0; index <= lastIndex; index++)
       {
         double progress = AnimationManager.GetProgress(index);
         Point source = AnimationManager.GetSource(index);
-        using (Brush brush = (Brush) new SolidBrush(Color.FromArgb(checked ((int) Math.Round(101.0 - progress * 100.0)), PressedColor)))
+        using (Brush brush = new SolidBrush(Color.FromArgb((int) Math.Round(101.0 - progress * 100.0), PressedColor)))
         {
-          int size = checked ((int) Math.Round(progress * (double) Width * 2.0));
-          graphics.FillEllipse(brush, checked (new Rectangle((int) Math.Round((double) source.X - (double) size / 2.0), (int) Math.Round((double) source.Y - (double) size / 2.0), size, size)));
+          int size = (int) Math.Round(progress * Width * 2.0);
+          graphics.FillEllipse(brush, new Rectangle((int) Math.Round(source.X - size / 2.0), (int) Math.Round(source.Y - size / 2.0), size, size));
         }
       }
     }
@@ -1219,8 +1219,8 @@ namespace Guna.UI2.WinForms
           // The outline is built with twice the radius as the corner size and with the
           // CustomizableEdges settings, and is kept in borderPath for the ripple overlay.
           borderPath?.Dispose();
-          borderPath = GraphicsHelper.CreateRoundedPath(GraphicsHelper.DeflateRectangle((RectangleF) ClientRectangle), BorderRadius * 2, CustomizableEdges);
-          graphics.FillPath((Brush) brush, borderPath);
+          borderPath = GraphicsHelper.CreateRoundedPath(GraphicsHelper.DeflateRectangle(ClientRectangle), BorderRadius * 2, CustomizableEdges);
+          graphics.FillPath(brush, borderPath);
           // A focus border with BorderThickness 0 is drawn 1 pixel thick so the focus stays
           // visible.
           if (drawFocus)
@@ -1233,7 +1233,7 @@ namespace Guna.UI2.WinForms
         else
         {
           graphics.SmoothingMode = SmoothingMode.Default;
-          graphics.FillRectangle((Brush) brush, ClientRectangle);
+          graphics.FillRectangle(brush, ClientRectangle);
           if (drawFocus)
             using (SolidBrush borderBrush = new SolidBrush(FocusedColor))
               GraphicsHelper.DrawBorder(graphics, borderBrush, ClientRectangle, borderThickness == 0 ? 1 : borderThickness, borderStyle);
@@ -1286,7 +1286,7 @@ namespace Guna.UI2.WinForms
         {
           // For example a 20 pixel image over 15 pixel text gives (int)35 / 3 = 11, so the image
           // moves up 11 and the text down 11.
-          tileOffset = (int) ((float) ImageSize.Height + graphics.MeasureString(Text, Font).Height) / 3;
+          tileOffset = (int) (ImageSize.Height + graphics.MeasureString(Text, Font).Height) / 3;
           imageRect.Y -= tileOffset;
           textRect.Y += tileOffset;
         }
@@ -1327,7 +1327,7 @@ namespace Guna.UI2.WinForms
         if (!Enabled && DisabledState.Image == null)
         {
           Bitmap disabledImage = GraphicsHelper.ResizeImage(currentState.Image, imageRect.Width, imageRect.Height);
-          ControlPaint.DrawImageDisabled(graphics, (Image) disabledImage, imageRect.X, imageRect.Y, Color.Black);
+          ControlPaint.DrawImageDisabled(graphics, disabledImage, imageRect.X, imageRect.Y, Color.Black);
           disabledImage.Dispose();
         }
         else
@@ -1382,8 +1382,8 @@ namespace Guna.UI2.WinForms
       {
         using (Bitmap rippleBitmap = CreateRippleBitmap())
         {
-          using (TextureBrush textureBrush = new TextureBrush((Image) rippleBitmap))
-            graphics.FillPath((Brush) textureBrush, borderPath);
+          using (TextureBrush textureBrush = new TextureBrush(rippleBitmap))
+            graphics.FillPath(textureBrush, borderPath);
         }
       }
       else
