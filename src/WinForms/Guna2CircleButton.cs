@@ -730,9 +730,9 @@ namespace Guna.UI2.WinForms
                     {
                         if (control != this && control is ICustomButtonControl)
                         {
-                            ICustomButtonControl checkbox = (ICustomButtonControl)control;
-                            if (checkbox.Checked)
-                                checkbox.Checked = false;
+                            ICustomButtonControl button = (ICustomButtonControl)control;
+                            if (button.Checked)
+                                button.Checked = false;
                         }
                     }
                 }
@@ -1226,17 +1226,17 @@ namespace Guna.UI2.WinForms
             }
         }
 
-        private Color GetStateColor(Color a, Color b, bool c = true)
+        private Color GetStateColor(Color stateColor, Color baseColor, bool autoColor = true)
         {
-            // Returns a when it is set. Otherwise returns b itself when c is false, or b passed
-            // through GraphicsHelper.BlendByBrightness with black, white and 15 when c is true. Callers
-            // pass false only for ForeColor.
-            if (a != Color.Empty)
-                return a;
-            else if (!c)
-                return b;
+            // Returns stateColor when it is set. Otherwise returns baseColor itself when autoColor
+            // is false, or baseColor passed through GraphicsHelper.BlendByBrightness with black,
+            // white and 15 when autoColor is true. Callers pass false only for ForeColor.
+            if (stateColor != Color.Empty)
+                return stateColor;
+            else if (!autoColor)
+                return baseColor;
             else
-                return GraphicsHelper.BlendByBrightness(b, Color.Black, Color.White, 15);
+                return GraphicsHelper.BlendByBrightness(baseColor, Color.Black, Color.White, 15);
         }
 
         void DrawControl(Graphics graphics)
