@@ -774,7 +774,7 @@ namespace Guna.UI2.WinForms
                     // siblings paint over farther ones.
                     int firstIndex = Parent.Controls.GetChildIndex(this) + 1;
 
-                    for (int index = Parent.Controls.Count - 1; index >= firstIndex; index += -1)
+                    for (int index = Parent.Controls.Count - 1; index >= firstIndex; index--)
                     {
                         control = Parent.Controls[index];
 
