@@ -58,12 +58,12 @@ namespace Guna.UI2.Designer
             /// Cast result from the constructor; all getters read it and all setters hand it to
             /// PropertyDescriptor.SetValue, so it has to refer to a Guna2GradientButton.
             /// </summary>
-            private Guna2GradientButton _color;
+            private Guna2GradientButton _button;
             private DesignerActionUIService designerActionUISvc = null;
             public GradientButtonActionList(IComponent component) : base(component)
             {
                 // With a component of another type this is null, because 'as' does not throw.
-                _color = component as Guna2GradientButton;
+                _button = component as Guna2GradientButton;
                 designerActionUISvc = GetService(typeof(DesignerActionUIService)) as DesignerActionUIService;
             }
             #region Getter Setter
@@ -78,11 +78,11 @@ namespace Guna.UI2.Designer
             {
                 get
                 {
-                    return _color.GradientMode;
+                    return _button.GradientMode;
                 } //getter .
                 set
                 {
-                    GetPropertyByName("GradientMode").SetValue(_color, value);
+                    GetPropertyByName("GradientMode").SetValue(_button, value);
                 } //setter
             }
             #endregion
@@ -92,11 +92,11 @@ namespace Guna.UI2.Designer
             {
                 get
                 {
-                    return _color.Font;
+                    return _button.Font;
                 } //getter .
                 set
                 {
-                    GetPropertyByName("Font").SetValue(_color, value);
+                    GetPropertyByName("Font").SetValue(_button, value);
                 } //setter
             }
             #endregion
@@ -110,11 +110,11 @@ namespace Guna.UI2.Designer
             {
                 get
                 {
-                    return _color.Text;
+                    return _button.Text;
                 } //getter .
                 set
                 {
-                    GetPropertyByName("Text").SetValue(_color, value);
+                    GetPropertyByName("Text").SetValue(_button, value);
                 } //setter
             }
             #endregion
@@ -124,11 +124,11 @@ namespace Guna.UI2.Designer
             {
                 get
                 {
-                    return _color.BorderRadius;
+                    return _button.BorderRadius;
                 } //getter .
                 set
                 {
-                    GetPropertyByName("BorderRadius").SetValue(_color, value);
+                    GetPropertyByName("BorderRadius").SetValue(_button, value);
                 } //setter
             }
             #endregion
@@ -138,11 +138,11 @@ namespace Guna.UI2.Designer
             {
                 get
                 {
-                    return _color.BorderThickness;
+                    return _button.BorderThickness;
                 } //getter .
                 set
                 {
-                    GetPropertyByName("BorderThickness").SetValue(_color, value);
+                    GetPropertyByName("BorderThickness").SetValue(_button, value);
                 } //setter
             }
             #endregion
@@ -152,11 +152,11 @@ namespace Guna.UI2.Designer
             {
                 get
                 {
-                    return _color.BorderStyle;
+                    return _button.BorderStyle;
                 } //getter .
                 set
                 {
-                    GetPropertyByName("BorderStyle").SetValue(_color, value);
+                    GetPropertyByName("BorderStyle").SetValue(_button, value);
                 } //setter
             }
             #endregion
@@ -166,11 +166,11 @@ namespace Guna.UI2.Designer
             {
                 get
                 {
-                    return _color.ForeColor;
+                    return _button.ForeColor;
                 } //getter .
                 set
                 {
-                    GetPropertyByName("ForeColor").SetValue(_color, value);
+                    GetPropertyByName("ForeColor").SetValue(_button, value);
                 } //setter
             }
             #endregion
@@ -180,11 +180,11 @@ namespace Guna.UI2.Designer
             {
                 get
                 {
-                    return _color.FillColor;
+                    return _button.FillColor;
                 } //getter .
                 set
                 {
-                    GetPropertyByName("FillColor").SetValue(_color, value);
+                    GetPropertyByName("FillColor").SetValue(_button, value);
                 } //setter
             }
 
@@ -199,11 +199,11 @@ namespace Guna.UI2.Designer
             {
                 get
                 {
-                    return _color.FillColor2;
+                    return _button.FillColor2;
                 } //getter .
                 set
                 {
-                    GetPropertyByName("FillColor2").SetValue(_color, value);
+                    GetPropertyByName("FillColor2").SetValue(_button, value);
                 } //setter
             }
 
@@ -214,11 +214,11 @@ namespace Guna.UI2.Designer
             {
                 get
                 {
-                    return _color.BorderColor;
+                    return _button.BorderColor;
                 } //getter .
                 set
                 {
-                    GetPropertyByName("BorderColor").SetValue(_color, value);
+                    GetPropertyByName("BorderColor").SetValue(_button, value);
                 } //setter
             }
             #endregion
@@ -232,11 +232,11 @@ namespace Guna.UI2.Designer
             {
                 get
                 {
-                    return _color.ButtonMode;
+                    return _button.ButtonMode;
                 } //getter .
                 set
                 {
-                    GetPropertyByName("ButtonMode").SetValue(_color, value);
+                    GetPropertyByName("ButtonMode").SetValue(_button, value);
                 } //setter
             }
             #endregion
@@ -245,11 +245,11 @@ namespace Guna.UI2.Designer
             {
                 get
                 {
-                    return _color.AutoRoundedCorners;
+                    return _button.AutoRoundedCorners;
                 } //getter .
                 set
                 {
-                    GetPropertyByName("AutoRoundedCorners").SetValue(_color, value);
+                    GetPropertyByName("AutoRoundedCorners").SetValue(_button, value);
                 } //setter
             }
 
@@ -260,11 +260,11 @@ namespace Guna.UI2.Designer
             {
                 get
                 {
-                    return _color.Animated;
+                    return _button.Animated;
                 } //getter .
                 set
                 {
-                    GetPropertyByName("Animated").SetValue(_color, value);
+                    GetPropertyByName("Animated").SetValue(_button, value);
                 } //setter
             }
             #endregion
@@ -274,11 +274,11 @@ namespace Guna.UI2.Designer
             {
                 get
                 {
-                    return _color.UseTransparentBackground;
+                    return _button.UseTransparentBackground;
                 } //getter .
                 set
                 {
-                    GetPropertyByName("UseTransparentBackground").SetValue(_color, value);
+                    GetPropertyByName("UseTransparentBackground").SetValue(_button, value);
                 } //setter
             }
             #endregion
@@ -288,11 +288,11 @@ namespace Guna.UI2.Designer
             {
                 get
                 {
-                    return _color.IndicateFocus;
+                    return _button.IndicateFocus;
                 } //getter .
                 set
                 {
-                    GetPropertyByName("IndicateFocus").SetValue(_color, value);
+                    GetPropertyByName("IndicateFocus").SetValue(_button, value);
                 } //setter
             }
 
@@ -309,13 +309,13 @@ namespace Guna.UI2.Designer
             {
                 get
                 {
-                    return _color.DefaultAutoSize;
+                    return _button.DefaultAutoSize;
                 } //getter .
                 set
                 {
                     // If the control's descriptors have no DefaultAutoSize entry,
                     // GetPropertyByName throws before anything is set.
-                    GetPropertyByName("DefaultAutoSize").SetValue(_color, value);
+                    GetPropertyByName("DefaultAutoSize").SetValue(_button, value);
                 } //setter
             }
             #endregion
@@ -328,7 +328,7 @@ namespace Guna.UI2.Designer
             /// </summary>
             private PropertyDescriptor GetPropertyByName(string propName)
             {
-                PropertyDescriptor prop = TypeDescriptor.GetProperties(_color)[propName];
+                PropertyDescriptor prop = TypeDescriptor.GetProperties(_button)[propName];
                 if (prop == null)
                 {
                     throw new ArgumentException("Matching property not found!", propName);
