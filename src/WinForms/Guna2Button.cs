@@ -289,55 +289,55 @@ namespace Guna.UI2.WinForms
                 int hoverProgress = (int)Math.Round(HoveredAnimationManager.GetProgress() * 100d);
                 int checkedProgress = (int)Math.Round(CheckedAnimationManager.GetProgress() * 100d);
 
-                _CurrentState.CustomBorderColor = GraphicsHelper.BlendColor(hoverProgress, BtnImageState.CustomBorderColor,
-                    GetStateColor(HoverState.CustomBorderColor, BtnImageState.CustomBorderColor, true));
-                _CurrentState.BorderColor = GraphicsHelper.BlendColor(hoverProgress, BtnImageState.BorderColor,
-                    GetStateColor(HoverState.BorderColor, BtnImageState.BorderColor, true));
-                _CurrentState.FillColor = GraphicsHelper.BlendColor(hoverProgress, BtnImageState.FillColor,
-                    GetStateColor(HoverState.FillColor, BtnImageState.FillColor, true));
-                _CurrentState.ForeColor = GraphicsHelper.BlendColor(hoverProgress, BtnImageState.ForeColor,
-                    GetStateColor(HoverState.ForeColor, BtnImageState.ForeColor, false));
+                _CurrentState.CustomBorderColor = GraphicsHelper.BlendColor(hoverProgress, DefaultState.CustomBorderColor,
+                    GetStateColor(HoverState.CustomBorderColor, DefaultState.CustomBorderColor, true));
+                _CurrentState.BorderColor = GraphicsHelper.BlendColor(hoverProgress, DefaultState.BorderColor,
+                    GetStateColor(HoverState.BorderColor, DefaultState.BorderColor, true));
+                _CurrentState.FillColor = GraphicsHelper.BlendColor(hoverProgress, DefaultState.FillColor,
+                    GetStateColor(HoverState.FillColor, DefaultState.FillColor, true));
+                _CurrentState.ForeColor = GraphicsHelper.BlendColor(hoverProgress, DefaultState.ForeColor,
+                    GetStateColor(HoverState.ForeColor, DefaultState.ForeColor, false));
 
                 // Each checked target falls back to the hover target and then to the normal
                 // colour, so a partly configured CheckedState still yields a colour for every
                 // part.
                 _CurrentState.CustomBorderColor = GraphicsHelper.BlendColor(checkedProgress, _CurrentState.CustomBorderColor,
-                    GetStateColor(CheckedState.CustomBorderColor, GetStateColor(HoverState.CustomBorderColor, BtnImageState.CustomBorderColor, true), true));
+                    GetStateColor(CheckedState.CustomBorderColor, GetStateColor(HoverState.CustomBorderColor, DefaultState.CustomBorderColor, true), true));
                 _CurrentState.BorderColor = GraphicsHelper.BlendColor(checkedProgress, _CurrentState.BorderColor,
-                    GetStateColor(CheckedState.BorderColor, GetStateColor(HoverState.BorderColor, BtnImageState.BorderColor, true), true));
+                    GetStateColor(CheckedState.BorderColor, GetStateColor(HoverState.BorderColor, DefaultState.BorderColor, true), true));
                 _CurrentState.FillColor = GraphicsHelper.BlendColor(checkedProgress, _CurrentState.FillColor,
-                    GetStateColor(CheckedState.FillColor, GetStateColor(HoverState.FillColor, BtnImageState.FillColor, true), true));
+                    GetStateColor(CheckedState.FillColor, GetStateColor(HoverState.FillColor, DefaultState.FillColor, true), true));
                 _CurrentState.ForeColor = GraphicsHelper.BlendColor(checkedProgress, _CurrentState.ForeColor,
-                    GetStateColor(CheckedState.ForeColor, GetStateColor(HoverState.ForeColor, BtnImageState.ForeColor, false), false));
+                    GetStateColor(CheckedState.ForeColor, GetStateColor(HoverState.ForeColor, DefaultState.ForeColor, false), false));
             }
             else if (_Checked)
             {
                 // Without animation a checked button shows its checked colours whether or not the
                 // mouse is over it, because this branch comes before the hover test.
-                _CurrentState.BorderColor = GetStateColor(CheckedState.BorderColor, GetStateColor(HoverState.BorderColor, BtnImageState.BorderColor, true), true);
-                _CurrentState.CustomBorderColor = GetStateColor(CheckedState.CustomBorderColor, GetStateColor(HoverState.CustomBorderColor, BtnImageState.CustomBorderColor, true), true);
-                _CurrentState.FillColor = GetStateColor(CheckedState.FillColor, GetStateColor(HoverState.FillColor, BtnImageState.FillColor, true), true);
-                _CurrentState.ForeColor = GetStateColor(CheckedState.ForeColor, GetStateColor(HoverState.ForeColor, BtnImageState.ForeColor, false), false);
+                _CurrentState.BorderColor = GetStateColor(CheckedState.BorderColor, GetStateColor(HoverState.BorderColor, DefaultState.BorderColor, true), true);
+                _CurrentState.CustomBorderColor = GetStateColor(CheckedState.CustomBorderColor, GetStateColor(HoverState.CustomBorderColor, DefaultState.CustomBorderColor, true), true);
+                _CurrentState.FillColor = GetStateColor(CheckedState.FillColor, GetStateColor(HoverState.FillColor, DefaultState.FillColor, true), true);
+                _CurrentState.ForeColor = GetStateColor(CheckedState.ForeColor, GetStateColor(HoverState.ForeColor, DefaultState.ForeColor, false), false);
             }
             else if (hovered)
             {
-                _CurrentState.ForeColor = GetStateColor(HoverState.ForeColor, BtnImageState.ForeColor, false);
-                _CurrentState.CustomBorderColor = GetStateColor(HoverState.CustomBorderColor, BtnImageState.CustomBorderColor, true);
-                _CurrentState.FillColor = GetStateColor(HoverState.FillColor, BtnImageState.FillColor, true);
-                _CurrentState.BorderColor = GetStateColor(HoverState.BorderColor, BtnImageState.BorderColor, true);
+                _CurrentState.ForeColor = GetStateColor(HoverState.ForeColor, DefaultState.ForeColor, false);
+                _CurrentState.CustomBorderColor = GetStateColor(HoverState.CustomBorderColor, DefaultState.CustomBorderColor, true);
+                _CurrentState.FillColor = GetStateColor(HoverState.FillColor, DefaultState.FillColor, true);
+                _CurrentState.BorderColor = GetStateColor(HoverState.BorderColor, DefaultState.BorderColor, true);
             }
             else
             {
-                _CurrentState.BorderColor = BtnImageState.BorderColor;
-                _CurrentState.CustomBorderColor = BtnImageState.CustomBorderColor;
-                _CurrentState.FillColor = BtnImageState.FillColor;
-                _CurrentState.ForeColor = BtnImageState.ForeColor;
+                _CurrentState.BorderColor = DefaultState.BorderColor;
+                _CurrentState.CustomBorderColor = DefaultState.CustomBorderColor;
+                _CurrentState.FillColor = DefaultState.FillColor;
+                _CurrentState.ForeColor = DefaultState.ForeColor;
             }
 
             // Images and fonts are never blended. Hover swaps them in whenever the mouse is over
             // or down, and a checked image or font then overrides the hover one.
-            _CurrentState.Image = hovered && HoverState.Image != null ? HoverState.Image : BtnImageState.Image;
-            _CurrentState.Font = hovered && HoverState.Font != null ? HoverState.Font : BtnImageState.Font;
+            _CurrentState.Image = hovered && HoverState.Image != null ? HoverState.Image : DefaultState.Image;
+            _CurrentState.Font = hovered && HoverState.Font != null ? HoverState.Font : DefaultState.Font;
             if (_Checked)
             {
                 _CurrentState.Image = CheckedState.Image != null ? CheckedState.Image : _CurrentState.Image;
@@ -350,9 +350,9 @@ namespace Guna.UI2.WinForms
             // above; the text colour is kept.
             if (!IsDesignMode && Focused && _IndicateFocus && !Checked && _MouseState == MouseState.OUT)
             {
-                _CurrentState.FillColor = GraphicsHelper.BlendColor(20, BtnImageState.FillColor, FocusedColor);
-                _CurrentState.CustomBorderColor = GraphicsHelper.BlendColor(20, BtnImageState.CustomBorderColor, FocusedColor);
-                _CurrentState.BorderColor = GraphicsHelper.BlendColor(20, BtnImageState.BorderColor, FocusedColor);
+                _CurrentState.FillColor = GraphicsHelper.BlendColor(20, DefaultState.FillColor, FocusedColor);
+                _CurrentState.CustomBorderColor = GraphicsHelper.BlendColor(20, DefaultState.CustomBorderColor, FocusedColor);
+                _CurrentState.BorderColor = GraphicsHelper.BlendColor(20, DefaultState.BorderColor, FocusedColor);
             }
 
             // Pressed darkening starts from the colour already chosen, so a hovered or checked
@@ -822,7 +822,7 @@ namespace Guna.UI2.WinForms
         }
 
         /// <summary>
-        /// Normal-state border colour. ButtonImageState forwards to it, so it is also the base from
+        /// Normal-state border colour. DefaultButtonState forwards to it, so it is also the base from
         /// which unset hover and checked border colours are shaded.
         /// </summary>
         public virtual Color BorderColor
@@ -1067,7 +1067,7 @@ namespace Guna.UI2.WinForms
         }
 
         /// <summary>
-        /// Normal-state fill colour and, through ButtonImageState, the base for unset hover and
+        /// Normal-state fill colour and, through DefaultButtonState, the base for unset hover and
         /// checked fills.
         /// </summary>
         public virtual Color FillColor
@@ -1421,15 +1421,15 @@ namespace Guna.UI2.WinForms
         /// Lazily created view that presents the button's own colours, image and font as a
         /// ButtonState; UpdateStateColors uses it as the normal state.
         /// </summary>
-        private Guna2Button.ButtonImageState BtnImageState
+        private DefaultButtonState DefaultState
         {
             get
             {
-                if (_ButtonImageState == null)
+                if (_DefaultState == null)
                 {
-                    _ButtonImageState = new ButtonImageState(this);
+                    _DefaultState = new DefaultButtonState(this);
                 }
-                return _ButtonImageState;
+                return _DefaultState;
             }
         }
 
@@ -1699,7 +1699,7 @@ namespace Guna.UI2.WinForms
         private DialogResult _DialogResult;
         private ButtonMode _ButtonMode;
         private bool _UseTransparentBackground;
-        private ButtonImageState _ButtonImageState;
+        private DefaultButtonState _DefaultState;
         /// <summary>
         /// Graphics over a 10 by 10 offscreen bitmap, used only to measure text in GetPreferedSize
         /// without needing a window handle.
@@ -1716,13 +1716,13 @@ namespace Guna.UI2.WinForms
         /// ICustomButtonControl. The normal state therefore always reflects the current values, and
         /// writing to it changes the button itself.
         /// </summary>
-        private class ButtonImageState : ButtonState
+        private class DefaultButtonState : ButtonState
         {
             private ICustomButtonControl _Parent;
-            public ButtonImageState(Guna2Button button) {
+            public DefaultButtonState(Guna2Button button) {
                 Parent = button;
             }
-            public ButtonImageState() {
+            public DefaultButtonState() {
             }
 
             /// <summary>
