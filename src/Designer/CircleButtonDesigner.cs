@@ -67,10 +67,10 @@ namespace Guna.UI2.Designer
 			/// </summary>
 			private PropertyDescriptor GetPropertyByName(string propName)
 			{
-				var prop1 = TypeDescriptor.GetProperties(control)[propName];
-                if (prop1 == null) 
+				var prop = TypeDescriptor.GetProperties(control)[propName];
+                if (prop == null) 
 					throw new ArgumentException("Matching property not found!", propName);
-                return prop1;
+                return prop;
 			}
 
 			public Font Font
