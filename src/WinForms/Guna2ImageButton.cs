@@ -177,7 +177,7 @@ namespace Guna.UI2.WinForms
                     if (value > 360 || value < 0)
                         _imageRotate = 0;
                     else
-                        _imageRotate = (float)value;
+                        _imageRotate = value;
                     Invalidate();
                 }
             }
@@ -439,8 +439,7 @@ namespace Guna.UI2.WinForms
             base.OnResize(e);
         }
         /// <summary>
-        /// Stored for IButtonControl callers. The shown code only keeps the value and never reads
-        /// it.
+        /// Stored for IButtonControl callers. The control only keeps the value and never reads it.
         /// </summary>
         public DialogResult DialogResult
         {
