@@ -60,7 +60,7 @@ namespace Guna.UI2.WinForms
         /// When false, the mouse handlers still update MouseState but do not request a repaint, so
         /// the new look appears only on the next paint.
         /// </summary>
-        internal bool animate;
+        internal bool invalidateOnMouse;
         internal bool redrawOnFocusLost;
         /// <summary>
         /// Matches the DefaultValue on ImageSize, so the designer does not serialize an unchanged
@@ -77,7 +77,7 @@ namespace Guna.UI2.WinForms
         {
             // UserPaint and AllPaintingInWmPaint route all drawing through OnPaintBackground and
             // OnPaint. SupportsTransparentBackColor permits the Transparent BackColor that
-            // BlurBackground sets, and Selectable lets the control take focus for the focus
+            // PaintTransparentBackground sets, and Selectable lets the control take focus for the focus
             // outline.
             SetStyle(ControlStyles.UserPaint | ControlStyles.ResizeRedraw | ControlStyles.Selectable | ControlStyles.UserMouse | ControlStyles.SupportsTransparentBackColor | ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer, true);
             // Assigning DoubleBuffered after SetStyle lets GraphicsHelper.UseDoubleBuffering decide
@@ -88,7 +88,7 @@ namespace Guna.UI2.WinForms
             // also do when a state is replaced.
             hoverState = new ImageControlState() { Parent = this };
             image = Properties.Resources.RadioButtonUnchecked;
-            animate = true;
+            invalidateOnMouse = true;
             checkedState = new ImageControlState() { Parent = this };
             // Only the checked state starts with its own picture. Hover and pressed start without
             // one, so they fall back through the getters below.
@@ -110,7 +110,7 @@ namespace Guna.UI2.WinForms
             // checked button in the group. Unchecking a sibling re-enters this method on that
             // sibling, but with isChecked false it clears nothing, so the chain stops after one
             // level.
-            RemoveAndCheckIfNeeded();
+            UncheckSiblings();
             Invalidate();
             if (CheckedChanged != null)
             {
@@ -296,7 +296,7 @@ namespace Guna.UI2.WinForms
             isInAnimation = false;
             isMouseInside = true;
             MouseState = MouseState.DOWN;
-            if (animate) Invalidate();
+            if (invalidateOnMouse) Invalidate();
             base.OnMouseDown(e);
         }
 
@@ -306,7 +306,7 @@ namespace Guna.UI2.WinForms
             // Releasing the button over the control shows hover again. If the pointer left first,
             // OnMouseLeave already cleared isMouseInside, so the look returns to normal.
             MouseState = isMouseInside ? MouseState.HOVER : MouseState.OUT;
-            if (animate) Invalidate();
+            if (invalidateOnMouse) Invalidate();
             base.OnMouseUp(e);
         }
 
@@ -315,7 +315,7 @@ namespace Guna.UI2.WinForms
             isInAnimation = false;
             isMouseInside = true;
             MouseState = MouseState.HOVER;
-            if (animate) Invalidate();
+            if (invalidateOnMouse) Invalidate();
             base.OnMouseEnter(e);
         }
 
@@ -324,7 +324,7 @@ namespace Guna.UI2.WinForms
             isInAnimation = false;
             isMouseInside = false;
             MouseState = MouseState.OUT;
-            if (animate) Invalidate();
+            if (invalidateOnMouse) Invalidate();
             base.OnMouseLeave(e);
         }
 
@@ -341,7 +341,7 @@ namespace Guna.UI2.WinForms
             base.OnLostFocus(e);
         }
 
-        private void RemoveAndCheckIfNeeded()
+        private void UncheckSiblings()
         {
             // Does nothing until the window handle exists, and does nothing while this button is
             // unchecked. Only direct children of the same Parent are grouped: buttons in other
@@ -361,7 +361,7 @@ namespace Guna.UI2.WinForms
             }
         }
 
-        private void BlurBackground(Graphics g)
+        private void PaintTransparentBackground(Graphics g)
         {
             if (useTransparentBackground)
             {
@@ -408,7 +408,7 @@ namespace Guna.UI2.WinForms
             base.OnPaintBackground(e);
             // Runs after the base background so the copied siblings end up above the parent's
             // background.
-            BlurBackground(e.Graphics);
+            PaintTransparentBackground(e.Graphics);
         }
 
         protected override void OnClick(EventArgs e)
@@ -584,10 +584,10 @@ namespace Guna.UI2.WinForms
             if (Enabled == false)
             {
                 Bitmap objBitmap = new Bitmap(Width, Height);
-                Graphics settingimage = Graphics.FromImage(objBitmap);
-                PaintControl(settingimage);
+                Graphics bitmapGraphics = Graphics.FromImage(objBitmap);
+                PaintControl(bitmapGraphics);
                 ControlPaint.DrawImageDisabled(e.Graphics, objBitmap, 0, 0, Color.White);
-                settingimage.Dispose();
+                bitmapGraphics.Dispose();
                 objBitmap.Dispose();
             }
             else PaintControl(g: e.Graphics);
