@@ -64,7 +64,7 @@ namespace Guna.UI2.WinForms
         /// Both internal flags default to false and only add extra Invalidate calls on mouse and
         /// focus changes.
         /// </summary>
-        internal bool _IsButtonTypeFocusable = false;
+        internal bool _InvalidateOnMouse = false;
         internal bool _InvalidateOnLostFocus;
         /// <summary>
         /// Becomes true the first time this control writes the form's MaximumSize, so later
@@ -358,7 +358,7 @@ namespace Guna.UI2.WinForms
         /// For transparent mode, paints the sibling controls that lie behind this one and overlap
         /// it onto this control's background.
         /// </summary>
-        private void UpdateControlBox(Graphics graph)
+        private void PaintTransparentBackground(Graphics graph)
         {
             if (_UseTransparentBackground)
             {
@@ -375,7 +375,7 @@ namespace Guna.UI2.WinForms
 
                     // Walks from the back-most sibling forward to the one just behind this
                     // control, so nearer siblings paint over farther ones.
-                    for (; index >= i; index += -1)
+                    for (; index >= i; index--)
                     {
                         current = Parent.Controls[index];
                         var relativeRectangle = current.Bounds;
@@ -406,7 +406,7 @@ namespace Guna.UI2.WinForms
             // Base background first, then sibling snapshots, then OnPaint draws the button body
             // over them.
             base.OnPaintBackground(e);
-            UpdateControlBox(e.Graphics);
+            PaintTransparentBackground(e.Graphics);
         }
         protected override void OnResize(EventArgs e)
         {
@@ -433,7 +433,7 @@ namespace Guna.UI2.WinForms
         /// <summary>
         /// HoverState.IconColor when set, else the normal icon colour unchanged.
         /// </summary>
-        Color getIconColor()
+        Color GetHoverIconColor()
         {
             if (HoverState.IconColor != Color.Empty)
             {
@@ -445,7 +445,7 @@ namespace Guna.UI2.WinForms
         /// HoverState.BorderColor when set, else BorderColor adjusted by the same helper and amount
         /// as the hover fill.
         /// </summary>
-        Color getBorderOpacity()
+        Color GetHoverBorderColor()
         {
             if (HoverState.BorderColor != Color.Empty)
             {
@@ -479,7 +479,7 @@ namespace Guna.UI2.WinForms
             _Close = false;
             MouseInside = true;
             MouseState = MouseState.DOWN;
-            if (_IsButtonTypeFocusable)
+            if (_InvalidateOnMouse)
                 Invalidate();
             base.OnMouseDown(e);
             Invalidate();
@@ -491,7 +491,7 @@ namespace Guna.UI2.WinForms
             // Because MouseInside is still true from the press, releasing over the button returns
             // to HOVER, while releasing after leaving it gives OUT.
             MouseState = (MouseInside ? MouseState.HOVER : MouseState.OUT);
-            if (_IsButtonTypeFocusable)
+            if (_InvalidateOnMouse)
                 Invalidate();
             base.OnMouseUp(e);
             if (_Animated)
@@ -512,7 +512,7 @@ namespace Guna.UI2.WinForms
             _Close = false;
             MouseInside = true;
             MouseState = MouseState.HOVER;
-            if (_IsButtonTypeFocusable)
+            if (_InvalidateOnMouse)
                 Invalidate();
             base.OnMouseEnter(e);
             if (_Animated)
@@ -531,7 +531,7 @@ namespace Guna.UI2.WinForms
             _Close = false;
             MouseInside = false;
             MouseState = MouseState.OUT;
-            if (_IsButtonTypeFocusable)
+            if (_InvalidateOnMouse)
                 Invalidate();
             base.OnMouseLeave(e);
             // Without animation the colour change shows on this repaint; with animation the
@@ -710,10 +710,10 @@ namespace Guna.UI2.WinForms
         /// Returns a new 10x10 bitmap holding the glyph for the current type; the caller owns and
         /// disposes it.
         /// </summary>
-        private Image DrawClose(Color Forecolor, Color BackColor)
+        private Image DrawGlyph(Color Forecolor, Color BackColor)
         {
-            var closeGlyph = new Bitmap(10, 10);
-            var graph = Graphics.FromImage(closeGlyph);
+            var glyph = new Bitmap(10, 10);
+            var graph = Graphics.FromImage(glyph);
             var pen = new Pen(Forecolor, 1F);
             switch (_Type)
             {
@@ -743,7 +743,7 @@ namespace Guna.UI2.WinForms
 
             pen.Dispose();
             graph.Dispose();
-            return closeGlyph;
+            return glyph;
         }
         /// <summary>
         /// Chooses the fill, icon and border colours, then draws the body, the border and the glyph
@@ -760,14 +760,14 @@ namespace Guna.UI2.WinForms
             if (_Animated && !DesignMode)
             {
                 backcolor = GraphicsHelper.BlendColor((int)Math.Round(Animator.GetProgress() * 100), backcolor, GetHoverColor());
-                foreColorControlBox = GraphicsHelper.BlendColor((int)Math.Round(Animator.GetProgress() * 100), foreColorControlBox, getIconColor());
-                borderColor = GraphicsHelper.BlendColor((int)Math.Round(Animator.GetProgress() * 100), borderColor, getBorderOpacity());
+                foreColorControlBox = GraphicsHelper.BlendColor((int)Math.Round(Animator.GetProgress() * 100), foreColorControlBox, GetHoverIconColor());
+                borderColor = GraphicsHelper.BlendColor((int)Math.Round(Animator.GetProgress() * 100), borderColor, GetHoverBorderColor());
             }
             else if (MouseState == MouseState.HOVER || MouseState == MouseState.DOWN)
             {
                 backcolor = GetHoverColor();
-                foreColorControlBox = getIconColor();
-                borderColor = getBorderOpacity();
+                foreColorControlBox = GetHoverIconColor();
+                borderColor = GetHoverBorderColor();
             }
 
             // While pressed, the fill is the hover fill, or FillColor if none is set, blended with
@@ -809,20 +809,20 @@ namespace Guna.UI2.WinForms
             {
                 // Centres the 10x10 glyph; for the default 45x29 size the box starts at (17,9)
                 // because integer halves give 22 and 14.
-                Rectangle calcPressStep = new Rectangle((Width / 2) - 5, (Height / 2) - 5, 10, 10);
+                Rectangle glyphRect = new Rectangle((Width / 2) - 5, (Height / 2) - 5, 10, 10);
                 // The fill colour is passed so the maximized-state glyph can paint its front
                 // square in the body colour.
-                Image CloseGlyphCalced = DrawClose(foreColorControlBox, backcolor);
+                Image glyph = DrawGlyph(foreColorControlBox, backcolor);
 
                 try
                 {
-                    g.DrawImage(CloseGlyphCalced, calcPressStep);
+                    g.DrawImage(glyph, glyphRect);
                 }
                 finally
                 {
-                    if (CloseGlyphCalced != null)
+                    if (glyph != null)
                     {
-                        ((IDisposable)CloseGlyphCalced).Dispose();
+                        glyph.Dispose();
                     }
                 }
             }
@@ -855,7 +855,7 @@ namespace Guna.UI2.WinForms
                 {
                     if (stringFormat != null)
                     {
-                        ((IDisposable)stringFormat).Dispose();
+                        stringFormat.Dispose();
                     }
                     iconBrush.Dispose();
                 }
