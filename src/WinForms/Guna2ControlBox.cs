@@ -591,17 +591,17 @@ namespace Guna.UI2.WinForms
                     {
                         var edge = Edge.BOTTOM;
                         var screen = Screen.FromPoint(Cursor.Position);
-                        var temp_MaximizedBounds = screen.WorkingArea;
-                        var temp_screenBounds = screen.Bounds;
-                        var temp_maxBounds = screen.WorkingArea;
-                        var dx = temp_maxBounds.Left - temp_screenBounds.Left;
-                        var dy = temp_maxBounds.Top - temp_screenBounds.Top;
-                        var top = 0;
+                        var maximizedBounds = screen.WorkingArea;
+                        var screenBounds = screen.Bounds;
+                        var workingArea = screen.WorkingArea;
+                        var dx = workingArea.Left - screenBounds.Left;
+                        var dy = workingArea.Top - screenBounds.Top;
+                        var offset = 0;
 
                         // Equal widths mean the reserved strip is above or below the working area,
                         // and a working area starting lower than the screen marks it as TOP;
                         // otherwise a working area starting further right marks LEFT.
-                        if (temp_maxBounds.Width == temp_screenBounds.Width)
+                        if (workingArea.Width == screenBounds.Width)
                         {
                             edge = dy == 0 ? Edge.BOTTOM : Edge.TOP;
                         }
@@ -611,61 +611,59 @@ namespace Guna.UI2.WinForms
                         }
 
                         // The strip's thickness becomes the offset: e.g. a 1920x1080 screen with
-                        // working area (60,0,1860,1080) gives LEFT and top 60, so the bounds are
+                        // working area (60,0,1860,1080) gives LEFT and offset 60, so the bounds are
                         // (60,0,1860,1080).
                         if (edge == Edge.LEFT || edge == Edge.RIGHT)
                         {
-                            var width = temp_screenBounds.Width - temp_maxBounds.Width;
-                            top = width;
+                            offset = screenBounds.Width - workingArea.Width;
                         }
                         else
                         {
-                            var height = temp_screenBounds.Height - temp_maxBounds.Height;
-                            top = height;
+                            offset = screenBounds.Height - workingArea.Height;
                         }
 
                         if (edge == Edge.LEFT)
                         {
-                            temp_MaximizedBounds = new Rectangle(top,
+                            maximizedBounds = new Rectangle(offset,
                                 0,
-                                temp_maxBounds.Width,
-                                temp_maxBounds.Height);
+                                workingArea.Width,
+                                workingArea.Height);
                         }
                         else if (edge == Edge.RIGHT)
                         {
-                            temp_MaximizedBounds = new Rectangle(0,
+                            maximizedBounds = new Rectangle(0,
                                 0,
-                                temp_maxBounds.Width,
-                                temp_maxBounds.Height);
+                                workingArea.Width,
+                                workingArea.Height);
                         }
                         else if (edge == Edge.TOP)
                         {
                             // Example: working area (0,40,1920,1040) on a 1920x1080 screen gives
                             // dy 40, TOP, and bounds (0,40,1920,1040); a bottom strip gives
                             // (0,0,1920,1040).
-                            temp_MaximizedBounds = new Rectangle(0,
-                                top,
-                                temp_maxBounds.Width,
-                                temp_maxBounds.Height);
+                            maximizedBounds = new Rectangle(0,
+                                offset,
+                                workingArea.Width,
+                                workingArea.Height);
                         }
                         else if (edge == Edge.BOTTOM)
                         {
-                            temp_MaximizedBounds = new Rectangle(0,
+                            maximizedBounds = new Rectangle(0,
                                 0,
-                                temp_maxBounds.Width,
-                                temp_maxBounds.Height);
+                                workingArea.Width,
+                                workingArea.Height);
                         }
 
                         // MaximizedBounds is protected on Form, so it is set by name through
                         // ReflectionHelper before the state change that uses it.
-                        ReflectionHelper.SetProperty(form, "MaximizedBounds", temp_MaximizedBounds);
+                        ReflectionHelper.SetProperty(form, "MaximizedBounds", maximizedBounds);
                         // MaximumSize is written only when the form has none in one dimension or
                         // this control wrote it before, so a size set by the form's owner is left
                         // alone.
                         if (form.MaximumSize.Width == 0 || form.MaximumSize.Height == 0 || _MaximumSizeApplied)
                         {
                             _MaximumSizeApplied = true;
-                            form.MaximumSize = new Size(temp_MaximizedBounds.Width, temp_MaximizedBounds.Height);
+                            form.MaximumSize = new Size(maximizedBounds.Width, maximizedBounds.Height);
                         }
                         form.WindowState = FormWindowState.Maximized;
                     }
