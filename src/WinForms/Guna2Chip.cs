@@ -77,15 +77,11 @@ public class Guna2Chip : System.Windows.Forms.Control, Guna.UI2.WinForms.Interfa
     /// px-high chip gets Y = 20 - 8 = 12.
     /// </summary>
     private System.Drawing.Point GetCloseButtonLocation() {
-        var val = (System.Drawing.SizeF) GetCloseButtonSize();
+        var size = GetCloseButtonSize();
         if (RightToLeft != System.Windows.Forms.RightToLeft.No) {
-            var num = Width;
-            var num2 = (int)val.Width;
-            var padding = Padding;
-            return new System.Drawing.Point(num - (num2 + padding.Right + 2), Height / 2 - (int)val.Width / 2);
+            return new System.Drawing.Point(Width - (size.Width + Padding.Right + 2), Height / 2 - size.Width / 2);
         }
-        var padding2 = Padding;
-        return new System.Drawing.Point(padding2.Left + 2, Height / 2 - (int)val.Width / 2);
+        return new System.Drawing.Point(Padding.Left + 2, Height / 2 - size.Width / 2);
     }
 
     /// <summary>
@@ -96,8 +92,8 @@ public class Guna2Chip : System.Windows.Forms.Control, Guna.UI2.WinForms.Interfa
     private System.Drawing.Size GetCloseButtonSize() {
         using (var graphics = CreateGraphics())
         using (var font = new System.Drawing.Font("Marlett", _closeFontSize)) {
-            var val = graphics.MeasureString("r", font);
-            return new System.Drawing.Size((int)val.Width + 6, (int)val.Width + 6);
+            var measured = graphics.MeasureString("r", font);
+            return new System.Drawing.Size((int)measured.Width + 6, (int)measured.Width + 6);
         }
     }
 
@@ -106,9 +102,9 @@ public class Guna2Chip : System.Windows.Forms.Control, Guna.UI2.WinForms.Interfa
     /// the caller owns and disposes the bitmap.
     /// </summary>
     private System.Drawing.Bitmap CreateCloseButtonImage() {
-        var val = (System.Drawing.SizeF) GetCloseButtonSize();
-        var val2 = new System.Drawing.Bitmap((int)val.Width, (int)val.Width);
-        using (var graphics = System.Drawing.Graphics.FromImage(val2))
+        var size = GetCloseButtonSize();
+        var bitmap = new System.Drawing.Bitmap(size.Width, size.Width);
+        using (var graphics = System.Drawing.Graphics.FromImage(bitmap))
         using (var font = new System.Drawing.Font("Marlett", _closeFontSize))
         using (var brush = new System.Drawing.SolidBrush(ForeColor))
         using (var format = new System.Drawing.StringFormat {
@@ -117,9 +113,9 @@ public class Guna2Chip : System.Windows.Forms.Control, Guna.UI2.WinForms.Interfa
             LineAlignment = System.Drawing.StringAlignment.Center
         }) {
             graphics.TextRenderingHint = System.Drawing.Text.TextRenderingHint.SystemDefault;
-            graphics.DrawString("r", font, brush, new System.Drawing.Rectangle(0, 1, val2.Width, val2.Width), format);
+            graphics.DrawString("r", font, brush, new System.Drawing.Rectangle(0, 1, bitmap.Width, bitmap.Width), format);
         }
-        return val2;
+        return bitmap;
     }
 
     /// <summary>
@@ -180,10 +176,10 @@ public class Guna2Chip : System.Windows.Forms.Control, Guna.UI2.WinForms.Interfa
     /// </summary>
     protected override void SetBoundsCore(int x, int y, int width, int height, System.Windows.Forms.BoundsSpecified specified) {
         if (AutoSize) {
-            var val = CalculatePreferredSize();
+            var preferredSize = CalculatePreferredSize();
             if ((specified & System.Windows.Forms.BoundsSpecified.Size) != 0) {
-                width = val.Width;
-                height = val.Height;
+                width = preferredSize.Width;
+                height = preferredSize.Height;
             }
         }
 
@@ -227,14 +223,13 @@ public class Guna2Chip : System.Windows.Forms.Control, Guna.UI2.WinForms.Interfa
     /// Hit test along X only: the point is compared with the close mark's right edge, or with its
     /// left edge in right-to-left layout, where the mark sits against the right side.
     /// </summary>
-    private bool IsOverCloseButton(System.Drawing.Point a) {
-        var val = GetCloseButtonLocation();
+    private bool IsOverCloseButton(System.Drawing.Point point) {
+        var location = GetCloseButtonLocation();
         if (RightToLeft == System.Windows.Forms.RightToLeft.No) {
-            var val2 = (System.Drawing.SizeF) GetCloseButtonSize();
-            return a.X < val.X + (int)val2.Width;
+            return point.X < location.X + GetCloseButtonSize().Width;
         }
 
-        return a.X > val.X;
+        return point.X > location.X;
     }
 
     /// <summary>
