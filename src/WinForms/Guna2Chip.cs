@@ -548,7 +548,7 @@ public class Guna2Chip : System.Windows.Forms.Control, Guna.UI2.WinForms.Interfa
     /// offset from the chip. The loop runs from the back-most sibling forward, so nearer siblings
     /// cover farther ones.
     /// </summary>
-    private void PaintTransparentBackground(System.Drawing.Graphics a) {
+    private void PaintTransparentBackground(System.Drawing.Graphics graphics) {
         if (_useTransparentBackground) {
             if (Parent == null) {
                 return;
@@ -556,16 +556,16 @@ public class Guna2Chip : System.Windows.Forms.Control, Guna.UI2.WinForms.Interfa
 
             var first = Parent.Controls.GetChildIndex(this) + 1;
             for (var i = Parent.Controls.Count - 1; i >= first; i--) {
-                var a2 = Parent.Controls[i];
-                if (a2.Visible && a2.Bounds.IntersectsWith(Bounds)) {
-                    var a3 = new System.Drawing.Bitmap(a2.Width, a2.Height, a);
-                    a2.DrawToBitmap(a3, a2.ClientRectangle);
+                var control = Parent.Controls[i];
+                if (control.Visible && control.Bounds.IntersectsWith(Bounds)) {
+                    var bitmap = new System.Drawing.Bitmap(control.Width, control.Height, graphics);
+                    control.DrawToBitmap(bitmap, control.ClientRectangle);
                     // Moves the origin to the sibling's position relative to the chip, then undoes
                     // it after drawing.
-                    a.TranslateTransform(a2.Left - Left, a2.Top - Top);
-                    a.DrawImageUnscaled(a3, System.Drawing.Point.Empty);
-                    a.TranslateTransform(Left - a2.Left, Top - a2.Top);
-                    a3.Dispose();
+                    graphics.TranslateTransform(control.Left - Left, control.Top - Top);
+                    graphics.DrawImageUnscaled(bitmap, System.Drawing.Point.Empty);
+                    graphics.TranslateTransform(Left - control.Left, Top - control.Top);
+                    bitmap.Dispose();
                 }
             }
 
@@ -574,9 +574,9 @@ public class Guna2Chip : System.Windows.Forms.Control, Guna.UI2.WinForms.Interfa
             if (BackColor != System.Drawing.Color.Transparent) {
                 BackColor = System.Drawing.Color.Transparent;
             }
-            a.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
-            a.PixelOffsetMode = System.Drawing.Drawing2D.PixelOffsetMode.HighQuality;
-            a.CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.GammaCorrected;
+            graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
+            graphics.PixelOffsetMode = System.Drawing.Drawing2D.PixelOffsetMode.HighQuality;
+            graphics.CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.GammaCorrected;
         }
     }
 
@@ -592,10 +592,7 @@ public class Guna2Chip : System.Windows.Forms.Control, Guna.UI2.WinForms.Interfa
     /// Paint order is body fill, border, text, close mark, then base painting.
     /// </summary>
     protected override void OnPaint(System.Windows.Forms.PaintEventArgs e) {
-        var graphics = default(System.Drawing.Graphics);
-        var text = default(string);
-        var clientRectangle = default(System.Drawing.Rectangle);
-        graphics = e.Graphics;
+        var graphics = e.Graphics;
         // Zero or negative radius: plain rectangle fill and rectangular border.
         if (BorderRadius <= 0) {
             using (var brush = new System.Drawing.SolidBrush(FillColor)) graphics.FillRectangle(brush, ClientRectangle);
@@ -619,24 +616,23 @@ public class Guna2Chip : System.Windows.Forms.Control, Guna.UI2.WinForms.Interfa
 
         // The text box spans the whole control shifted by TextOffset; when alignment maps to
         // Right, the X offset is added once more, so an X of 5 becomes 10.
-        clientRectangle = new System.Drawing.Rectangle(_textOffset.X, _textOffset.Y, Width, Height);
+        var textRect = new System.Drawing.Rectangle(_textOffset.X, _textOffset.Y, Width, Height);
         if (Guna.UI2.WinForms.Helpers.GraphicsHelper.RtlTranslateAlignment(RightToLeft, _textAlign) == System.Windows.Forms.HorizontalAlignment.Right) {
-            clientRectangle.X += _textOffset.X;
+            textRect.X += _textOffset.X;
         }
 
         // Case conversion uses the current culture and affects drawing only; Text keeps its
         // original casing.
-        text = Text;
-        var val = _textTransform;
-        if (val == Guna.UI2.WinForms.Enums.TextTransform.UpperCase) {
+        var text = Text;
+        if (_textTransform == Guna.UI2.WinForms.Enums.TextTransform.UpperCase) {
             text = Text.ToUpper();
-        } else if (val == Guna.UI2.WinForms.Enums.TextTransform.LowerCase) {
+        } else if (_textTransform == Guna.UI2.WinForms.Enums.TextTransform.LowerCase) {
             text = Text.ToLower();
         }
 
         graphics.TextRenderingHint = _textRenderingHint;
         // Prefix processing stays on unless TextFormatNoPrefix is set, matching ProcessMnemonic.
-        Guna.UI2.WinForms.Helpers.GraphicsHelper.DrawText(this, graphics, text, Font, ForeColor, clientRectangle, Guna.UI2.WinForms.Helpers.GraphicsHelper.ToStringAlignment(Guna.UI2.WinForms.Helpers.GraphicsHelper.RtlTranslateAlignment(RightToLeft, _textAlign)), !_textFormatNoPrefix, Padding, false);
+        Guna.UI2.WinForms.Helpers.GraphicsHelper.DrawText(this, graphics, text, Font, ForeColor, textRect, Guna.UI2.WinForms.Helpers.GraphicsHelper.ToStringAlignment(Guna.UI2.WinForms.Helpers.GraphicsHelper.RtlTranslateAlignment(RightToLeft, _textAlign)), !_textFormatNoPrefix, Padding, false);
 
         // The close mark is drawn last so it sits above the text, and the bitmap is rebuilt on
         // each paint so it follows ForeColor.
