@@ -5,7 +5,7 @@
  * pass can first copy overlapping siblings that sit behind this control, then OnPaint fills the
  * shape, draws the main border, the custom border and finally the caption text. BorderRadius is
  * shared by the fill, the border and the shadow, and AutoRoundedCorners together with OnResize
- * recompute it from the size through HandleCustomBorder.
+ * recompute it from the size through UpdateAutoRoundedCorners.
  */
 using System;
 using System.ComponentModel;
@@ -38,7 +38,7 @@ namespace Guna.UI2.WinForms
         {
             // UserPaint, AllPaintingInWmPaint and OptimizedDoubleBuffer route all drawing through
             // the overridden paint methods into a buffer; SupportsTransparentBackColor is what
-            // lets RePaint set BackColor to Transparent without an exception.
+            // lets DrawTransparentBackground set BackColor to Transparent without an exception.
             SetStyle(ControlStyles.UserPaint
                 | ControlStyles.ResizeRedraw | ControlStyles.Selectable
                 | ControlStyles.UserMouse
@@ -89,7 +89,7 @@ namespace Guna.UI2.WinForms
                     _LastBorderRadius = BorderRadius;
                 _AutoRoundedCorners = value;
                 if (_AutoRoundedCorners)
-                    HandleCustomBorder();
+                    UpdateAutoRoundedCorners();
                 else
                     BorderRadius = _LastBorderRadius;
             }
@@ -100,7 +100,7 @@ namespace Guna.UI2.WinForms
         /// that is 200 / 2 - 1 = 99. A 1-pixel-high control gives -1, which the BorderRadius setter
         /// clamps to 0. When Width equals Height the Width branch is taken.
         /// </summary>
-        private void HandleCustomBorder()
+        private void UpdateAutoRoundedCorners()
         {
             if (_AutoRoundedCorners)
             {
@@ -336,7 +336,7 @@ namespace Guna.UI2.WinForms
         /// overlaps it and lies further back in the parent's z-order. With no parent only the
         /// quality settings are applied, and with the option off nothing happens at all.
         /// </summary>
-        private void RePaint(Graphics g)
+        private void DrawTransparentBackground(Graphics g)
         {
             if (_UseTransparentBackground)
             {
@@ -358,21 +358,21 @@ namespace Guna.UI2.WinForms
                     int loopTo = index + 1;
                     for (int i = count; i >= loopTo; i -= 1)
                     {
-                        Control p = Parent.Controls[i];
-                        Rectangle _Rectangle = p.Bounds;
-                        if (_Rectangle.IntersectsWith(Bounds) && p.Visible)
+                        Control sibling = Parent.Controls[i];
+                        Rectangle siblingBounds = sibling.Bounds;
+                        if (siblingBounds.IntersectsWith(Bounds) && sibling.Visible)
                         {
                             // Draw the overlapping sibling as background
-                            var _Image = new Bitmap(p.Width, p.Height, g);
+                            var siblingImage = new Bitmap(sibling.Width, sibling.Height, g);
                             // The sibling renders itself into a bitmap of its own size, which is
                             // then drawn at the sibling's position relative to this control.
-                            p.DrawToBitmap(_Image, p.ClientRectangle);
-                            g.TranslateTransform(p.Left - Left, p.Top - Top);
-                            g.DrawImageUnscaled(_Image, Point.Empty);
+                            sibling.DrawToBitmap(siblingImage, sibling.ClientRectangle);
+                            g.TranslateTransform(sibling.Left - Left, sibling.Top - Top);
+                            g.DrawImageUnscaled(siblingImage, Point.Empty);
                             // Undoes the previous translation exactly, so the next sibling and the
                             // later OnPaint drawing start from an untranslated origin.
-                            g.TranslateTransform(Left - p.Left, Top - p.Top);
-                            _Image.Dispose();
+                            g.TranslateTransform(Left - sibling.Left, Top - sibling.Top);
+                            siblingImage.Dispose();
                         }
                     }
                 }
@@ -385,17 +385,17 @@ namespace Guna.UI2.WinForms
         protected override void OnPaintBackground(PaintEventArgs e)
         {
             base.OnPaintBackground(e);
-            RePaint(e.Graphics);
+            DrawTransparentBackground(e.Graphics);
         }
         /// <summary>
-        /// HandleCustomBorder runs after the base resize, so automatic rounding follows the new
+        /// UpdateAutoRoundedCorners runs after the base resize, so automatic rounding follows the new
         /// Width and Height; setting BorderRadius there invalidates once more.
         /// </summary>
         protected override void OnResize(EventArgs e)
         {
             this.Invalidate();
             base.OnResize(e);
-            HandleCustomBorder();
+            UpdateAutoRoundedCorners();
         }
         protected override void OnPaint(PaintEventArgs e)
         {
