@@ -283,10 +283,10 @@ namespace Guna.UI2.WinForms
                 if (this.Parent != null)
                 {
                     Bitmap transparentBitmap = default(Bitmap);
-                    int index2 = default(int);
+                    int childIndex = default(int);
                     int i = default(int);
                     int j = default(int);
-                    Control parent = default(Control);
+                    Control sibling = default(Control);
 
                     if (this.BackColor != Color.Transparent)
                     {
@@ -295,34 +295,34 @@ namespace Guna.UI2.WinForms
                         this.BackColor = Color.Transparent;
                     }
 
-                    index2 = this.Parent.Controls.GetChildIndex((Control)this);
-                    i = index2 + 1;
+                    childIndex = this.Parent.Controls.GetChildIndex(this);
+                    i = childIndex + 1;
                     j = this.Parent.Controls.Count - 1;
                     while (j >= i)
                     {
-                        parent = this.Parent.Controls[j];
-                        if (parent.Visible)
+                        sibling = this.Parent.Controls[j];
+                        if (sibling.Visible)
                         {
                             // Only visible siblings whose bounds overlap this panel are captured.
                             // Each is rendered into a bitmap of its own size.
-                            if (parent.Bounds.IntersectsWith(this.Bounds))
+                            if (sibling.Bounds.IntersectsWith(this.Bounds))
                             {
-                                transparentBitmap = new Bitmap(parent.Width, parent.Height, graphics);
-                                parent.DrawToBitmap(transparentBitmap, parent.ClientRectangle);
+                                transparentBitmap = new Bitmap(sibling.Width, sibling.Height, graphics);
+                                sibling.DrawToBitmap(transparentBitmap, sibling.ClientRectangle);
                                 // Moves the origin to the sibling's position relative to this
                                 // panel. For a sibling at Left 50 and a panel at Left 80, the
                                 // image is drawn at x = -30. The transform is undone two lines
                                 // below, and the bitmap is disposed after each sibling.
-                                graphics.TranslateTransform((float)(parent.Left - this.Left), (float)(parent.Top - this.Top));
+                                graphics.TranslateTransform(sibling.Left - this.Left, sibling.Top - this.Top);
                                 graphics.SmoothingMode = SmoothingMode.AntiAlias;
                                 graphics.PixelOffsetMode = PixelOffsetMode.HighQuality;
                                 graphics.CompositingQuality = CompositingQuality.GammaCorrected;
-                                graphics.DrawImageUnscaled((Image)transparentBitmap, Point.Empty);
-                                graphics.TranslateTransform((float)(this.Left - parent.Left), (float)(this.Top - parent.Top));
+                                graphics.DrawImageUnscaled(transparentBitmap, Point.Empty);
+                                graphics.TranslateTransform(this.Left - sibling.Left, this.Top - sibling.Top);
                                 transparentBitmap.Dispose();
                             }
                         }
-                        j += -1;
+                        j--;
 
                     }
                 }
@@ -348,7 +348,7 @@ namespace Guna.UI2.WinForms
                 graphics.SmoothingMode = SmoothingMode.AntiAlias;
                 // The path's size argument is the radius doubled, in a checked context, so a
                 // radius near int.MaxValue throws OverflowException instead of wrapping.
-                path = GraphicsHelper.CreateRoundedPath(GraphicsHelper.DeflateRectangle((RectangleF)this.ClientRectangle), checked(_borderRadius * 2), CustomizableEdges);
+                path = GraphicsHelper.CreateRoundedPath(GraphicsHelper.DeflateRectangle(this.ClientRectangle), checked(_borderRadius * 2), CustomizableEdges);
                 using (SolidBrush brush = new SolidBrush(_fillColor))
                 {
                     graphics.FillPath(brush, path);
@@ -358,7 +358,7 @@ namespace Guna.UI2.WinForms
                 // With no background image and a border thickness of 0, the rounded border is
                 // drawn with a solid dash style whatever BorderStyle holds. In every other case
                 // BorderStyle is passed through.
-                if (BackgroundImage == null & _borderThickness == 0)
+                if (BackgroundImage == null && _borderThickness == 0)
                 {
                     using (SolidBrush brush = new SolidBrush(_borderColor))
                     {
