@@ -208,7 +208,7 @@ namespace Guna.UI2.WinForms
         /// <summary>
         /// Does nothing unless UseTransparentBackground is set.
         /// </summary>
-        private void OnPaintBackground(Graphics g)
+        private void DrawTransparentBackground(Graphics g)
         {
             if (UseTransparentBackground)
             {
@@ -218,7 +218,7 @@ namespace Guna.UI2.WinForms
                     // In the Controls collection, siblings after this control's index lie behind
                     // it. Walking from the last index down to index + 1 paints the back-most
                     // sibling first, so nearer siblings cover farther ones.
-                    for (int i = Parent.Controls.Count - 1; i >= index + 1; i += -1)
+                    for (int i = Parent.Controls.Count - 1; i >= index + 1; i--)
                     {
                         Control control = Parent.Controls[i];
                         if (control.Visible)
@@ -260,7 +260,7 @@ namespace Guna.UI2.WinForms
             // The base pass fills the background first, so the copied siblings are drawn over it
             // and not hidden by it.
             base.OnPaintBackground(e);
-            OnPaintBackground(e.Graphics);
+            DrawTransparentBackground(e.Graphics);
         }
 
         protected override void OnPaint(PaintEventArgs e)
