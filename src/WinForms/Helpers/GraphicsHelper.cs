@@ -254,9 +254,9 @@ namespace Guna.UI2.WinForms.Helpers
 					RectangleF rectangleF = new RectangleF(bounds.X, bounds.Y, bounds.Width, bounds.Height);
 					// For thickness 1 there is no offset, but the size still drops by 1, so the far
 					// edges sit at Width-1 and Height-1.
-					float num = ((thickness > 1) ? (thickness / 2f) : 0f);
-					rectangleF.X += num;
-					rectangleF.Y += num;
+					float inset = ((thickness > 1) ? (thickness / 2f) : 0f);
+					rectangleF.X += inset;
+					rectangleF.Y += inset;
 					rectangleF.Width -= thickness;
 					rectangleF.Height -= thickness;
 					graphicsPath.AddRectangle(rectangleF);
@@ -267,7 +267,7 @@ namespace Guna.UI2.WinForms.Helpers
 				{
 					if (pen != null)
 					{
-						((IDisposable)pen).Dispose();
+						pen.Dispose();
 					}
 				}
 			}
@@ -288,7 +288,7 @@ namespace Guna.UI2.WinForms.Helpers
 				{
 					if (pen != null)
 					{
-						((IDisposable)pen).Dispose();
+						pen.Dispose();
 					}
 					graphicsPath.Dispose();
 				}
@@ -309,9 +309,9 @@ namespace Guna.UI2.WinForms.Helpers
 			{
 				return CreateRoundedPath(rect, radius * 2f, corners);
 			}
-			float num = thickness / 2f;
-			rect.X += num;
-			rect.Y += num;
+			float inset = thickness / 2f;
+			rect.X += inset;
+			rect.Y += inset;
 			rect.Width -= thickness;
 			rect.Height -= thickness;
 			return CreateRoundedPath(rect, radius * 2f - 1f, corners);
@@ -397,11 +397,11 @@ namespace Guna.UI2.WinForms.Helpers
 			int targetRed = target.R;
 			int targetGreen = target.G;
 			int targetBlue = target.B;
-			double num = Math.Round(alpha + checked((targetAlpha - alpha) * percent) * 0.01, 0);
-			double num2 = Math.Round(red + checked((targetRed - red) * percent) * 0.01);
-			double num3 = Math.Round(green + checked((targetGreen - green) * percent) * 0.01, 0);
-			double num4 = Math.Round(blue + checked((targetBlue - blue) * percent) * 0.01);
-			return Color.FromArgb((int)num, (int)num2, (int)num3, (int)num4);
+			double blendedAlpha = Math.Round(alpha + checked((targetAlpha - alpha) * percent) * 0.01, 0);
+			double blendedRed = Math.Round(red + checked((targetRed - red) * percent) * 0.01);
+			double blendedGreen = Math.Round(green + checked((targetGreen - green) * percent) * 0.01, 0);
+			double blendedBlue = Math.Round(blue + checked((targetBlue - blue) * percent) * 0.01);
+			return Color.FromArgb((int)blendedAlpha, (int)blendedRed, (int)blendedGreen, (int)blendedBlue);
 		}
 
 		/// <summary>
@@ -429,10 +429,10 @@ namespace Guna.UI2.WinForms.Helpers
 			int targetRed = target.R;
 			int targetGreen = target.G;
 			int targetBlue = target.B;
-			double num = Math.Round(red + checked((targetRed - red) * percent) * 0.01, 0);
-			double num2 = Math.Round(green + checked((targetGreen - green) * percent) * 0.01, 0);
-			double num3 = Math.Round(blue + checked((targetBlue - blue) * percent) * 0.01, 0);
-			return Color.FromArgb(255, (int)num, (int)num2, (int)num3);
+			double blendedRed = Math.Round(red + checked((targetRed - red) * percent) * 0.01, 0);
+			double blendedGreen = Math.Round(green + checked((targetGreen - green) * percent) * 0.01, 0);
+			double blendedBlue = Math.Round(blue + checked((targetBlue - blue) * percent) * 0.01, 0);
+			return Color.FromArgb(255, (int)blendedRed, (int)blendedGreen, (int)blendedBlue);
 		}
 
 		/// <summary>
