@@ -56,7 +56,7 @@ namespace Guna.UI2.WinForms
                 ControlStyles.OptimizedDoubleBuffer, true);
             DoubleBuffered = GraphicsHelper.UseDoubleBuffering;
             _customizableEdges = new CustomizableEdges();
-            // The edges object keeps a reference back to this panel, so setting Parent here links
+            // The edges object keeps a reference back to this panel, so setting Owner here links
             // it to the control that paints it.
             _customizableEdges.Owner = this;
             _shadowDecoration = new ShadowDecoration(this);

@@ -63,7 +63,7 @@ namespace Guna.UI2.WinForms
             _TextAlign = HorizontalAlignment.Left;
             _ShadowDecoration = new ShadowDecoration(this);
             _CustomizableEdges = new CustomizableEdges();
-            // The edges object is given this control as its parent, just as ShadowDecoration
+            // The edges object is given this control as its owner, just as ShadowDecoration
             // receives this in its constructor.
             _CustomizableEdges.Owner = this;
         }

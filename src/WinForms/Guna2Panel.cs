@@ -122,7 +122,7 @@ namespace Guna.UI2.WinForms
             set
             {
                 // Reassigning the same instance does nothing. A null value is stored without
-                // setting Parent, and the panel still repaints.
+                // setting Owner, and the panel still repaints.
                 if (_customizableEdges != value)
                 {
                     _customizableEdges = value;

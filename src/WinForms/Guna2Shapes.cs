@@ -107,7 +107,7 @@ namespace Guna.UI2.WinForms
             set
             {
                 // Compares references, so reassigning the same object does not repaint. A null
-                // value is stored without setting a parent.
+                // value is stored without setting an owner.
                 if (roundedEdges != value)
                 {
                     roundedEdges = value;
