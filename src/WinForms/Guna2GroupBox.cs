@@ -354,9 +354,7 @@ namespace Guna.UI2.WinForms
                     // this control's are behind it; looping from the last index down to index + 1
                     // paints back to front, and nearer siblings cover farther ones.
                     int index = Parent.Controls.GetChildIndex(this);
-                    int count = Parent.Controls.Count - 1;
-                    int loopTo = index + 1;
-                    for (int i = count; i >= loopTo; i -= 1)
+                    for (int i = Parent.Controls.Count - 1; i >= index + 1; i--)
                     {
                         Control sibling = Parent.Controls[i];
                         Rectangle siblingBounds = sibling.Bounds;
