@@ -58,12 +58,12 @@ namespace Guna.UI2.Designer
             /// The edited control, from the constructor's cast; every getter dereferences it and
             /// every setter passes it to SetValue.
             /// </summary>
-            private Guna2DateTimePicker _color;
+            private Guna2DateTimePicker _dateTimePicker;
             private DesignerActionUIService designerActionUISvc = null;
             public DateTimePickerActionList(IComponent component) : base(component)
             {
                 // 'as' yields null instead of throwing when the component is some other type.
-                _color = component as Guna2DateTimePicker;
+                _dateTimePicker = component as Guna2DateTimePicker;
                 designerActionUISvc = GetService(typeof(DesignerActionUIService)) as DesignerActionUIService;
             }
             #region Getter Setter
@@ -72,7 +72,7 @@ namespace Guna.UI2.Designer
             #region Font
             /// <summary>
             /// Getters return the control's live value. Setters go through the property descriptor
-            /// instead of assigning _color.Font, so the design host is notified of the change and
+            /// instead of assigning _dateTimePicker.Font, so the design host is notified of the change and
             /// the new value is kept in the form's designer code and can be undone. Every wrapper
             /// below follows the same pattern.
             /// </summary>
@@ -80,11 +80,11 @@ namespace Guna.UI2.Designer
             {
                 get
                 {
-                    return _color.Font;
+                    return _dateTimePicker.Font;
                 } //getter .
                 set
                 {
-                    GetPropertyByName("Font").SetValue(_color, value);
+                    GetPropertyByName("Font").SetValue(_dateTimePicker, value);
                 } //setter
             }
             #endregion
@@ -94,11 +94,11 @@ namespace Guna.UI2.Designer
             {
                 get
                 {
-                    return _color.BorderRadius;
+                    return _dateTimePicker.BorderRadius;
                 } //getter .
                 set
                 {
-                    GetPropertyByName("BorderRadius").SetValue(_color, value);
+                    GetPropertyByName("BorderRadius").SetValue(_dateTimePicker, value);
                 } //setter
             }
             #endregion
@@ -108,11 +108,11 @@ namespace Guna.UI2.Designer
             {
                 get
                 {
-                    return _color.BorderThickness;
+                    return _dateTimePicker.BorderThickness;
                 } //getter .
                 set
                 {
-                    GetPropertyByName("BorderThickness").SetValue(_color, value);
+                    GetPropertyByName("BorderThickness").SetValue(_dateTimePicker, value);
                 } //setter
             }
             #endregion
@@ -126,11 +126,11 @@ namespace Guna.UI2.Designer
             {
                 get
                 {
-                    return _color.BorderStyle;
+                    return _dateTimePicker.BorderStyle;
                 } //getter .
                 set
                 {
-                    GetPropertyByName("BorderStyle").SetValue(_color, value);
+                    GetPropertyByName("BorderStyle").SetValue(_dateTimePicker, value);
                 } //setter
             }
             #endregion
@@ -140,11 +140,11 @@ namespace Guna.UI2.Designer
             {
                 get
                 {
-                    return _color.ForeColor;
+                    return _dateTimePicker.ForeColor;
                 } //getter .
                 set
                 {
-                    GetPropertyByName("ForeColor").SetValue(_color, value);
+                    GetPropertyByName("ForeColor").SetValue(_dateTimePicker, value);
                 } //setter
             }
             #endregion
@@ -154,11 +154,11 @@ namespace Guna.UI2.Designer
             {
                 get
                 {
-                    return _color.FillColor;
+                    return _dateTimePicker.FillColor;
                 } //getter .
                 set
                 {
-                    GetPropertyByName("FillColor").SetValue(_color, value);
+                    GetPropertyByName("FillColor").SetValue(_dateTimePicker, value);
                 } //setter
             }
 
@@ -169,11 +169,11 @@ namespace Guna.UI2.Designer
             {
                 get
                 {
-                    return _color.BorderColor;
+                    return _dateTimePicker.BorderColor;
                 } //getter .
                 set
                 {
-                    GetPropertyByName("BorderColor").SetValue(_color, value);
+                    GetPropertyByName("BorderColor").SetValue(_dateTimePicker, value);
                 } //setter
             }
             #endregion
@@ -183,11 +183,11 @@ namespace Guna.UI2.Designer
             {
                 get
                 {
-                    return _color.AutoRoundedCorners;
+                    return _dateTimePicker.AutoRoundedCorners;
                 } //getter .
                 set
                 {
-                    GetPropertyByName("AutoRoundedCorners").SetValue(_color, value);
+                    GetPropertyByName("AutoRoundedCorners").SetValue(_dateTimePicker, value);
                 } //setter
             }
 
@@ -198,11 +198,11 @@ namespace Guna.UI2.Designer
             {
                 get
                 {
-                    return _color.Animated;
+                    return _dateTimePicker.Animated;
                 } //getter .
                 set
                 {
-                    GetPropertyByName("Animated").SetValue(_color, value);
+                    GetPropertyByName("Animated").SetValue(_dateTimePicker, value);
                 } //setter
             }
             #endregion
@@ -212,11 +212,11 @@ namespace Guna.UI2.Designer
             {
                 get
                 {
-                    return _color.UseTransparentBackground;
+                    return _dateTimePicker.UseTransparentBackground;
                 } //getter .
                 set
                 {
-                    GetPropertyByName("UseTransparentBackground").SetValue(_color, value);
+                    GetPropertyByName("UseTransparentBackground").SetValue(_dateTimePicker, value);
                 } //setter
             }
             #endregion
@@ -226,11 +226,11 @@ namespace Guna.UI2.Designer
             {
                 get
                 {
-                    return _color.IndicateFocus;
+                    return _dateTimePicker.IndicateFocus;
                 } //getter .
                 set
                 {
-                    GetPropertyByName("IndicateFocus").SetValue(_color, value);
+                    GetPropertyByName("IndicateFocus").SetValue(_dateTimePicker, value);
                 } //setter
             }
 
@@ -241,11 +241,11 @@ namespace Guna.UI2.Designer
             {
                 get
                 {
-                    return _color.AutoSize;
+                    return _dateTimePicker.AutoSize;
                 } //getter .
                 set
                 {
-                    GetPropertyByName("AutoSize").SetValue(_color, value);
+                    GetPropertyByName("AutoSize").SetValue(_dateTimePicker, value);
                 } //setter
             }
             #endregion
@@ -258,7 +258,7 @@ namespace Guna.UI2.Designer
             /// </summary>
             private PropertyDescriptor GetPropertyByName(string propName)
             {
-                PropertyDescriptor prop = TypeDescriptor.GetProperties(_color)[propName];
+                PropertyDescriptor prop = TypeDescriptor.GetProperties(_dateTimePicker)[propName];
                 if (prop == null)
                 {
                     throw new ArgumentException("Matching property not found!", propName);
