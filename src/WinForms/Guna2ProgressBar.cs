@@ -78,7 +78,7 @@ namespace Guna.UI2.WinForms
             }
         }
 
-        private Color _fillColor = Color.FromArgb(213, 218, 223);
+        private Color _fillColor = ColorPalette.Silver;
         [DefaultValue(typeof(Color), "213, 218, 223")]
         [Description("The BackColor that will fill the control.")]
         public Color FillColor
@@ -87,7 +87,7 @@ namespace Guna.UI2.WinForms
             set { _fillColor = value; Invalidate(); }
         }
 
-        private Color _progressColor = Color.FromArgb(94, 148, 255);
+        private Color _progressColor = ColorPalette.Blue;
         [DefaultValue(typeof(Color), "94, 148, 255")]
         [Description("The color of the filled share.")]
         public Color ProgressColor

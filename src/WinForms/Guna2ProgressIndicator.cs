@@ -47,7 +47,7 @@ namespace Guna.UI2.WinForms
             _timer.Tick += (sender, e) => { _step++; Invalidate(); };
         }
 
-        private Color _progressColor = Color.FromArgb(94, 148, 255);
+        private Color _progressColor = ColorPalette.Blue;
         [DefaultValue(typeof(Color), "94, 148, 255")]
         [Category("Appearance")]
         [Description("Gets or sets the base color for the circles.")]

@@ -119,7 +119,7 @@ namespace Guna.UI2.WinForms
             set { _largeChange = value; }
         }
 
-        private Color _fillColor = Color.FromArgb(213, 218, 223);
+        private Color _fillColor = ColorPalette.Silver;
         [DefaultValue(typeof(Color), "213, 218, 223")]
         [Description("The BackColor that will fill the control.")]
         public Color FillColor
@@ -128,7 +128,7 @@ namespace Guna.UI2.WinForms
             set { _fillColor = value; Invalidate(); }
         }
 
-        private Color _thumbColor = Color.FromArgb(94, 148, 255);
+        private Color _thumbColor = ColorPalette.Blue;
         [DefaultValue(typeof(Color), "94, 148, 255")]
         [Description("The trackbar's thumb color.")]
         public Color ThumbColor
