@@ -279,7 +279,7 @@ namespace Guna.UI2.Designer
             /// </summary>
             public override DesignerActionItemCollection GetSortedActionItems() //Method to Get all the properties and methods
             {
-                DesignerActionItemCollection col = new DesignerActionItemCollection{
+                return new DesignerActionItemCollection{
                 //Property name with details.
 
                 new DesignerActionPropertyItem("Font", "Font", "Common Tasks" , "The font used to display text in the control."),
@@ -298,7 +298,6 @@ namespace Guna.UI2.Designer
 
 
                 };
-                return col;
             }
 
             #endregion

@@ -190,8 +190,7 @@ namespace Guna.UI2.WinForms
             {
                 int span = UserMaximum - _minimum;
                 if (span <= 0) return 0;
-                long position = (long)(Math.Min(_value, UserMaximum) - _minimum) * (TrackLength - ThumbLength) / span;
-                return (int)position;
+                return (int)((long)(Math.Min(_value, UserMaximum) - _minimum) * (TrackLength - ThumbLength) / span);
             }
         }
 
