@@ -22,9 +22,9 @@ public class Guna2Elipse : Component
 
 	private Control _targetControl;
 
-	private Region region1;
+	private Region defaultRegion;
 
-	private Region region2;
+	private Region roundedRegion;
 
 	private int borderRadius = 6;
 
@@ -126,30 +126,30 @@ public class Guna2Elipse : Component
 
 	public void Clear()
 	{
-		setCurve(surface: false);
+		setCurve(attach: false);
 	}
 
 	private void setElipse(Control control)
 	{
 		if (_targetControl != null)
 		{
-			setCurve(surface: false);
+			setCurve(attach: false);
 		}
 		_targetControl = control;
 		if (_targetControl != null)
 		{
-			setCurve(surface: true);
+			setCurve(attach: true);
 		}
 	}
 
-	private void setCurve(bool surface)
+	private void setCurve(bool attach)
 	{
 		if (_targetControl == null)
 		{
 			return;
 		}
 		Form form = _targetControl as Form;
-		if (surface)
+		if (attach)
 		{
 			if (form != null)
 			{
@@ -187,15 +187,15 @@ public class Guna2Elipse : Component
 		timer1.Start();
 	}
 
-	private void applyRadius(int x)
+	private void applyRadius(int radius)
 	{
 		if (_targetControl == null)
 		{
 			return;
 		}
-		if (x == 0)
+		if (radius == 0)
 		{
-			region2 = createRegion(0);
+			roundedRegion = createRegion(0);
 			resetRegion();
 			return;
 		}
@@ -203,19 +203,19 @@ public class Guna2Elipse : Component
 		{
 			// The last two arguments are the corner ellipse's width and height, so a radius of 6
 			// cuts each corner along a 6 by 6 ellipse; any failure falls back to square corners.
-			region2 = createRegion(x);
+			roundedRegion = createRegion(radius);
 		}
 		catch
 		{
-			region2 = createRegion(0);
+			roundedRegion = createRegion(0);
 		}
-		_targetControl.Region = region2;
+		_targetControl.Region = roundedRegion;
 	}
 
 	// The Region keeps its own copy of the native region, so the handle is released once it is read.
-	private Region createRegion(int x)
+	private Region createRegion(int radius)
 	{
-		IntPtr hrgn = Guna.UI2.WinForms.Helpers.WinApi.CreateRoundRectRgn(0, 0, _targetControl.Width, _targetControl.Height, x, x);
+		IntPtr hrgn = Guna.UI2.WinForms.Helpers.WinApi.CreateRoundRectRgn(0, 0, _targetControl.Width, _targetControl.Height, radius, radius);
 		Region region = Region.FromHrgn(hrgn);
 		region.ReleaseHrgn(hrgn);
 		return region;
@@ -229,15 +229,15 @@ public class Guna2Elipse : Component
 		}
 		// A fresh control's Region is captured once and reused as the shape that undoes the
 		// rounding.
-		if (region1 == null)
+		if (defaultRegion == null)
 		{
 			Control control = new Control();
-			region1 = control.Region;
+			defaultRegion = control.Region;
 			control.Dispose();
 		}
-		if (_targetControl.Region != region1)
+		if (_targetControl.Region != defaultRegion)
 		{
-			_targetControl.Region = region1;
+			_targetControl.Region = defaultRegion;
 		}
 	}
 
