@@ -144,18 +144,18 @@ namespace Guna.UI2.WinForms
         /// </summary>
         public void Remove(Control control)
         {
-            ControlEvents controlEvents = null;
+            ControlEvents item = null;
             using (List<ControlEvents>.Enumerator enumerator = this.controlEvents.GetEnumerator())
             {
                 while (enumerator.MoveNext())
                 {
-                    controlEvents = enumerator.Current;
-                    if (controlEvents.Control == control)
+                    item = enumerator.Current;
+                    if (item.Control == control)
                     {
                         // Setting Control to null unhooks the mouse events before the wrapper is
                         // dropped.
-                        controlEvents.Control = null;
-                        this.controlEvents.Remove(controlEvents);
+                        item.Control = null;
+                        this.controlEvents.Remove(item);
                         // Returning right after the removal keeps the enumerator from advancing
                         // over a list it has just changed.
                         return;
@@ -229,16 +229,16 @@ namespace Guna.UI2.WinForms
                             // raises no idle event.
                             Thread.Sleep(10);
                             // For example, with three wrappers of which two are OUT, count is 3
-                            // and num is 2, and the group stays as it is.
+                            // and countOUT is 2, and the group stays as it is.
                             int count = items.Count;
-                            int num = 0;
+                            int countOUT = 0;
                             using (List<ControlEvents>.Enumerator enumerator = items.GetEnumerator())
                             {
                                 while (enumerator.MoveNext())
                                 {
                                     if (enumerator.Current.State == MouseState.OUT)
                                     {
-                                        num++;
+                                        countOUT++;
                                     }
                                 }
                             }
@@ -250,7 +250,7 @@ namespace Guna.UI2.WinForms
                                 {
                                     // Invoke runs UpdateParentState on the thread that owns the
                                     // control. Any exception from that call is discarded.
-                                    Control.Invoke(new StateCountHandler(UpdateParentState), count, num);
+                                    Control.Invoke(new StateCountHandler(UpdateParentState), count, countOUT);
                                 }
                                 catch
                                 {
