@@ -90,12 +90,12 @@ namespace Guna.UI2.WinForms
             startTimer.Tick += StartTimer_Tick;
         }
 
-        private void HandleLoad(object a, EventArgs b)
+        private void HandleLoad(object sender, EventArgs e)
         {
             OnLoad(EventArgs.Empty);
         }
 
-        private void StartTimer_Tick(object a, EventArgs b)
+        private void StartTimer_Tick(object sender, EventArgs e)
         {
             // Stopping first makes each Start produce a single shadow; a running timer would build
             // a new one on every tick.
