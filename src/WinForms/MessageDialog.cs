@@ -51,15 +51,14 @@ namespace Guna.UI2.WinForms
                     }
                     finally
                     {
-                        ((IDisposable)imageAttr)?.Dispose();
+                        imageAttr.Dispose();
                     }
                 }
                 finally
                 {
-                    ((IDisposable)graphics)?.Dispose();
+                    graphics.Dispose();
                 }
-                image = bitmap;
-                return image;
+                return bitmap;
             }
 
             /// <summary>
@@ -118,12 +117,12 @@ namespace Guna.UI2.WinForms
                 {
                     return c1;
                 }
-                double p = rate / 255.0;
-                double num = 1.0 - p;
-                int alpha = (int)((double)(int)c2.A * num + (double)(int)c1.A * p);
-                int red = (int)((double)(int)c2.R * num + (double)(int)c1.R * p);
-                int green = (int)((double)(int)c2.G * num + (double)(int)c1.G * p);
-                int blue = (int)((double)(int)c2.B * num + (double)(int)c1.B * p);
+                double c1Weight = rate / 255.0;
+                double c2Weight = 1.0 - c1Weight;
+                int alpha = (int)(c2.A * c2Weight + c1.A * c1Weight);
+                int red = (int)(c2.R * c2Weight + c1.R * c1Weight);
+                int green = (int)(c2.G * c2Weight + c1.G * c1Weight);
+                int blue = (int)(c2.B * c2Weight + c1.B * c1Weight);
                 return Color.FromArgb(alpha, red, green, blue);
             }
         }
@@ -350,7 +349,7 @@ namespace Guna.UI2.WinForms
                     pen.DashStyle = dashStyle;
                     GraphicsPath path = new GraphicsPath();
                     RectangleF rect = new RectangleF(rectangle.X, rectangle.Y, rectangle.Width, rectangle.Height);
-                    float num = (float)border / 2f;
+                    float halfBorder = border / 2f;
                     if (border <= 1)
                     {
                         rect.Width -= border;
@@ -358,8 +357,8 @@ namespace Guna.UI2.WinForms
                     }
                     else
                     {
-                        rect.X += num;
-                        rect.Y += num;
+                        rect.X += halfBorder;
+                        rect.Y += halfBorder;
                         rect.Width -= border;
                         rect.Height -= border;
                     }
@@ -369,7 +368,7 @@ namespace Guna.UI2.WinForms
                 }
                 finally
                 {
-                    ((IDisposable)pen)?.Dispose();
+                    pen.Dispose();
                 }
             }
 
@@ -797,12 +796,12 @@ namespace Guna.UI2.WinForms
                     }
                     finally
                     {
-                        ((IDisposable)imageAttr)?.Dispose();
+                        imageAttr.Dispose();
                     }
                 }
                 finally
                 {
-                    ((IDisposable)graphics)?.Dispose();
+                    graphics.Dispose();
                 }
                 image.Dispose();
                 return bitmap;
