@@ -386,15 +386,15 @@ namespace Guna.UI2.WinForms
             public static void ShowMessage(string text)
             {
                 MessageDialogForm dialog = new MessageDialogForm();
-                Size size = Screen.FromPoint(Cursor.Position).Bounds.Size;
-                SizeF sizeF = dialog.GetTextSize(text, dialog.labelText.Font);
+                Size screenSize = Screen.FromPoint(Cursor.Position).Bounds.Size;
+                SizeF textSize = dialog.GetTextSize(text, dialog.labelText.Font);
                 // Limits are set before Height and Width so those assignments get clamped; the
                 // maximum is a third of the width, and all but 100 pixels of the height, of the
                 // screen under the mouse.
                 dialog.MinimumSize = new Size(350, 200);
-                dialog.MaximumSize = new Size(size.Width / 3, size.Height - 100);
-                dialog.Height = dialog.labelText.Top + (int)sizeF.Height + 20 + 100;
-                dialog.Width = (int)sizeF.Width + 150;
+                dialog.MaximumSize = new Size(screenSize.Width / 3, screenSize.Height - 100);
+                dialog.Height = dialog.labelText.Top + (int)textSize.Height + 20 + 100;
+                dialog.Width = (int)textSize.Width + 150;
                 dialog.labelText.Text = text;
                 dialog.ShowDialog();
                 dialog.Dispose();
