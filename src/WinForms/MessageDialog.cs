@@ -769,7 +769,7 @@ namespace Guna.UI2.WinForms
                     image = Properties.Resources.question;
                     break;
                 case MessageDialogIcon.Error:
-                    image = Properties.Resources.thai;
+                    image = Properties.Resources.error;
                     break;
                 case MessageDialogIcon.Warning:
                     image = Properties.Resources.warning;

@@ -14,7 +14,7 @@ namespace Guna.UI2.WinForms.Properties
         internal static Bitmap RadioButtonChecked => new Bitmap(20, 20);
         internal static Bitmap infomarion => new Bitmap(48, 48);
         internal static Bitmap question => new Bitmap(48, 48);
-        internal static Bitmap thai => new Bitmap(48, 48);
+        internal static Bitmap error => new Bitmap(48, 48);
         internal static Bitmap warning => new Bitmap(48, 48);
     }
 }
