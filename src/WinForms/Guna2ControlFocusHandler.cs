@@ -5,9 +5,7 @@
  * When a control loses focus, a short background check runs, and it clears the flag on the
  * control's UI thread only if no wrapped control still has focus.
  */
-using Guna.UI2.WinForms;
 using System.Collections.Generic;
-using System.Runtime;
 using System.Threading;
 using System.Windows.Forms;
 

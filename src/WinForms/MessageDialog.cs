@@ -8,7 +8,6 @@
  * closes. The form fades itself in through a timer started on Load, and ColorHelper supplies the
  * color blending and text measuring used along the way.
  */
-using Guna.UI2.WinForms;
 using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
