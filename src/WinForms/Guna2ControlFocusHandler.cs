@@ -117,14 +117,14 @@ namespace Guna.UI2.WinForms
                 IsFocusedControl = false;
             }
 
-            delegate void activateDelegate(int count, int countOUT);
+            delegate void focusCountDelegate(int count, int countOUT);
 
             /// <summary>
             /// Runs on the UI thread through Invoke. For example, with three items and none
             /// focused, count and countOUT are both 3, so LostFocus is raised. If the second item
             /// is focused, countOUT is 1 and nothing changes.
             /// </summary>
-            void activateVoid(int count, int countOUT) {
+            void updateParentFocus(int count, int countOUT) {
 
                 if (count == countOUT)
                 {
@@ -133,7 +133,7 @@ namespace Guna.UI2.WinForms
 
             }
 
-            void activate(List<GunaControlFocusHandler> items)
+            void checkFocus(List<GunaControlFocusHandler> items)
             {
                 // The pause lets focus settle. When focus moves between two group controls, the
                 // second one's GotFocus sets its flag first, so the scan finds it and the group
@@ -156,7 +156,7 @@ namespace Guna.UI2.WinForms
                         // Invoke hands the result to the control's thread, so the events are
                         // raised there. Any exception from the call is ignored and the group flag
                         // stays as it was.
-                        control.Invoke(new activateDelegate(activateVoid), count, countOUT);
+                        control.Invoke(new focusCountDelegate(updateParentFocus), count, countOUT);
                     }
                 }
                 catch 
@@ -184,7 +184,7 @@ namespace Guna.UI2.WinForms
                         // The scan runs over a copy taken here on the UI thread, so adding or
                         // removing controls meanwhile cannot break it.
                         List<GunaControlFocusHandler> items = new List<GunaControlFocusHandler>(self.controls);
-                        new Thread(() => activate(items)).Start();
+                        new Thread(() => checkFocus(items)).Start();
                     }
                     else
                     {
