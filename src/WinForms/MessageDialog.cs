@@ -8,7 +8,6 @@
  * closes. The form fades itself in through a timer started on Load, and ColorHelper supplies the
  * color blending and text measuring used along the way.
  */
-using Guna.UI2.WinForms;
 using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
@@ -51,15 +50,14 @@ namespace Guna.UI2.WinForms
                     }
                     finally
                     {
-                        ((IDisposable)imageAttr)?.Dispose();
+                        imageAttr.Dispose();
                     }
                 }
                 finally
                 {
-                    ((IDisposable)graphics)?.Dispose();
+                    graphics.Dispose();
                 }
-                image = bitmap;
-                return image;
+                return bitmap;
             }
 
             /// <summary>
@@ -118,12 +116,12 @@ namespace Guna.UI2.WinForms
                 {
                     return c1;
                 }
-                double p = rate / 255.0;
-                double num = 1.0 - p;
-                int alpha = (int)((double)(int)c2.A * num + (double)(int)c1.A * p);
-                int red = (int)((double)(int)c2.R * num + (double)(int)c1.R * p);
-                int green = (int)((double)(int)c2.G * num + (double)(int)c1.G * p);
-                int blue = (int)((double)(int)c2.B * num + (double)(int)c1.B * p);
+                double c1Weight = rate / 255.0;
+                double c2Weight = 1.0 - c1Weight;
+                int alpha = (int)(c2.A * c2Weight + c1.A * c1Weight);
+                int red = (int)(c2.R * c2Weight + c1.R * c1Weight);
+                int green = (int)(c2.G * c2Weight + c1.G * c1Weight);
+                int blue = (int)(c2.B * c2Weight + c1.B * c1Weight);
                 return Color.FromArgb(alpha, red, green, blue);
             }
         }
@@ -350,7 +348,7 @@ namespace Guna.UI2.WinForms
                     pen.DashStyle = dashStyle;
                     GraphicsPath path = new GraphicsPath();
                     RectangleF rect = new RectangleF(rectangle.X, rectangle.Y, rectangle.Width, rectangle.Height);
-                    float num = (float)border / 2f;
+                    float halfBorder = border / 2f;
                     if (border <= 1)
                     {
                         rect.Width -= border;
@@ -358,8 +356,8 @@ namespace Guna.UI2.WinForms
                     }
                     else
                     {
-                        rect.X += num;
-                        rect.Y += num;
+                        rect.X += halfBorder;
+                        rect.Y += halfBorder;
                         rect.Width -= border;
                         rect.Height -= border;
                     }
@@ -369,7 +367,7 @@ namespace Guna.UI2.WinForms
                 }
                 finally
                 {
-                    ((IDisposable)pen)?.Dispose();
+                    pen.Dispose();
                 }
             }
 
@@ -387,15 +385,15 @@ namespace Guna.UI2.WinForms
             public static void ShowMessage(string text)
             {
                 MessageDialogForm dialog = new MessageDialogForm();
-                Size size = Screen.FromPoint(Cursor.Position).Bounds.Size;
-                SizeF sizeF = dialog.GetTextSize(text, dialog.labelText.Font);
+                Size screenSize = Screen.FromPoint(Cursor.Position).Bounds.Size;
+                SizeF textSize = dialog.GetTextSize(text, dialog.labelText.Font);
                 // Limits are set before Height and Width so those assignments get clamped; the
                 // maximum is a third of the width, and all but 100 pixels of the height, of the
                 // screen under the mouse.
                 dialog.MinimumSize = new Size(350, 200);
-                dialog.MaximumSize = new Size(size.Width / 3, size.Height - 100);
-                dialog.Height = dialog.labelText.Top + (int)sizeF.Height + 20 + 100;
-                dialog.Width = (int)sizeF.Width + 150;
+                dialog.MaximumSize = new Size(screenSize.Width / 3, screenSize.Height - 100);
+                dialog.Height = dialog.labelText.Top + (int)textSize.Height + 20 + 100;
+                dialog.Width = (int)textSize.Width + 150;
                 dialog.labelText.Text = text;
                 dialog.ShowDialog();
                 dialog.Dispose();
@@ -770,7 +768,7 @@ namespace Guna.UI2.WinForms
                     image = Properties.Resources.question;
                     break;
                 case MessageDialogIcon.Error:
-                    image = Properties.Resources.thai;
+                    image = Properties.Resources.error;
                     break;
                 case MessageDialogIcon.Warning:
                     image = Properties.Resources.warning;
@@ -797,12 +795,12 @@ namespace Guna.UI2.WinForms
                     }
                     finally
                     {
-                        ((IDisposable)imageAttr)?.Dispose();
+                        imageAttr.Dispose();
                     }
                 }
                 finally
                 {
-                    ((IDisposable)graphics)?.Dispose();
+                    graphics.Dispose();
                 }
                 image.Dispose();
                 return bitmap;
